@@ -1,0 +1,144 @@
+// Stand-in for the Unity engine: Matrix4x4 (row-major fields mRC, column vectors).
+using System;
+
+namespace UnityEngine
+{
+    public partial struct Matrix4x4
+    {
+        public float m00, m01, m02, m03;
+        public float m10, m11, m12, m13;
+        public float m20, m21, m22, m23;
+        public float m30, m31, m32, m33;
+
+        public static Matrix4x4 identity
+        {
+            get { Matrix4x4 m = new Matrix4x4(); m.m00 = m.m11 = m.m22 = m.m33 = 1f; return m; }
+        }
+
+        public float this[int row, int column]
+        {
+            get
+            {
+                switch (row * 4 + column)
+                {
+                    case 0: return m00; case 1: return m01; case 2: return m02; case 3: return m03;
+                    case 4: return m10; case 5: return m11; case 6: return m12; case 7: return m13;
+                    case 8: return m20; case 9: return m21; case 10: return m22; case 11: return m23;
+                    case 12: return m30; case 13: return m31; case 14: return m32; default: return m33;
+                }
+            }
+            set
+            {
+                switch (row * 4 + column)
+                {
+                    case 0: m00 = value; break; case 1: m01 = value; break; case 2: m02 = value; break; case 3: m03 = value; break;
+                    case 4: m10 = value; break; case 5: m11 = value; break; case 6: m12 = value; break; case 7: m13 = value; break;
+                    case 8: m20 = value; break; case 9: m21 = value; break; case 10: m22 = value; break; case 11: m23 = value; break;
+                    case 12: m30 = value; break; case 13: m31 = value; break; case 14: m32 = value; break; default: m33 = value; break;
+                }
+            }
+        }
+
+        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+        {
+            float x = q.x, y = q.y, z = q.z, w = q.w;
+            Matrix4x4 m = new Matrix4x4();
+            m.m00 = (1f - 2f * (y * y + z * z)) * s.x;
+            m.m10 = 2f * (x * y + w * z) * s.x;
+            m.m20 = 2f * (x * z - w * y) * s.x;
+            m.m01 = 2f * (x * y - w * z) * s.y;
+            m.m11 = (1f - 2f * (x * x + z * z)) * s.y;
+            m.m21 = 2f * (y * z + w * x) * s.y;
+            m.m02 = 2f * (x * z + w * y) * s.z;
+            m.m12 = 2f * (y * z - w * x) * s.z;
+            m.m22 = (1f - 2f * (x * x + y * y)) * s.z;
+            m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
+            m.m33 = 1f;
+            return m;
+        }
+
+        public static Matrix4x4 Scale(Vector3 s) { return TRS(Vector3.zero, Quaternion.identity, s); }
+        public static Matrix4x4 Translate(Vector3 p) { return TRS(p, Quaternion.identity, Vector3.one); }
+
+        public Vector3 MultiplyPoint(Vector3 p)
+        {
+            Vector3 r = MultiplyPoint3x4(p);
+            float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
+            return w != 0f && w != 1f ? r / w : r;
+        }
+
+        public Vector3 MultiplyPoint3x4(Vector3 p)
+        {
+            return new Vector3(
+                m00 * p.x + m01 * p.y + m02 * p.z + m03,
+                m10 * p.x + m11 * p.y + m12 * p.z + m13,
+                m20 * p.x + m21 * p.y + m22 * p.z + m23);
+        }
+
+        public Vector3 MultiplyVector(Vector3 v)
+        {
+            return new Vector3(
+                m00 * v.x + m01 * v.y + m02 * v.z,
+                m10 * v.x + m11 * v.y + m12 * v.z,
+                m20 * v.x + m21 * v.y + m22 * v.z);
+        }
+
+        public Vector4 GetColumn(int i) { return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]); }
+
+        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
+        {
+            Matrix4x4 r = new Matrix4x4();
+            for (int i = 0; i < 4; i++)
+                for (int j = 0; j < 4; j++)
+                {
+                    float s = 0f;
+                    for (int k = 0; k < 4; k++) s += a[i, k] * b[k, j];
+                    r[i, j] = s;
+                }
+            return r;
+        }
+
+        public static Vector4 operator *(Matrix4x4 a, Vector4 v)
+        {
+            return new Vector4(
+                a.m00 * v.x + a.m01 * v.y + a.m02 * v.z + a.m03 * v.w,
+                a.m10 * v.x + a.m11 * v.y + a.m12 * v.z + a.m13 * v.w,
+                a.m20 * v.x + a.m21 * v.y + a.m22 * v.z + a.m23 * v.w,
+                a.m30 * v.x + a.m31 * v.y + a.m32 * v.z + a.m33 * v.w);
+        }
+
+        public Matrix4x4 inverse
+        {
+            get
+            {
+                // Gauss-Jordan elimination with partial pivoting.
+                double[,] a = new double[4, 8];
+                for (int i = 0; i < 4; i++)
+                {
+                    for (int j = 0; j < 4; j++) a[i, j] = this[i, j];
+                    a[i, 4 + i] = 1.0;
+                }
+                for (int c = 0; c < 4; c++)
+                {
+                    int p = c;
+                    for (int r = c + 1; r < 4; r++) if (Math.Abs(a[r, c]) > Math.Abs(a[p, c])) p = r;
+                    if (Math.Abs(a[p, c]) < 1e-12) return new Matrix4x4();
+                    if (p != c) for (int j = 0; j < 8; j++) { double t = a[c, j]; a[c, j] = a[p, j]; a[p, j] = t; }
+                    double d = a[c, c];
+                    for (int j = 0; j < 8; j++) a[c, j] /= d;
+                    for (int r = 0; r < 4; r++)
+                    {
+                        if (r == c) continue;
+                        double f = a[r, c];
+                        if (f == 0.0) continue;
+                        for (int j = 0; j < 8; j++) a[r, j] -= f * a[c, j];
+                    }
+                }
+                Matrix4x4 m = new Matrix4x4();
+                for (int i = 0; i < 4; i++)
+                    for (int j = 0; j < 4; j++) m[i, j] = (float)a[i, 4 + j];
+                return m;
+            }
+        }
+    }
+}
