@@ -15,7 +15,7 @@ public class Freezer : MonoBehaviour
     private bool m_doorIsAnimaion;
     public enum FreezeState
     {
-        FreezeStart, FreezeOk, FreezeStop, FreezeBad
+        FreezeStart, FreezeOk, FreezeStop, FreezeBad, Freezing = FreezeStart, FreezeNormal = FreezeStart
     }
     public delegate void VoidDelegate(FreezeState state);
     public VoidDelegate onFreezeState;

@@ -493,6 +493,6 @@ public class MixCreamLayer : BaseLayer {
 		//进度条离开
 		m_progress.GetComponent<UIEffect>().disAppear();
 		//进下一步
-		OnNextStep(1,NextArrowPosition.eAuto);
+		OnNextStep(1,-1);
 	}
 }

@@ -74,7 +74,7 @@ public class MixSyrupLayer : BaseLayer {
 			Debug.Log ("========mix finished =======");
 			AudioManager.Instance.StopMusicByPath(SoundConifgs.Sound_liquid_hit);
             AudioManager.Instance.PlaySoundEffect(SoundConifgs.GoodJob(), 0);
-			OnNextStep (1, NextArrowPosition.eAuto);
+			OnNextStep (1, -1);
 		};
 		MixMananger.Instance.onMixCallbackEvent = delegate(int step) {
 			// Uses flavour indices in the order they were poured, as written by

@@ -28,6 +28,7 @@ public class UnlockManager {
 		UnLockCoin ,
 		UnLockVideo ,
 		UnLockIap,
+		UnLockFree,
 	};
 	public enum UnLockTime{
 		None ,

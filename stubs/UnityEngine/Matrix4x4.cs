@@ -10,11 +10,6 @@ namespace UnityEngine
         public float m20, m21, m22, m23;
         public float m30, m31, m32, m33;
 
-        public static Matrix4x4 identity
-        {
-            get { Matrix4x4 m = new Matrix4x4(); m.m00 = m.m11 = m.m22 = m.m33 = 1f; return m; }
-        }
-
         public float this[int row, int column]
         {
             get
@@ -57,16 +52,6 @@ namespace UnityEngine
             return m;
         }
 
-        public static Matrix4x4 Scale(Vector3 s) { return TRS(Vector3.zero, Quaternion.identity, s); }
-        public static Matrix4x4 Translate(Vector3 p) { return TRS(p, Quaternion.identity, Vector3.one); }
-
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            Vector3 r = MultiplyPoint3x4(p);
-            float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-            return w != 0f && w != 1f ? r / w : r;
-        }
-
         public Vector3 MultiplyPoint3x4(Vector3 p)
         {
             return new Vector3(
@@ -74,16 +59,6 @@ namespace UnityEngine
                 m10 * p.x + m11 * p.y + m12 * p.z + m13,
                 m20 * p.x + m21 * p.y + m22 * p.z + m23);
         }
-
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            return new Vector3(
-                m00 * v.x + m01 * v.y + m02 * v.z,
-                m10 * v.x + m11 * v.y + m12 * v.z,
-                m20 * v.x + m21 * v.y + m22 * v.z);
-        }
-
-        public Vector4 GetColumn(int i) { return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]); }
 
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
         {
@@ -96,15 +71,6 @@ namespace UnityEngine
                     r[i, j] = s;
                 }
             return r;
-        }
-
-        public static Vector4 operator *(Matrix4x4 a, Vector4 v)
-        {
-            return new Vector4(
-                a.m00 * v.x + a.m01 * v.y + a.m02 * v.z + a.m03 * v.w,
-                a.m10 * v.x + a.m11 * v.y + a.m12 * v.z + a.m13 * v.w,
-                a.m20 * v.x + a.m21 * v.y + a.m22 * v.z + a.m23 * v.w,
-                a.m30 * v.x + a.m31 * v.y + a.m32 * v.z + a.m33 * v.w);
         }
 
         public Matrix4x4 inverse

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// <summary>
 /// 统一的Touch、Mouse Event，方便统一管理和不同平台的兼容。
 /// </summary>
-public class TouchEat : MonoBehaviour
+public class TouchManager : MonoBehaviour
 {
     //time between the last two mouse releases.
     private float touhTime = 0;
@@ -21,20 +21,20 @@ public class TouchEat : MonoBehaviour
     //time of the last mouse release.
     private float lastCaculatePercentTime;
 
-    private static TouchEat m_instance;
+    private static TouchManager m_instance;
 
     /// <summary>
     /// When no instance exists, a new object is created; its Awake stores it as m_instance, so
     /// later calls reuse it.
     /// </summary>
-    public static TouchEat Instance
+    public static TouchManager Instance
     {
         get
         {
             if (m_instance == null)
             {
-                GameObject singlet_ton = new GameObject("[TouchEat]");
-                return singlet_ton.AddComponent<TouchEat>();
+                GameObject singlet_ton = new GameObject("[TouchManager]");
+                return singlet_ton.AddComponent<TouchManager>();
             }
 
             return m_instance;
@@ -284,18 +284,3 @@ public class TouchEat : MonoBehaviour
 }
 
 public delegate void TouchEventHandler(TouchEventArgs args);
-
-public class TouchEventArgs
-{
-    //touch起始位置
-    public Vector2 touchPos;
-    //继续方向位移量
-    public float extraOffsetZ;
-
-    public TouchEventArgs(Vector2 touchPos, float extraOffsetZ)
-    {
-        this.touchPos = touchPos;
-        this.extraOffsetZ = extraOffsetZ;
-    }
-    
-}
