@@ -65,6 +65,7 @@ public class UGUIDrag : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
     private bool m_isDragging;
     private bool m_isHovering;
     private Vector3 m_offset;
+    private Vector3 m_pressTargetPos;
     private bool m_isBacking;
 
     /// <summary>
@@ -121,6 +122,8 @@ public class UGUIDrag : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
 
     public void OnPointerDown(PointerEventData eventData)
     {
+        InitTargets();
+        m_pressTargetPos = dragTarget.position;
         if (!enabled || !canTouch) return;
         m_isTouched = true;
         if (OnBeginTouchAction != null) OnBeginTouchAction(this, eventData);
@@ -237,7 +240,10 @@ public class UGUIDrag : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
         {
             CacheBackPosition();
         }
-        m_offset = dragTarget.position - GetWorldPos(eventData.position);
+        // The target keeps the offset it had to the press point, unless the list has moved it
+        // since; then it keeps the one it has now.
+        Vector2 grab = dragTarget.position == m_pressTargetPos ? eventData.pressPosition : eventData.position;
+        m_offset = dragTarget.position - GetWorldPos(grab);
         m_offset.z = 0;
         dragTargetWorldPos = dragTarget.position;
         m_isDragging = true;
