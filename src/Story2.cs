@@ -51,6 +51,7 @@ public class Story2 : BaseLayer {
                         parent = trans.gameObject;
                     } else {
                         parent = GameObject.Instantiate(Resources.Load("Prefab/Dec")as GameObject);
+                        parent.name = "DecParticle";
                         parent.transform.SetParent(this.transform);
                     }                    
                     parent.GetComponent<Particle2DSystem>().sortingLayerName = "UI";

@@ -1,8 +1,10 @@
+using GameHost;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests;
 
-/// <summary>The Home menu answers the host's typed commands.</summary>
+/// <summary>The Home menu answers the host's typed commands: policy, rate us, the back key.</summary>
 public class HomeMenuTests
 {
     [Fact]
@@ -28,11 +30,36 @@ public class HomeMenuTests
         Assert.NotNull(popup);
         Assert.True(popup.activeInHierarchy);
 
-        run.Then("tap /Canvas/PopupLayer(Clone)/root/btnNo");
+        run.Then("key Escape");
         Assert.False(popup.activeInHierarchy);
         Assert.False(run.Printed("[quit]"));
 
         run.Then("key Escape", "tap /Canvas/PopupLayer(Clone)/root/btnYES");
         Assert.True(run.Printed("[quit]"));
+    }
+
+    [Fact]
+    public void Rate_us_saves_the_rating_and_opens_the_store()
+    {
+        var run = HostRun.Start("tap /Canvas/GameUILayer/Btn_Rateus", "tap /Canvas/RateusLayer(Clone)/root/btnRateus");
+        Assert.Equal(1, PlayerPrefs.GetInt("rate_us"));
+        Assert.True(run.Line("[store] rate us page opened") > run.Line("> tap /Canvas/RateusLayer(Clone)/root/btnRateus"));
+        Assert.False(run.Find("/Canvas/RateusLayer(Clone)").activeInHierarchy);
+    }
+
+    [Fact]
+    public void Why_asks_then_no_resets_the_level_count_and_yes_rates()
+    {
+        var dir = HostRun.NewDataDir();
+        HostRun.SavePrefs(dir, ("lv_complete_count", 3));
+        string[] why = ["tap /Canvas/GameUILayer/Btn_Rateus", "tap /Canvas/RateusLayer(Clone)/root/btnWhy"];
+        var run = HostRun.StartIn(dir, Host.StartSeconds, [.. why, "tap /Canvas/PopupLayer(Clone)/root/btnNo"]);
+        Assert.Equal(0, PlayerPrefs.GetInt("lv_complete_count"));
+        Assert.False(PlayerPrefs.HasKey("rate_us"));
+        Assert.False(run.Printed("[store]"));
+
+        run.Then([.. why, "tap /Canvas/PopupLayer(Clone)/root/btnYES"]);
+        Assert.Equal(1, PlayerPrefs.GetInt("rate_us"));
+        Assert.True(run.Printed("[store] rate us page opened"));
     }
 }

@@ -1,0 +1,58 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests;
+
+/// <summary>From Home's Btn_Start: the story, the dessert chooser, and the buttons and back key of a scene past Home.</summary>
+public class StoryTests
+{
+    const string Start = "tap /Canvas/GameUILayer/Btn_Start";
+    const string Next = "tap /Canvas/GameUILayer/Btn_Next";
+    static readonly string[] ToStory2 = [Start, "wait 5", Next, "wait 3"];
+    static readonly string[] ToChooseScene = [.. ToStory2, Next, "wait 1"];
+
+    [Fact]
+    public void The_story_plays_both_layers_then_leads_to_ChooseScene()
+    {
+        var run = HostRun.Start(ToStory2);
+        Assert.True(run.Line("==========onStart==Story2") > run.Line("==========onStart==Story1"));
+        Assert.True(run.Line("==========onStart==Story1") > run.Line("[scene] loaded StoryScene"));
+        Assert.False(run.Find("/GameLayer/Story1").activeSelf);
+        // Story2 reuses one sparkle for all its items.
+        Assert.Single(run.Find("/GameLayer/Story2").GetComponentsInChildren<Particle2DSystem>());
+
+        run.Then(Next, "wait 1");
+        Assert.True(run.Line("[scene] loaded ChooseScene") > run.Line("==========onStart==Story2"));
+    }
+
+    [Fact]
+    public void A_choice_loads_its_make_scene_and_picks_its_recipe_card()
+    {
+        var run = HostRun.Start([.. ToChooseScene, "tap /Canvas/Slushy"]);
+        // The make scene's builder may not exist yet: then the engine says it couldn't be loaded.
+        Assert.True(run.Output.FindIndex(l => l.Contains("SlushyMakeScene")) > run.Line("> tap /Canvas/Slushy"));
+        Assert.Equal(3, GameDatas.Instance.m_packageIndex); // recipe_milkshake
+    }
+
+    [Fact]
+    public void Btn_Home_leads_to_ChooseScene()
+    {
+        var run = HostRun.Start(Start, "wait 2", "tap /Canvas/GameUILayer/Btn_Home");
+        Assert.True(run.Line("[scene] loaded ChooseScene") > run.Line("> tap /Canvas/GameUILayer/Btn_Home"));
+    }
+
+    [Fact]
+    public void MoreGame_opens_the_more_games_page()
+    {
+        var run = HostRun.Start(Start, "wait 2", "tap /Canvas/GameUILayer/MoreGame");
+        Assert.True(run.Line("[moregame] more games page") > run.Line("> tap /Canvas/GameUILayer/MoreGame"));
+    }
+
+    [Fact]
+    public void Back_past_Home_goes_back_to_HomeScene()
+    {
+        var run = HostRun.Start(Start, "wait 2", "key Escape");
+        Assert.True(run.Output.FindLastIndex(l => l.Contains("[scene] loaded HomeScene")) > run.Line("> key Escape"));
+        Assert.Null(run.Find("/Canvas/PopupLayer(Clone)"));
+    }
+}
