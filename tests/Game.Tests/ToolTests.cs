@@ -1,0 +1,166 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests;
+
+/// <summary>
+/// A fresh engine with the scene camera and a root canvas, the few objects a test builds on it, and
+/// a finger: the pointer is moved through Input and the frames run, as in the game.
+/// </summary>
+static class Stage
+{
+    /// <summary>Resets the engine (a script exception fails the test, until End) and returns the root canvas.</summary>
+    public static GameObject Start()
+    {
+        Engine.Reset();
+        Engine.output = line => Assert.DoesNotContain("[exception]", line);
+        var camGo = new GameObject("Main Camera") { tag = "MainCamera" };
+        camGo.transform.position = new Vector3(0, 0, -10);
+        var cam = camGo.AddComponent<Camera>();
+        cam.orthographic = true;
+        cam.orthographicSize = 3.84f;
+        var canvas = UI("Canvas", null, 0, 0, 0, 0);
+        canvas.AddComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
+        canvas.GetComponent<Canvas>().worldCamera = cam;
+        return canvas;
+    }
+
+    /// <summary>A world object with a 1x1 collider at x,y (world units).</summary>
+    public static GameObject Box(string name, float x, float y)
+    {
+        var go = new GameObject(name);
+        go.transform.position = new Vector3(x, y, 0);
+        go.AddComponent<BoxCollider2D>().size = Vector2.one;
+        return go;
+    }
+
+    /// <summary>A UI object at x,y px in its parent, w x h px (the canvas makes 100 px one world unit).</summary>
+    public static GameObject UI(string name, GameObject parent, float x, float y, float w, float h, bool image = false)
+    {
+        var rt = new GameObject(name).AddComponent<RectTransform>();
+        if (parent != null)
+            rt.SetParent(parent.transform, false);
+        rt.anchoredPosition = new Vector2(x, y);
+        rt.sizeDelta = new Vector2(w, h);
+        if (image)
+            rt.gameObject.AddComponent<Image>();
+        return rt.gameObject;
+    }
+
+    /// <summary>Press at from, move to `to` over `frames` frames, stay `hold` frames, release unless told not to (world units).</summary>
+    public static void Swipe(Vector2 from, Vector2 to, int frames = 10, int hold = 0, bool release = true)
+    {
+        Pointer(from, true);
+        for (int i = 1; i <= frames + hold; i++)
+            Pointer(Vector2.Lerp(from, to, (float)i / frames), true);
+        if (release)
+            Pointer(to, false);
+    }
+
+    public static void Pointer(Vector2 world, bool pressed)
+    {
+        Input.SetPointer(Camera.main.WorldToScreenPoint(world), pressed);
+        Engine.Step();
+    }
+
+    public static void End() => Engine.output = System.Console.WriteLine;
+
+    public static void Near(float x, float y, Vector3 at) =>
+        Assert.True(Vector2.Distance(new Vector2(x, y), at) < 0.01f, $"at {at}, expected ({x}, {y})");
+}
+
+/// <summary>The tools the desserts are made with: dragging onto a target, returning, and lists.</summary>
+public class ToolTests : System.IDisposable
+{
+    public void Dispose() => Stage.End();
+
+    [Fact]
+    public void A_sprite_tool_tweens_back_from_a_miss_and_fires_once_on_its_target()
+    {
+        Stage.Start();
+        var target = Stage.Box("BigBowl", 2, 0);
+        var bowl = Stage.Box("Bowl", -3, 0);
+        var drag = bowl.AddComponent<SpriteDrag>();
+        var tool = bowl.AddComponent<CollisionSpriteTool>();
+        tool.collidersContainer = target.transform;
+        Engine.Step();
+        int fired = 0, back = 0;
+        tool.DragActionTriggerEvent = (d, t) => fired++;
+        drag.OnTweenBackAction += d => back++;
+
+        Stage.Swipe(new(-3, 0), new(-1, 2));
+        Engine.Run(0.5f);
+        Assert.Equal((0, 1), (fired, back));
+        Stage.Near(-3, 0, bowl.transform.position);
+
+        Stage.Swipe(new(-3, 0), new(2, 0), hold: 5);
+        Engine.Run(0.5f);
+        Assert.Equal((1, 1), (fired, back));
+        Assert.InRange(bowl.transform.position.x, 1.5f, 2.5f);
+    }
+
+    [Fact]
+    public void A_UI_tool_tweens_back_from_a_miss_and_fires_once_on_its_target()
+    {
+        var canvas = Stage.Start();
+        var target = Stage.Box("Cup", 2, 0);
+        var spoon = Stage.UI("Spoon", canvas, -300, 0, 100, 100, image: true);
+        var drag = spoon.AddComponent<UGUIDrag>();
+        var tool = spoon.AddComponent<DragTool>();
+        tool.collidersContainer = target.transform;
+        Engine.Step();
+        int fired = 0, back = 0;
+        tool.DragActionTriggerEvent = (d, t, c) => fired += c == target.GetComponent<Collider2D>() ? 1 : 100;
+        drag.OnTweenOverAction += d => back++;
+
+        Stage.Swipe(new(-3, 0), new(-1, 2));
+        Engine.Run(0.5f);
+        Assert.Equal((0, 1), (fired, back));
+        Stage.Near(-3, 0, spoon.transform.position);
+
+        Stage.Swipe(new(-3, 0), new(2, 0), hold: 5);
+        Engine.Run(0.5f);
+        Assert.Equal((1, 1), (fired, back));
+        Assert.InRange(spoon.transform.position.x, 1.5f, 2.5f);
+    }
+
+    /// <summary>
+    /// BaseTool: in a horizontal list an upward swipe drags the tool (which then tweens back to its
+    /// place in the list) and a sideways one moves the list, not the tool.
+    /// </summary>
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void An_upward_swipe_drags_a_listed_tool_and_a_sideways_one_scrolls_the_list(bool pageView)
+    {
+        var canvas = Stage.Start();
+        var list = Stage.UI("List", canvas, 0, -200, 400, 200);
+        var content = Stage.UI("Content", list, 0, 0, 2000, 200);
+        if (pageView)
+            list.AddComponent<PageView>().content = (RectTransform)content.transform;
+        else
+        {
+            var scroll = list.AddComponent<ScrollRect>();
+            scroll.vertical = false;
+            scroll.content = (RectTransform)content.transform;
+        }
+        var tool = Stage.UI("Tool", content, 0, 0, 100, 100, image: true);
+        var drag = tool.AddComponent<UGUIDrag>();
+        tool.AddComponent<BaseTool>();
+        Engine.Step();
+
+        Stage.Swipe(new(0, -2), new(0, 0), release: false);
+        Stage.Near(0, 0, tool.transform.position);
+        Stage.Near(0, -2, content.transform.position);
+        Stage.Pointer(new(0, 0), false);
+        Engine.Run(0.5f);
+        Stage.Near(0, -2, tool.transform.position);
+
+        Stage.Swipe(new(0, -2), new(-2, -2), release: false);
+        Assert.False(drag.isDragging);
+        Assert.InRange(content.transform.position.x, -2.01f, -1.7f); // a ScrollRect starts from the drag's begin
+
+        Stage.Near(0, 0, tool.transform.localPosition);
+    }
+}
