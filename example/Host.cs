@@ -68,9 +68,9 @@ public sealed class Host
         {
             switch (words[0].ToLowerInvariant())
             {
-                case "tap": Tap(Point(Arg(args, 0))); break;
-                case "drag": Drag(Point(Arg(args, 0)), Target(Arg(args, 1)), args.Length > 2 ? Number(args[2]) : 0); break;
-                case "hold": Hold(Point(Arg(args, 0)), Number(Arg(args, 1))); break;
+                case "tap": Tap(Target(Arg(args, 0))); break;
+                case "drag": Drag(Target(Arg(args, 0)), Target(Arg(args, 1)), args.Length > 2 ? Number(args[2]) : 0); break;
+                case "hold": Hold(Target(Arg(args, 0)), Number(Arg(args, 1))); break;
                 case "key": Key(Arg(args, 0)); break;
                 case "tilt": Tilt(Number(Arg(args, 0))); break;
                 case "wait": Engine.Run(Number(Arg(args, 0))); break;
@@ -163,7 +163,7 @@ public sealed class Host
     static Vector2 Point(string path) =>
         ScreenPoint(Find(path) ?? throw new CommandException("no object at " + path));
 
-    /// <summary>TO: a PATH, or "x,y" in world units.</summary>
+    /// <summary>A PATH, or "x,y" in world units (any point argument: tap, drag from and to, hold).</summary>
     static Vector2 Target(string to)
     {
         var xy = to.Split(',');

@@ -13,6 +13,23 @@ public static partial class Scenes
     [Prefab("Prefab/Win")]
     static GameObject Win() => Particles("Win");
 
+    /// <summary>Salt/sugar poured from a shaker (MixFlourLayer, MixCreamLayer).</summary>
+    [Prefab("Prefab/PourSugar")]
+    static GameObject PourSugar() => Particles("PourSugar");
+
+    /// <summary>Colour drops poured from a bottle (MixFlourLayer, AddFlavorLayer).</summary>
+    [Prefab("Prefab/CornDrop")]
+    static GameObject CornDrop() => Particles("CornDrop");
+
+    /// <summary>A bare sprite whose picture the caller loads (sprinkles, toppings).</summary>
+    [Prefab("Prefab/Sprite")]
+    static GameObject SpritePrefab()
+    {
+        var go = new GameObject("Sprite");
+        go.AddComponent<SpriteRenderer>();
+        return go;
+    }
+
     static GameObject Particles(string name)
     {
         var go = new GameObject(name);

@@ -132,7 +132,7 @@ public class CookSugarLayer : BaseLayer
         }
         else
         {
-            MixMananger.Instance.DoMix();
+            MixMananger.Instance.DoMix(false);
 
             AudioManager.Instance.PlayMusic(SoundConifgs.Sound_liquid_mix);
 
@@ -270,6 +270,7 @@ public class CookSugarLayer : BaseLayer
         AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_tool_slide);
         //show spoon
         m_spoon.SetActive(true);
+        m_spoon.GetComponent<SpriteDrag>().enabled = true;
         m_spoon.GetComponent<UIEffect>().Restart();
         m_spoon.GetComponent<UIEffect>().show();
 

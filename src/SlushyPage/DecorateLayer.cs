@@ -40,12 +40,6 @@ namespace SlushyPage{
             foreach(GameObject fri in m_ingredients){
                 fri.GetComponent<CollisionSpriteTool>().DragActionTriggerEvent += OnDragActionTriggerEvent;
 
-                int tag = fri.GetComponent<BaseObject>().tag;
-                if(tag == 0){
-                    fri.GetComponent<SpriteDrag>().OnBeginDragAction += OnBeginDragAction;
-                }
-                // This adds the handler for every ingredient, so a tag 0 item has it twice and
-                // OnBeginDragAction runs twice per drag for it.
                 fri.GetComponent<SpriteDrag>().OnBeginDragAction += OnBeginDragAction;
                 fri.GetComponent<SpriteDrag>().OnEndDragAction += OnEndDragAction;
             }

@@ -402,10 +402,7 @@ namespace UnityEngine
 
         internal static void LoadNow(string name, LoadSceneMode mode)
         {
-            if (mode == LoadSceneMode.Single)
-            {
-                foreach (SceneRecord old in s_scenes.ToArray()) UnloadRecord(old);
-            }
+            SceneRecord[] olds = mode == LoadSceneMode.Single ? s_scenes.ToArray() : new SceneRecord[0];
             SceneRecord scene = new SceneRecord(name);
             s_scenes.Add(scene);
             SceneRecord prevActive = s_activeScene;
@@ -429,6 +426,8 @@ namespace UnityEngine
                 output("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
                 return;
             }
+            // An unknown scene leaves the loaded ones in place; a Single load removes them only now.
+            foreach (SceneRecord old in olds) UnloadRecord(old);
             scene.loaded = true;
             output("[scene] loaded " + name);
             foreach (GameObject root in RootsOf(scene)) Refresh(root);

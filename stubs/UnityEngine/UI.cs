@@ -18,6 +18,7 @@ namespace UnityEngine.UI
         public virtual void SetNativeSize() { }
 
         // Whether the screen point falls inside the rect as the camera (or else the main camera) shows it.
+        // A rect with no area (scaled to zero, as a UIEffect hides one) contains no point.
         internal static bool ContainsScreenPoint(RectTransform rt, Vector2 sp, Camera cam)
         {
             if (cam == null) cam = Camera.main;
@@ -32,7 +33,7 @@ namespace UnityEngine.UI
                 if (cross < 0f) neg = true;
                 if (cross > 0f) pos = true;
             }
-            return !(neg && pos);
+            return (neg || pos) && !(neg && pos);
         }
 
         // Every ICanvasRaycastFilter on the graphic and its parents must accept the point, and every

@@ -56,6 +56,9 @@ public sealed class HostRun
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
         Engine.Reset();
+        // A new launch of the game: its plain static state starts empty, as in a new process.
+        Messenger.Cleanup();
+        InputUtil.isOnUI = false;
     }
 
     /// <summary>Saves PlayerPrefs ints into a data folder, as an earlier session of the game would have.</summary>

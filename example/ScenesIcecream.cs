@@ -1,0 +1,402 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace GameHost;
+
+// The ice-cream cone (IcecreamMakeScene, IcecreamMakeSceneController), its steps in StepTag order
+// (ChooseCone, CookSugar, MixSyrup, AddCream), then IcecreamPage's Decorate and Eat; and the prefabs
+// these steps instantiate. The flavour sub-scene it pushes is in ScenesMakeIcecream.cs.
+//
+// Prefabs built elsewhere and used here: Prefab/Finish, Prefab/Sprite (ScenesShared), Prefab/Dec
+// (ScenesStory), Prefab/Bit (ScenesYogurt).
+//
+// World layout (1 unit = 100 px): the steps use the middle of the screen; the lists the steps bring
+// in are UI under /Canvas (candy list at the top, ice boxes on the right, decoration lists at the
+// top and bottom). Layer objects sit under their layer, so a step's objects go with it.
+public static partial class Scenes
+{
+    [Scene("IcecreamMakeScene")]
+    static void IcecreamMakeScene()
+    {
+        var cam = MainCamera();
+        var canvas = Canvas(cam);
+        var ui = GameUI(canvas, ("Btn_Next", 420, -300, 120, 120), ("Btn_Back", -420, -300, 120, 120),
+            ("Btn_Reset", -420, -150, 120, 120), ("Btn_EatAgain", 420, -150, 120, 120));
+        var gameLayer = Obj("GameLayer");
+        // The capture camera renders only the ScreenShot layer, onto a transparent ground.
+        var shotCam = Off(Obj("CaptureCamera")).AddComponent<Camera>();
+        shotCam.orthographic = true;
+        shotCam.orthographicSize = 3.84f;
+        shotCam.transform.position = new Vector3(0, 0, -10);
+        shotCam.cullingMask = 1 << LayerMask.NameToLayer("ScreenShot");
+        shotCam.clearFlags = CameraClearFlags.SolidColor;
+        shotCam.backgroundColor = new Color(1, 1, 1, 0);
+
+        var recipe = IceRecipeCard(canvas);
+        var eat = EatStep(gameLayer, shotCam, recipe);
+        var decorate = DecorateStep(gameLayer, canvas, shotCam, recipe, eat.m_foodRender);
+
+        var steps = new GameObject[]
+        {
+            ChooseConeStep(gameLayer),
+            CookSugarStep(gameLayer, canvas),
+            MixSyrupStep(gameLayer),
+            AddCreamStep(gameLayer, canvas, shotCam, decorate.m_food.GetComponent<SpriteRenderer>()),
+            decorate.gameObject,
+            eat.gameObject,
+        };
+        steps[0].SetActive(true);
+
+        var controller = Obj("SceneController").AddComponent<IcecreamMakeSceneController>();
+        controller.m_nextStepLayer = steps;
+        controller.m_gameUI = ui;
+        controller.m_gameLayer = gameLayer;
+    }
+
+    /// <summary>A step layer under /GameLayer, inactive (the controller switches steps on).</summary>
+    static T IceStep<T>(GameObject gameLayer, string name) where T : BaseLayer =>
+        Off(Obj(name, gameLayer)).AddComponent<T>();
+
+    /// <summary>A world sprite with a box collider (pressed, hovered or dropped on), w x h units.</summary>
+    static GameObject IceSolid(string name, GameObject parent, float x, float y, float w = 1, float h = 1)
+    {
+        var go = SpriteObj(name, parent, x, y).gameObject;
+        go.AddComponent<BoxCollider2D>().size = new Vector2(w, h);
+        return go;
+    }
+
+    /// <summary>
+    /// A sprite the player drags (SpriteDrag + CollisionSpriteTool): a fixed tool (isMove false) acts
+    /// once when it reaches a collider under target; a moving one reports every hover tick.
+    /// </summary>
+    static GameObject IceDragSprite(string name, GameObject parent, float x, float y, GameObject target, bool isMove = false, int tag = 0)
+    {
+        var go = IceSolid(name, parent, x, y);
+        go.AddComponent<SpriteDrag>();
+        var tool = go.AddComponent<CollisionSpriteTool>();
+        tool.collidersContainer = target.transform;
+        tool.isMove = isMove;
+        go.AddComponent<BaseObject>().tag = tag;
+        return go;
+    }
+
+    /// <summary>A sprite that pours into target (PourIngredient); with keep, it stays for another pour.</summary>
+    static PourIngredient IcePourer(GameObject go, GameObject target, bool keep = false)
+    {
+        var pour = go.AddComponent<PourIngredient>();
+        pour.target = target;
+        pour.disAppearAffterEffect = !keep;
+        pour.destoryAffterDisppear = !keep;
+        return pour;
+    }
+
+    /// <summary>A progress bar (UI, no graphic): m_bar slides along its own 400 px width.</summary>
+    static GameObject IceProgressBar(GameObject canvas, float x, float y)
+    {
+        var root = Off(UI("Progress", canvas, x, y, 400, 40));
+        var progress = root.AddComponent<Progress>();
+        progress.m_bar = UI("bar", root, 0, 0, 400, 40);
+        progress.m_check = UI("check", root);
+        root.AddComponent<UIEffect>();
+        return root;
+    }
+
+    /// <summary>A cone: its body sprite and three syrup bands (Cone.m_pathPre is the cone art folder).</summary>
+    static Cone IceCone(GameObject parent, float x, float y, float syrupAlpha)
+    {
+        var go = SpriteObj("cone", parent, x, y).gameObject;
+        var cone = go.AddComponent<Cone>();
+        cone.m_cone = go;
+        cone.m_pathPre = "icecream/cone1/";
+        cone.m_syrups = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            var syrup = SpriteObj("syrup" + i, go, 0, 0.3f - 0.2f * i);
+            syrup.color = new Color(1, 1, 1, syrupAlpha);
+            cone.m_syrups[i] = syrup.gameObject;
+        }
+        return cone;
+    }
+
+    // ---- the steps ----
+
+    /// <summary>Three cones (tags 1-3 are the cone art numbers), each tapped through SpriteTouch; the OK mark.</summary>
+    static GameObject ChooseConeStep(GameObject gameLayer)
+    {
+        var layer = IceStep<ChooseConeLayer>(gameLayer, "ChooseConeLayer");
+        for (int i = 1; i <= 3; i++)
+        {
+            var cone = IceSolid("cone" + i, layer.gameObject, -5 + 2.5f * i, -0.5f);
+            cone.AddComponent<BaseObject>().tag = i;
+            cone.AddComponent<SpriteTouch>().onUpCallback = layer.OnConeClick;
+        }
+        layer.m_ok = Off(SpriteObj("ok", layer.gameObject).gameObject);
+        layer.m_ok.AddComponent<ScaleEffect>().scaleType = ScaleEffect.ScaleType.Enter;
+        return layer.gameObject;
+    }
+
+    /// <summary>
+    /// The candy list (UI, CandyBoxScrollViewController over Prefab/CandyBox, dropping on the pot),
+    /// the stove, the pot, the sugar box that pours the candy (kept for the next round), the spoon
+    /// that stirs over the pot, and the stirring progress bar.
+    /// </summary>
+    static GameObject CookSugarStep(GameObject gameLayer, GameObject canvas)
+    {
+        var layer = IceStep<CookSugarLayer>(gameLayer, "CookSugarLayer");
+        var go = layer.gameObject;
+
+        var stove = SpriteObj("stove", go, 0, -2.2f).gameObject;
+        layer.m_stove = stove.AddComponent<Stove>();
+        layer.m_stove.m_switch = SpriteObj("switch", stove, 1.5f, 0).gameObject;
+        layer.m_stove.m_fire = SpriteObj("fire", stove, 0, 0.5f).gameObject;
+        stove.AddComponent<UIEffect>();
+
+        layer.m_pot = IceSolid("pot", go, 0, -1, 2, 1);
+        layer.m_pot.AddComponent<Container>();
+        layer.m_pot.AddComponent<UIEffect>();
+        layer.m_potMat = new Material(Shader.Find("Sprites/Default"));
+
+        layer.m_sugarBox = Off(IceSolid("sugarBox", go, 0, 1));
+        layer.m_sugarBox.AddComponent<Container>();
+        IcePourer(layer.m_sugarBox, layer.m_pot, keep: true);
+
+        layer.m_spoon = Off(IceDragSprite("spoon", go, 3, -1, layer.m_pot, isMove: true));
+        layer.m_spoon.AddComponent<UIEffect>();
+        // On the tool layer, above the pot and the candy, so a press on it picks it up where it was left.
+        layer.m_spoon.GetComponent<SpriteRenderer>().sortingLayerName = "Tool";
+        layer.m_progress = IceProgressBar(canvas, 0, 130);
+
+        var list = Off(UI("SugarScrollView", canvas, 0, 280, 1024, 160));
+        var scroll = list.AddComponent<ScrollRect>();
+        scroll.vertical = false;
+        list.AddComponent<UIEffect>();
+        var candy = list.AddComponent<CandyBoxScrollViewController>();
+        candy.m_content = UI("content", list, 0, 0, 1024, 160);
+        scroll.content = candy.m_content.GetComponent<RectTransform>();
+        candy.prefab = Resources.Load<GameObject>("Prefab/CandyBox");
+        candy.m_actionTarget = layer.m_pot;
+        candy.m_decType = "icecream_syrup";
+        candy.m_pathPre = "icecream/syrup/candy";
+        candy.m_cellSize = new Vector2(120, 120);
+        candy.m_autoLoad = true;
+        layer.SugarScrollView = candy;
+        return go;
+    }
+
+    /// <summary>
+    /// Three syrup bowls (tags 0-2) that pour into the big bowl, its masks, and the cone that is
+    /// then stirred in the big bowl.
+    /// </summary>
+    static GameObject MixSyrupStep(GameObject gameLayer)
+    {
+        var layer = IceStep<MixSyrupLayer>(gameLayer, "MixSyrupLayer");
+        var go = layer.gameObject;
+        layer.m_bigBowl = IceSolid("bigBowl", go, 0, -1.5f, 2, 1);
+        layer.m_bigBowl.AddComponent<Container>();
+        layer.m_syrupBowlMask = [new Material(Shader.Find("Sprites/Default")), new Material(Shader.Find("Sprites/Default")), new Material(Shader.Find("Sprites/Default"))];
+        layer.m_bowls = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            var bowl = IceDragSprite("bowl" + i, go, -3 + 3 * i, 1.5f, layer.m_bigBowl, tag: i);
+            bowl.AddComponent<Container>();
+            bowl.AddComponent<SortLayerManager>();
+            IcePourer(bowl, layer.m_bigBowl);
+            layer.m_bowls[i] = bowl;
+        }
+        var cone = IceCone(go, 3.5f, -1.5f, 0).gameObject;
+        cone.AddComponent<BoxCollider2D>();
+        cone.AddComponent<SpriteDrag>();
+        var tool = cone.AddComponent<CollisionSpriteTool>();
+        tool.collidersContainer = layer.m_bigBowl.transform;
+        tool.isMove = true;
+        layer.m_cone = Off(cone);
+        return go;
+    }
+
+    /// <summary>
+    /// The ice boxes (UI, IcecreamScrollView over Prefab/IceBox, one per icecream_flavor), the cone
+    /// the scoops land on (Icecream) and the capture of the finished cone for the decorate step.
+    /// </summary>
+    static GameObject AddCreamStep(GameObject gameLayer, GameObject canvas, Camera shotCam, SpriteRenderer output)
+    {
+        var layer = IceStep<AddCreamLayer>(gameLayer, "AddCreamLayer");
+        var go = layer.gameObject;
+
+        var icecreamObj = Obj("icecream", go, -1.5f, -2);
+        var icecream = icecreamObj.AddComponent<Icecream>();
+        icecream.m_cone = IceCone(icecreamObj, 0, 0, 1);
+        icecream.m_cream = Obj("cream", icecreamObj, 0, 1.2f);
+        icecream.m_rect = Obj("rect", icecreamObj, 0, 1.5f);
+        icecream.m_rect.AddComponent<BoxCollider2D>().size = new Vector2(2.6f, 3);
+        layer.m_icecream = icecream;
+
+        layer.m_capture = IceCapture(go, shotCam, icecreamObj.transform);
+        layer.m_capture.outPutSprite = output;
+
+        // A vertical list on the right; the boxes hang from the content's top-left corner.
+        var list = Off(UI("IcecreamScrollView", canvas, 400, 150, 200, 768));
+        var scroll = list.AddComponent<ScrollRect>();
+        scroll.horizontal = false;
+        list.AddComponent<UIEffect>();
+        var boxes = list.AddComponent<IcecreamScrollView>();
+        boxes.m_content = UI("content", list, 0, 0, 200, 768);
+        var content = boxes.m_content.GetComponent<RectTransform>();
+        content.anchorMin = content.anchorMax = content.pivot = new Vector2(0, 1);
+        content.anchoredPosition = Vector2.zero;
+        scroll.content = content;
+        boxes.m_decType = "icecream_flavor";
+        boxes.m_cellSize = new Vector2(150, 150);
+        boxes.m_spacing = new Vector2(0, 10);
+        boxes.m_autoLoadItem = true;
+        layer.m_creamScrollview = boxes;
+        return go;
+    }
+
+    /// <summary>
+    /// A ScreenCaptureRect at (0, 0.2) over a 4 x 6.5 unit area, shooting the targets with the
+    /// capture camera.
+    /// </summary>
+    static ScreenCaptureRect IceCapture(GameObject parent, Camera shotCam, params Transform[] targets)
+    {
+        var capture = Obj("capture", parent, 0, 0.2f).AddComponent<ScreenCaptureRect>();
+        capture.renderCamera = shotCam;
+        capture.captureSize = new Vector2(4, 6.5f);
+        capture.captureList = targets;
+        return capture;
+    }
+
+    /// <summary>
+    /// The decorate step: the captured cone (m_food, also the tap shape, with the decorations under
+    /// it), the type list (icecream types) and the item list (UI, ItemCell cells), the banner, and
+    /// the capture of the decorated cone for the eat step.
+    /// </summary>
+    static IcecreamPage.DecorateLayer DecorateStep(GameObject gameLayer, GameObject canvas, Camera shotCam, GameObject recipe, RenderTexturePainter output)
+    {
+        var layer = IceStep<IcecreamPage.DecorateLayer>(gameLayer, "DecorateLayer");
+        var go = layer.gameObject;
+        layer.m_food = SpriteObj("food", go, 0, 0.2f).gameObject;
+        layer.m_foodShapCol = layer.m_food;
+        layer.m_decorations = Obj("decorations", layer.m_food).transform;
+        layer.m_capture = IceCapture(go, shotCam, layer.m_food.transform);
+        layer.m_capture.outPutPainter = output;
+        layer.m_recipy = recipe;
+
+        var cell = IceItemCell();
+        var types = Off(UI("TypeScrollView", canvas, 0, -320, 600, 120));
+        types.AddComponent<ScrollRect>().vertical = false;
+        types.AddComponent<UIEffect>();
+        var typeList = types.AddComponent<TypeScrollViewController>();
+        typeList.m_content = UI("content", types, 0, 0, 600, 120);
+        typeList.m_content.AddComponent<GridLayoutGroup>().spacing = new Vector2(20, 0);
+        types.GetComponent<ScrollRect>().content = typeList.m_content.GetComponent<RectTransform>();
+        typeList.m_decType = DecorationConfig.m_packageIcecream;
+        typeList.m_itemPrefab = cell;
+        typeList.m_autoLoad = true;
+        layer.m_typeScrollView = types;
+
+        layer.m_banner = Off(UIImage("banner", canvas, 0, 300, 1024, 140).gameObject);
+        layer.m_banner.AddComponent<UIEffect>();
+        var items = Off(UI("DecorationScrollView", canvas, 0, 300, 1024, 120));
+        items.AddComponent<ScrollRect>().vertical = false;
+        items.AddComponent<UIEffect>();
+        var itemList = items.AddComponent<ScrollViewController>();
+        itemList.m_content = UI("content", items, 0, 0, 1024, 120);
+        itemList.m_content.AddComponent<GridLayoutGroup>().spacing = new Vector2(20, 0);
+        items.GetComponent<ScrollRect>().content = itemList.m_content.GetComponent<RectTransform>();
+        itemList.m_itemPrefab = cell;
+        itemList.m_autoLoad = false;
+        layer.m_decorateionScrollView = items;
+        return layer;
+    }
+
+    /// <summary>
+    /// The eat step: the painter showing the decorated cone (erased by taps), its capture (how much
+    /// is left), the tap hint, and the recipe card.
+    /// </summary>
+    static IcecreamPage.EatLayer EatStep(GameObject gameLayer, Camera shotCam, GameObject recipe)
+    {
+        var layer = IceStep<IcecreamPage.EatLayer>(gameLayer, "EatLayer");
+        var go = layer.gameObject;
+        var food = Obj("food", go, 0, 0.2f);
+        food.AddComponent<SpriteRenderer>();
+        layer.m_foodRender = food.AddComponent<RenderTexturePainter>();
+        layer.m_capture = IceCapture(go, shotCam, food.transform);
+        layer.m_tapEat = SpriteObj("tapEat", go, 3.5f, -2.5f).gameObject;
+        layer.m_tapEat.AddComponent<UIEffect>();
+        layer.m_recipy = recipe;
+        return layer;
+    }
+
+    /// <summary>
+    /// The recipe card (RecipeLayer, UI, hidden until shown): the captured dessert in its mask, the
+    /// card art, and the Next and Photo buttons.
+    /// </summary>
+    static GameObject IceRecipeCard(GameObject canvas)
+    {
+        var root = Off(Stretch(UI("RecipeLayer", canvas)));
+        root.AddComponent<UIEffect>();
+        var card = root.AddComponent<RecipeLayer>();
+        card.m_foodFrame = UIImage("frame", root, 0, 0, 700, 600).gameObject;
+        card.m_mask = UI("mask", root, 0, 40, 500, 400);
+        card.m_food = UIImage("food", card.m_mask).gameObject;
+        card.m_btnNext = UIImage("btnNext", root, 300, -250, 120, 120).gameObject;
+        card.m_btnPhoto = UIImage("btnPhoto", root, -300, -250, 120, 120).gameObject;
+        return root;
+    }
+
+    /// <summary>
+    /// The list cell the type and item lists copy (ItemCell: background, button art, highlight). It
+    /// is an asset the scene refers to, kept under an inactive holder so it never runs itself.
+    /// </summary>
+    static GameObject IceItemCell()
+    {
+        var cell = UI("ItemCell", Off(Obj("prefab ItemCell")), 0, 0, 100, 100);
+        var item = cell.AddComponent<ItemCell>();
+        item.m_Bg = UIImage("bg", cell).gameObject;
+        item.m_Btn = UIImage("btn", cell).gameObject;
+        item.m_Bg_h = Off(UIImage("bg_h", cell).gameObject);
+        return cell;
+    }
+
+    // ---- prefabs ----
+
+    /// <summary>A candy box cell of the candy list (and the guide box): dragged out of the list onto the pot.</summary>
+    [Prefab("Prefab/CandyBox")]
+    static GameObject IceCandyBox()
+    {
+        var root = UIImage("CandyBox", null, 0, 0, 100, 120).gameObject;
+        var box = root.AddComponent<CandyBox>();
+        box.m_box = root;
+        box.m_candy = UIImage("candy", root, 0, 20, 60, 60).gameObject;
+        box.m_candies = [];
+        root.AddComponent<UGUIDrag>();
+        root.AddComponent<DragTool>();
+        return root;
+    }
+
+    /// <summary>
+    /// An ice box: the box art, the grey overlay tapped while it is empty, the cream dragged onto
+    /// the cone while it is full, and the decoration shown once its flavour is made.
+    /// </summary>
+    [Prefab("Prefab/IceBox")]
+    static GameObject IceBox()
+    {
+        var root = UI("IceBox", null, 0, 0, 150, 150);
+        var box = root.AddComponent<IcecreamBox>();
+        box.m_box = UIImage("box", root, 0, 0, 150, 150).gameObject;
+        box.m_boxGray = UIImage("gray", root, 0, 0, 150, 150).gameObject;
+        box.m_boxGray.AddComponent<PointerClickListener>();
+        box.m_cream = UIImage("cream", root, 0, 20, 100, 100).gameObject;
+        box.m_cream.AddComponent<UGUIDrag>();
+        box.m_decoration = Off(UIImage("decoration", root, 0, -50, 100, 40).gameObject);
+        return root;
+    }
+
+    /// <summary>The first scoop on the cone.</summary>
+    [Prefab("Prefab/CreamBottom")]
+    static GameObject CreamBottom() => SpriteObj("CreamBottom", null).gameObject;
+
+    /// <summary>A scoop stacked on the others.</summary>
+    [Prefab("Prefab/CreamAdd")]
+    static GameObject CreamAdd() => SpriteObj("CreamAdd", null).gameObject;
+}

@@ -1,0 +1,187 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace GameHost;
+
+// The slushy drink (SlushyMakeSceneController): choose a cup, fill it in three bands from the machine
+// (the flavours are made in MakeJuiceScene, see ScenesMakeJuice.cs), decorate and lid it, add a straw,
+// drink it, then the recipe card.
+public static partial class Scenes
+{
+    [Scene("SlushyMakeScene")]
+    static void SlushyMakeScene()
+    {
+        var cam = MainCamera();
+        var canvas = Canvas(cam);
+        var gameLayer = Obj("GameLayer");
+
+        // ChooseCupLayer: the cup list (one cell per "slushy_cup" decoration) and the OK mark.
+        var cupScroll = UI("CupScroll", canvas, 0, 120, 1024, 200);
+        var cupContent = UI("content", cupScroll);
+        cupContent.GetComponent<RectTransform>().pivot = new Vector2(0, 0.5f);
+        cupContent.AddComponent<GridLayoutGroup>().cellSize = new Vector2(160, 160);
+        var scrollRect = cupScroll.AddComponent<ScrollRect>();
+        scrollRect.content = cupContent.GetComponent<RectTransform>();
+        scrollRect.vertical = false;
+        cupScroll.AddComponent<UIEffect>();
+        var cups = cupScroll.AddComponent<CupScrollView>();
+        cups.m_content = cupContent;
+        cups.m_decType = "slushy_cup";
+        cups.m_itemPrefab = Resources.Load<GameObject>(SlushyCupItemAsset);
+        var ok = Off(UIImage("ok", canvas, 0, 0, 60, 60).gameObject);
+        ok.AddComponent<ScaleEffect>().scaleType = ScaleEffect.ScaleType.Enter;
+
+        var recipe = DrinkRecipeCard(canvas);
+        var ui = GameUI(canvas, ("Btn_Next", 420, -290, 120, 120), ("Btn_Back", -420, -290, 120, 120),
+            ("Btn_DrinkAgain", -280, -290, 120, 120), ("Btn_Home", -420, 290, 120, 120), ("MoreGame", 420, 290, 120, 120));
+
+        var choose = Obj("ChooseCupLayer", gameLayer).AddComponent<SlushyPage.ChooseCupLayer>();
+        choose.m_ok = ok;
+        choose.m_scrollview = cups;
+
+        // FillCupLayer: the machine (held handle) fills the cup's juice in three bands.
+        var fill = Off(Obj("FillCupLayer", gameLayer)).AddComponent<SlushPage.FillCupLayer>();
+        fill.m_machine = Machine("machine", fill.gameObject, 2, 0.5f);
+        fill.m_machine.gameObject.AddComponent<UIEffect>();
+        fill.m_drink = SlushyDrink("drink", fill.gameObject, -2, -1.5f);
+
+        // DecorateLayer: the stir stick, then cream (tag 0), five powders (tags 1-5) and the lid (tag 6),
+        // each dropped on the drink; the drink with its topping is captured for the next steps.
+        var decorate = Off(Obj("DecorateLayer", gameLayer)).AddComponent<SlushyPage.DecorateLayer>();
+        var decDrink = SlushyDrink("drink", decorate.gameObject, 0, -1.5f);
+        decDrink.gameObject.AddComponent<BoxCollider2D>();
+        for (int i = 1; i <= 3; i++)
+            SpriteObj("Front" + i, decDrink.m_juice);
+        Clear(SpriteObj("mix1", decDrink.m_juice));
+        Clear(SpriteObj("mix2", decDrink.m_juice));
+        decDrink.m_top = Obj("top", decDrink.gameObject, 0, 1.2f);
+        Clear(SpriteObj("cream", decDrink.m_top));
+        for (int i = 1; i <= 5; i++)
+            Clear(SpriteObj("cream_powder" + i, decDrink.m_top));
+        decorate.m_drink = decDrink;
+        decorate.m_mixStick = DecorTool(SpriteObj("mixStick", decorate.gameObject, -3.8f, 1).gameObject, decDrink);
+        decorate.m_mixStick.AddComponent<UIEffect>();
+        decorate.m_mixStick.AddComponent<SortLayerManager>();
+        decorate.m_ingredients = new GameObject[7];
+        for (int i = 0; i < 7; i++)
+        {
+            var tool = DecorTool(Off(SpriteObj("ingredient" + i, decorate.gameObject, 3.8f, 2.8f - 0.9f * i).gameObject), decDrink);
+            tool.AddComponent<BaseObject>().tag = i;
+            tool.AddComponent<SortLayerManager>();
+            if (i < 6)
+            {
+                var pour = tool.AddComponent<PourIngredient>();
+                pour.target = decDrink.gameObject;
+                pour.targetOffset = new Vector3(0, 1.5f, 0);
+            }
+            decorate.m_ingredients[i] = tool;
+        }
+        var captureCam = Off(Obj("CaptureCamera", cam.gameObject)).AddComponent<Camera>();
+        captureCam.orthographic = true;
+        captureCam.orthographicSize = 3.84f;
+        captureCam.cullingMask = LayerMask.GetMask("ScreenShot");
+        var capture = Obj("capture", decorate.gameObject, 0, -1).AddComponent<ScreenCaptureRect>();
+        capture.renderCamera = captureCam;
+        capture.captureSize = new Vector2(3, 4);
+        capture.captureList = [decDrink.transform];
+        decorate.m_capture = capture;
+
+        // AddStrawLayer: the captured drink and the five straws (straw1..straw5, tags 0-4).
+        var straw = Off(Obj("AddStrawLayer", gameLayer)).AddComponent<AddStrawLayer>();
+        var strawDrink = SlushyDrink("drink", straw.gameObject, 0, -1.5f);
+        strawDrink.gameObject.AddComponent<BoxCollider2D>();
+        strawDrink.gameObject.AddComponent<UIEffect>();
+        strawDrink.m_straw = SpriteObj("straw", strawDrink.gameObject, 0.3f, 1.2f).gameObject;
+        straw.m_drink = strawDrink;
+        straw.m_straws = Obj("straws", straw.gameObject, 3.8f, 0);
+        straw.m_straws.AddComponent<UIEffect>();
+        for (int i = 0; i < 5; i++)
+            DecorTool(SpriteObj("straw" + (i + 1), straw.m_straws, 0, 2 - i).gameObject, strawDrink)
+                .AddComponent<BaseObject>().tag = i;
+
+        // DrinkLayer: the same drink, its straw held to drink; the tap hint; the recipe card.
+        var drinkLayer = Off(Obj("DrinkLayer", gameLayer)).AddComponent<DrinkLayer>();
+        var drink = SlushyDrink("drink", drinkLayer.gameObject, 0, -1.5f);
+        drink.gameObject.AddComponent<UIEffect>();
+        drink.m_straw = SpriteObj("straw", drink.gameObject, 0.3f, 1.2f).gameObject;
+        drink.m_straw.AddComponent<SpriteTouch>();
+        drinkLayer.m_drink = drink;
+        drinkLayer.m_tapEat = Off(SpriteObj("tapEat", drinkLayer.gameObject, -2.5f, 0).gameObject);
+        drinkLayer.m_tapEat.AddComponent<UIEffect>();
+        drinkLayer.m_recipy = recipe;
+
+        // The capture is what the straw and drink steps show as their drink.
+        capture.outPutSprites = [SpriteObj("capture", strawDrink.m_juice).GetComponent<SpriteRenderer>(),
+            SpriteObj("capture", drink.m_juice).GetComponent<SpriteRenderer>()];
+
+        var controller = Obj("SceneController").AddComponent<SlushyMakeSceneController>();
+        controller.m_nextStepLayer = [choose.gameObject, fill.gameObject, decorate.gameObject, straw.gameObject, drinkLayer.gameObject];
+        controller.m_nextScene = MySceneManager.ChooseScene;
+        controller.m_gameUI = ui;
+        controller.m_gameLayer = gameLayer;
+    }
+
+    /// <summary>
+    /// A slushy cup as the steps show it: its cup art (UICup, loaded for the chosen cup; the scene's
+    /// cup is the first) and the juice, full at y 0 and empty at m_minY.
+    /// </summary>
+    static Drink SlushyDrink(string name, GameObject parent, float x, float y)
+    {
+        var drink = Obj(name, parent, x, y).AddComponent<Drink>();
+        var cup = Obj("cup", drink.gameObject).AddComponent<UICup>();
+        cup.m_body = Obj("body", cup.gameObject);
+        cup.m_body.AddComponent<SpriteRenderer>();
+        cup.m_cupPath = "slushy/cup/cup";
+        cup.m_cupIndex = 0;
+        drink.m_cup = cup;
+        drink.m_juice = Obj("juice", drink.gameObject);
+        drink.m_pathPre = "slushy/cup/";
+        drink.m_pathStrawPre = "decoration/straw/";
+        drink.m_minY = -1.8f;
+        return drink;
+    }
+
+    /// <summary>A tool dragged onto the drink (it acts when it is over the drink's collider).</summary>
+    static GameObject DecorTool(GameObject go, Drink drink)
+    {
+        go.AddComponent<BoxCollider2D>();
+        go.AddComponent<SpriteDrag>();
+        go.AddComponent<CollisionSpriteTool>().collidersContainer = drink.transform;
+        return go;
+    }
+
+    /// <summary>The recipe card (RecipeLayer), off until DrinkLayer shows it: its Next closes it; the frame shows the recipe's art.</summary>
+    static GameObject DrinkRecipeCard(GameObject canvas)
+    {
+        var card = Off(Stretch(UI("Recipe", canvas)));
+        card.AddComponent<UIEffect>();
+        var recipe = card.AddComponent<RecipeLayer>();
+        recipe.m_btnNext = UIImage("btnNext", card, 420, -290, 120, 120).gameObject;
+        recipe.m_btnPhoto = UIImage("btnPhoto", card, 280, -290, 120, 120).gameObject;
+        recipe.m_foodFrame = UIImage("foodFrame", card, 0, 0, 600, 500).gameObject;
+        return card;
+    }
+
+    /// <summary>The cup list's cell, a prefab asset bound to CupScrollView.m_itemPrefab; a tap calls UICup.OnCupClick.</summary>
+    const string SlushyCupItemAsset = "Assets/SlushyCupItem";
+
+    [Prefab(SlushyCupItemAsset)]
+    static GameObject SlushyCupItem()
+    {
+        var item = UIImage("Cup", null, 0, 0, 140, 140).gameObject;
+        item.AddComponent<BaseObject>();
+        var cup = item.AddComponent<UICup>();
+        item.AddComponent<Calls>().onPress.AddListener(cup.OnCupClick);
+        return item;
+    }
+
+    /// <summary>The chosen cup sliding in (UICup and its art).</summary>
+    [Prefab("Prefab/SlushyCup")]
+    static GameObject SlushyCup()
+    {
+        var cup = Obj("SlushyCup").AddComponent<UICup>();
+        cup.m_body = Obj("body", cup.gameObject);
+        cup.m_body.AddComponent<SpriteRenderer>();
+        return cup.gameObject;
+    }
+}

@@ -1,0 +1,186 @@
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace GameHost;
+
+// The yogurt swirl (YogurtMakeSceneController): choose a cup, fill it from the cream machines (a locked
+// machine's "new" button pushes MakeCreamScene, see ScenesMakeCream.cs), eat it, then the recipe card.
+public static partial class Scenes
+{
+    [Scene("YogurtMakeScene")]
+    static void YogurtMakeScene()
+    {
+        var cam = MainCamera();
+        var canvas = Canvas(cam);
+        var gameLayer = Obj("GameLayer");
+
+        // ChooseCupLayer: the cup list (one cell per "yogurt_cup" decoration) and the OK mark.
+        var cupScroll = UI("CupScroll", canvas, 0, 250, 1024, 200);
+        var cupContent = UI("content", cupScroll);
+        cupContent.GetComponent<RectTransform>().pivot = new Vector2(0, 0.5f);
+        cupContent.AddComponent<GridLayoutGroup>().cellSize = new Vector2(160, 160);
+        var scrollRect = cupScroll.AddComponent<ScrollRect>();
+        scrollRect.content = cupContent.GetComponent<RectTransform>();
+        scrollRect.vertical = false;
+        cupScroll.AddComponent<UIEffect>();
+        var cups = cupScroll.AddComponent<CupScrollView>();
+        cups.m_content = cupContent;
+        cups.m_decType = "yogurt_cup";
+        cups.m_itemPrefab = Resources.Load<GameObject>(YogurtCupItemAsset);
+        var ok = Off(UIImage("ok", canvas, 0, 0, 60, 60).gameObject);
+        ok.AddComponent<ScaleEffect>().scaleType = ScaleEffect.ScaleType.Enter;
+
+        // FillCupLayer's pages: Page1..Page10 one view width apart; the machines are put on them.
+        var creamScroll = CreamPages(canvas, 150);
+
+        // EatLayer's recipe card: its Next closes it.
+        var recipeObj = Off(Stretch(UI("Recipe", canvas)));
+        recipeObj.AddComponent<UIEffect>();
+        var recipe = recipeObj.AddComponent<RecipeLayer>();
+        recipe.m_btnNext = UIImage("btnNext", recipeObj, 420, -290, 120, 120).gameObject;
+        recipe.m_btnPhoto = UIImage("btnPhoto", recipeObj, 280, -290, 120, 120).gameObject;
+
+        var ui = GameUI(canvas, ("Btn_Next", 420, -290, 120, 120), ("Btn_Back", -420, -290, 120, 120),
+            ("Btn_Reset", 280, -290, 120, 120), ("Btn_EatAgain", -280, -290, 120, 120));
+
+        // The cup both the fill and the eat steps use: the swirls stack in "juice"; the capture of
+        // them goes to "food", the picture the spoon eats (its collider is what the spoon hovers).
+        var drink = Obj("Drink", gameLayer, 0, -2.5f).AddComponent<Drink>();
+        var cup = Obj("cup", drink.gameObject).AddComponent<UICup>();
+        cup.m_body = SpriteObj("body", cup.gameObject).gameObject;
+        cup.m_bodyFront = SpriteObj("front", cup.gameObject).gameObject;
+        cup.m_cupPath = "yogurt/cup/";
+        cup.m_cupFrontSuf = "_h";
+        cup.m_cupIndex = 0;
+        drink.m_cup = cup;
+        drink.m_juice = Obj("juice", drink.gameObject);
+        var captureCam = Off(Obj("CaptureCamera", cam.gameObject)).AddComponent<Camera>();
+        captureCam.orthographic = true;
+        captureCam.orthographicSize = 3.84f;
+        captureCam.cullingMask = LayerMask.GetMask("ScreenShot");
+        var capture = Obj("capture", drink.gameObject, 0, 2).AddComponent<ScreenCaptureRect>();
+        capture.renderCamera = captureCam;
+        capture.captureSize = new Vector2(2, 3);
+        var food = Off(Obj("food", drink.gameObject, 0, 2)).AddComponent<RenderTexturePainter>();
+        food.gameObject.AddComponent<PolygonCollider2D>();
+        capture.outPutPainter = food;
+
+        var choose = Obj("ChooseCupLayer", gameLayer).AddComponent<YogurtPage.ChooseCupLayer>();
+        choose.m_ok = ok;
+        choose.m_scrollview = cups;
+
+        var fill = Off(Obj("FillCupLayer", gameLayer)).AddComponent<YogurtPage.FillCupLayer>();
+        fill.m_scrollView = creamScroll;
+        fill.m_drink = drink;
+        fill.m_capture = capture;
+        fill.m_table = SpriteObj("table", fill.gameObject, 0, -3).gameObject;
+        fill.m_tableBanner = SpriteObj("tableBanner", fill.gameObject, 0, -3.5f).gameObject;
+
+        var eat = Off(Obj("EatLayer", gameLayer)).AddComponent<YogurtPage.EatLayer>();
+        var spoon = SpriteObj("spoon", eat.gameObject, 1.26f, 1.38f).gameObject;
+        spoon.AddComponent<BoxCollider2D>();
+        spoon.AddComponent<SpriteDrag>();
+        spoon.AddComponent<CollisionSpriteTool>().isMove = true;
+        spoon.AddComponent<UIEffect>();
+        spoon.AddComponent<SortLayerManager>();
+        Obj("Triggle", spoon, -0.3f, -0.4f);
+        eat.m_spoon = spoon;
+        eat.m_spoonIn = SpriteObj("spoonIn", spoon, -0.3f, -0.4f).gameObject;
+        eat.m_tapEat = Off(SpriteObj("tapEat", eat.gameObject, -2.5f, 0).gameObject);
+        eat.m_tapEat.AddComponent<UIEffect>();
+        eat.m_drink = drink;
+        eat.m_foodRender = food;
+        eat.m_recipy = recipeObj;
+
+        var controller = Obj("SceneController").AddComponent<YogurtMakeSceneController>();
+        controller.m_nextStepLayer = [choose.gameObject, fill.gameObject, eat.gameObject];
+        controller.m_gameUI = ui;
+        controller.m_gameLayer = gameLayer;
+    }
+
+    /// <summary>
+    /// The cream machines' page view under the canvas at y px: Page1..Page10 one view width apart,
+    /// an image to swipe on, hidden until its layer shows it.
+    /// </summary>
+    static GameObject CreamPages(GameObject canvas, float y)
+    {
+        var scroll = Off(UIImage("CreamScroll", canvas, 0, y, 1024, 400).gameObject);
+        scroll.GetComponent<Image>().color = new Color(1, 1, 1, 0);
+        var content = UI("content", scroll);
+        for (int i = 0; i < 10; i++)
+            UI("Page" + (i + 1), content, 1024 * i, 0, 1024, 400);
+        scroll.AddComponent<PageView>().content = content.GetComponent<RectTransform>();
+        scroll.AddComponent<UIEffect>();
+        return scroll;
+    }
+
+    /// <summary>The cup list's cell, a prefab asset bound to CupScrollView.m_itemPrefab; a tap calls UICup.OnCupClick.</summary>
+    const string YogurtCupItemAsset = "Assets/YogurtCupItem";
+
+    [Prefab(YogurtCupItemAsset)]
+    static GameObject YogurtCupItem()
+    {
+        var item = UIImage("Cup", null, 0, 0, 140, 140).gameObject;
+        item.AddComponent<BaseObject>();
+        var cup = item.AddComponent<UICup>();
+        item.AddComponent<Calls>().onPress.AddListener(cup.OnCupClick);
+        return item;
+    }
+
+    /// <summary>The chosen cup sliding in (UICup, its back and front art).</summary>
+    [Prefab("Prefab/YogurtCup")]
+    static GameObject YogurtCup()
+    {
+        var cup = Obj("YogurtCup").AddComponent<UICup>();
+        cup.m_body = SpriteObj("body", cup.gameObject).gameObject;
+        cup.m_bodyFront = SpriteObj("front", cup.gameObject).gameObject;
+        return cup.gameObject;
+    }
+
+    /// <summary>
+    /// A cream machine: its own renderer is the locked look, the handle (pressed: a swirl) and the
+    /// "new" button (locked: make the flavour) are SpriteTouch sprites, the stream runs down from it.
+    /// Its collider is what the MakeCreamScene cup is poured into.
+    /// </summary>
+    [Prefab("Prefab/CreamMachine")]
+    static GameObject CreamMachine()
+    {
+        var root = SpriteObj("CreamMachine", null).gameObject;
+        root.AddComponent<BoxCollider2D>();
+        var machine = root.AddComponent<CreamMachine>();
+        machine.m_Body = SpriteObj("body", root).gameObject;
+        machine.m_stream = SpriteObj("stream", root, 0, -0.3f).gameObject;
+        machine.m_handleButton = Touch(SpriteObj("handle", root, 0.8f, 0.8f).gameObject, machine.OnHandleDown);
+        machine.m_handleDown = Off(SpriteObj("handleDown", root, 0.8f, 0.6f).gameObject);
+        machine.m_newButton = Touch(SpriteObj("new", root, 0, -0.9f).gameObject, machine.OnNewButtonClick);
+        return root;
+    }
+
+    /// <summary>One swirl of cream, stacked in the cup.</summary>
+    [Prefab("Prefab/Cream")]
+    static GameObject Cream() => SpriteObj("Cream", null).gameObject;
+
+    /// <summary>The crumbs played at the spoon's tip after each bite.</summary>
+    [Prefab("Prefab/Bit")]
+    static GameObject Bit() => Particles("Bit");
+}
+
+/// <summary>
+/// What a scene's inspector wires to a press (a persistent call, kept by Instantiate): a UI click on
+/// this object, or the press its SpriteTouch reports.
+/// </summary>
+public sealed class Calls : MonoBehaviour, IPointerClickHandler
+{
+    public UnityEvent onPress = new UnityEvent();
+
+    void Awake()
+    {
+        var touch = GetComponent<SpriteTouch>();
+        if (touch)
+            touch.onDownCallback = _ => onPress.Invoke();
+    }
+
+    public void OnPointerClick(PointerEventData eventData) => onPress.Invoke();
+}

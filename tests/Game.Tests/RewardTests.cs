@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using GameHost;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests;
+
+/// <summary>Reward locks: RewardManager puts them on a picker's items, a watched video or a purchase lifts them.</summary>
+public class RewardTests : IDisposable
+{
+    /// <summary>The test switches are left as the game finds them.</summary>
+    public void Dispose() => (PluginManager.testVideoReady, PluginManager.testPaid) = (false, false);
+
+    /// <summary>A picker of six items whose RewardManager locks ids "cup_1".."cup_5" when it starts.</summary>
+    static RewardManager Picker(RewardManager.LockType type, UnlockManager.UnlockContent content = UnlockManager.UnlockContent.None,
+        params (string id, TimeSpan ago)[] unlocked)
+    {
+        HostRun.UseDataDir(HostRun.NewDataDir());
+        Host.Setup();
+        foreach (var (id, ago) in unlocked)
+            PlayerPrefs.SetString(id, (DateTime.Now - ago).Ticks.ToString());
+        UnlockManager.instance.Init();
+        var picker = new GameObject("picker").AddComponent<RewardManager>();
+        picker.m_utils = [];
+        for (int i = 0; i < 6; i++)
+            picker.m_utils.Add(new GameObject("item" + i));
+        (picker.m_lockKey, picker.m_lockSufKey, picker.m_lockType, picker.m_lockContent) = ("cup", "_", type, content);
+        Engine.Step();
+        return picker;
+    }
+
+    static LockIcon Lock(RewardManager picker, int i) => picker.m_utils[i].transform.Find("rewardIcon")?.GetComponent<LockIcon>();
+
+    static int[] Locked(RewardManager picker) =>
+        Array.FindAll([0, 1, 2, 3, 4, 5], i => Lock(picker, i) is { } icon && icon.lockImg != null);
+
+    const string Cup1 = "/Canvas/CupScroll/content/item1/Cup(Clone)";
+
+    /// <summary>
+    /// The yogurt's cup list, reached as a player does, with a RewardManager on it as a picker that
+    /// locks carries one (the host's scene has none); CupScrollView.LoadItem hands it the cups.
+    /// </summary>
+    static HostRun YogurtCupsWithLocks(bool videoReady)
+    {
+        var run = HostRun.Start("tap /Canvas/GameUILayer/Btn_Start", "wait 4", "tap /Canvas/GameUILayer/Btn_Next", "wait 4",
+            "tap /Canvas/GameUILayer/Btn_Next", "wait 5", "tap /Canvas/Yogurt", "wait 3");
+        var scroll = run.Find("/Canvas/CupScroll");
+        scroll.AddComponent<RewardManager>().m_utils = [];
+        scroll.GetComponent<CupScrollView>().LoadItem();
+        run.Then("wait 0.5");
+        PluginManager.testVideoReady = videoReady;
+        return run;
+    }
+
+    [Fact]
+    public void A_tap_on_a_locked_cup_alerts_without_network_and_finds_no_video_ready_with_it()
+    {
+        var run = YogurtCupsWithLocks(videoReady: false);
+        Assert.NotNull(run.Find(Cup1 + "/rewardIcon/lockImg"));
+        Assert.Null(run.Find("/Canvas/CupScroll/content/item2/Cup(Clone)/rewardIcon"));
+
+        Engine.SetInternetReachability(NetworkReachability.NotReachable);
+        run.Then("tap " + Cup1);
+        Assert.Contains("internet", run.Find("/Canvas/AlertPopUp(Clone)").GetComponent<AlertPopUp>().txtInfo.text);
+        run.Then("tap /Canvas/AlertPopUp(Clone)/Content/ButtonClose", "wait 1");
+        Assert.Null(run.Find("/Canvas/AlertPopUp(Clone)"));
+
+        Engine.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+        run.Then("tap " + Cup1, "wait 2");
+        Assert.True(run.Line("[ad] reward video not ready") > run.Line("> tap " + Cup1));
+        Assert.Null(run.Find("/Canvas/RewardAds(Clone)"));
+        Assert.NotNull(run.Find(Cup1 + "/rewardIcon/lockImg"));
+        Assert.False(PlayerPrefs.HasKey("yogurt_cup1"));
+    }
+
+    [Fact]
+    public void A_watched_video_unlocks_the_cup_and_saves_its_id()
+    {
+        var run = YogurtCupsWithLocks(videoReady: true);
+        var unlocked = new List<string>();
+        run.Find(Cup1 + "/rewardIcon").GetComponent<LockIcon>().UnlockedAction += icon => unlocked.Add(icon.id);
+
+        run.Then("tap " + Cup1);
+        Assert.True(run.Printed("[ad] reward video shown"));
+        Assert.Equal(0, AudioManager.Instance.bgMusicVolume);
+
+        run.Then("wait 2");
+        Assert.Equal(["yogurt_cup1"], unlocked);
+        Assert.Null(run.Find(Cup1 + "/rewardIcon"));
+        Assert.True(DateTime.Now.Ticks - long.Parse(PlayerPrefs.GetString("yogurt_cup1")) < TimeSpan.TicksPerMinute);
+        Assert.Equal(1, AudioManager.Instance.bgMusicVolume);
+        Assert.Null(run.Find("/Canvas/RewardAds(Clone)"));
+    }
+
+    [Fact]
+    public void AddLock_locks_every_other_item_of_the_range_for_Insert_and_each_for_Order()
+    {
+        var insert = Picker(RewardManager.LockType.Insert);
+        Assert.Equal([1, 3, 5], Locked(insert));
+        Assert.Equal("cup_3", Lock(insert, 3).id);
+
+        Assert.Equal([1, 2, 3, 4, 5], Locked(Picker(RewardManager.LockType.Order)));
+    }
+
+    [Fact]
+    public void A_video_unlock_lasts_24_hours()
+    {
+        var picker = Picker(RewardManager.LockType.Order, unlocked: [("cup_2", TimeSpan.FromHours(23)), ("cup_4", TimeSpan.FromHours(25))]);
+        Assert.Equal([1, 3, 4, 5], Locked(picker));
+    }
+
+    [Fact]
+    public void Buying_the_content_lifts_its_locks()
+    {
+        var picker = Picker(RewardManager.LockType.Order, UnlockManager.UnlockContent.UnlockFood);
+        var shop = new GameObject("shop").AddComponent<PurchaseController>();
+        PluginManager.testPaid = true;
+        shop.BuyDecoration();
+        Engine.Run(1);
+        Assert.Equal([1, 2, 3, 4, 5], Locked(picker));
+
+        shop.BuyFoods();
+        Engine.Run(1);
+        Assert.Empty(Locked(picker));
+        Assert.Null(picker.m_utils[1].transform.Find("rewardIcon"));
+
+        picker.AddLock();
+        Assert.Empty(Locked(picker));
+    }
+}
