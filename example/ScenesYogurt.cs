@@ -35,7 +35,7 @@ public static partial class Scenes
         // FillCupLayer's pages: Page1..Page10 one view width apart; the machines are put on them.
         var creamScroll = CreamPages(canvas, 150);
 
-        // EatLayer's recipe card: its Next closes it.
+        // EatLayer's recipe card (full screen): its photo button saves the screen it captures, its Next closes it.
         var recipeObj = Off(Stretch(UI("Recipe", canvas)));
         recipeObj.AddComponent<UIEffect>();
         var recipe = recipeObj.AddComponent<RecipeLayer>();

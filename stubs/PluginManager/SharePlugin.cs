@@ -1,5 +1,6 @@
 // Stand-in for the native save-to-gallery and share plug-in: a saved image is written to a file
-// under the persistent data folder; a share prints a line and succeeds when its image file exists.
+// under the persistent data folder (its byte count printed); a share prints a line and succeeds
+// when its image file exists.
 using System;
 using System.IO;
 using UnityEngine;
@@ -25,7 +26,7 @@ public class SharePlugin
             {
                 stream.Write(data, 0, length);
             }
-            PluginManager.Print("[share] image saved " + path);
+            PluginManager.Print("[share] image saved " + length + " bytes " + path);
             success = true;
         }
         catch (Exception e)

@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests;
+
+/// <summary>The recipe card at the end of a dessert (the yogurt, the shortest way there): save its photo, then Next.</summary>
+public class RecipeTests
+{
+    const string Machine1 = "/Canvas/CreamScroll/content/Page1/Machine/handle";
+    const string Spoon = "drag /GameLayer/EatLayer/spoon /GameLayer/Drink/food";
+
+    [Fact]
+    public void The_photo_saves_a_jpg_of_the_screen_and_next_counts_the_level()
+    {
+        // Home -> story -> ChooseScene -> yogurt: a cup, two swirls, five bites, Next shows the card.
+        var run = HostRun.Start(
+            "tap /Canvas/GameUILayer/Btn_Start", "wait 4", "tap /Canvas/GameUILayer/Btn_Next", "wait 4",
+            "tap /Canvas/GameUILayer/Btn_Next", "wait 5", "tap /Canvas/Yogurt", "wait 3",
+            "tap /Canvas/CupScroll/content/item1/Cup(Clone)", "wait 1", "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
+            "tap " + Machine1, "wait 2", "tap " + Machine1, "wait 2", "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
+            Spoon, "wait 3", Spoon, "wait 3", Spoon, "wait 3", Spoon, "wait 3", Spoon, "wait 3",
+            "tap /Canvas/GameUILayer/Btn_Next", "wait 2", "tap /Canvas/Recipe/btnPhoto", "wait 1");
+
+        // The share plug-in got the card's capture: a JPG (SOI) whose SOF0 frame is the whole screen.
+        Assert.True(run.Line("[alert] Saved succesfully.") > run.Line("[share] image saved"));
+        var bytes = File.ReadAllBytes(Directory.GetFiles(Path.Combine(run.DataDir, "Pictures"), "*.jpg").Single());
+        Assert.True(run.Printed($"[share] image saved {bytes.Length} bytes"));
+        Assert.Equal(new byte[] { 0xFF, 0xD8 }, bytes[..2]);
+        int sof = bytes.AsSpan().IndexOf(new byte[] { 0xFF, 0xC0 });
+        Assert.Equal((Screen.height, Screen.width), (bytes[sof + 5] << 8 | bytes[sof + 6], bytes[sof + 7] << 8 | bytes[sof + 8]));
+        Assert.True(run.Find("/Canvas/GameUILayer").activeSelf);
+
+        // Next closes the card: one more level completed, then ChooseScene.
+        run.Then("tap /Canvas/Recipe/btnNext", "wait 3");
+        Assert.Equal(1, PlayerPrefs.GetInt("lv_complete_count"));
+        Assert.True(run.Output.FindLastIndex(l => l.Contains("[scene] loaded ChooseScene")) > run.Line("[prefs] lv_complete_count = 1"));
+        Assert.False(run.Printed("[exception]"));
+    }
+}
