@@ -116,10 +116,26 @@ namespace UnityEngine
         internal Component Attach(Type type)
         {
             Component c = (Component)Activator.CreateInstance(type, true);
+            EmptySerializedFields(c);
             c.m_GameObject = this;
             m_Components.Add(c);
             Engine.Register(c);
             return c;
+        }
+
+        // As Unity's serializer does, a new component's serialized arrays, lists and events are empty, not null.
+        static void EmptySerializedFields(Component c)
+        {
+            for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component) && t != null; t = t.BaseType)
+                foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+                    | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (f.GetValue(c) != null || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+                    Type ft = f.FieldType;
+                    if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if ((ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) || typeof(Events.UnityEventBase).IsAssignableFrom(ft))
+                        f.SetValue(c, Activator.CreateInstance(ft));
+                }
         }
 
         // Replaces the Transform with a RectTransform at the same place in the hierarchy.

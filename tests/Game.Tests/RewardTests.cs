@@ -38,17 +38,12 @@ public class RewardTests : IDisposable
     const string Cup1 = "/Canvas/CupScroll/content/item1/Cup(Clone)";
 
     /// <summary>
-    /// The yogurt's cup list, reached as a player does, with a RewardManager on it as a picker that
-    /// locks carries one (the host's scene has none); CupScrollView.LoadItem hands it the cups.
+    /// The yogurt's cup list, reached as a player does; CupScrollView.LoadItem hands its RewardManager the cups.
     /// </summary>
     static HostRun YogurtCupsWithLocks(bool videoReady)
     {
         var run = HostRun.Start("tap /Canvas/GameUILayer/Btn_Start", "wait 4", "tap /Canvas/GameUILayer/Btn_Next", "wait 4",
             "tap /Canvas/GameUILayer/Btn_Next", "wait 5", "tap /Canvas/Yogurt", "wait 3");
-        var scroll = run.Find("/Canvas/CupScroll");
-        scroll.AddComponent<RewardManager>().m_utils = [];
-        scroll.GetComponent<CupScrollView>().LoadItem();
-        run.Then("wait 0.5");
         PluginManager.testVideoReady = videoReady;
         return run;
     }
