@@ -60,6 +60,7 @@ public static partial class Scenes
         scrollRect.content = cupContent.GetComponent<RectTransform>();
         scrollRect.vertical = false;
         cupScroll.AddComponent<UIEffect>();
+        cupScroll.AddComponent<RewardManager>();
         var cups = cupScroll.AddComponent<CupScrollView>();
         cups.m_content = cupContent;
         cups.m_decType = "sundae_cup";

@@ -16,9 +16,9 @@ public class SundaeTests
     public void A_sundae_is_filled_with_a_new_flavour_topped_eaten_and_counted()
     {
         var run = HostRun.Start("tap /Canvas/GameUILayer/Btn_Start", "wait 2", "tap /Canvas/GameUILayer/Btn_Home", "wait 1",
-            "tap /Canvas/Sundae", "wait 3", "tap /Canvas/CupScroll/content/item1/Cup(Clone)", "wait 1", Next, "wait 3",
+            "tap /Canvas/Sundae", "wait 3", "tap /Canvas/CupScroll/content/item2/Cup(Clone)", "wait 1", Next, "wait 3",
             Swipe, Swipe, Swipe, Swipe, "hold " + Machine5 + "/handle 2");
-        Assert.Equal(1, GameDatas.Instance.m_cupIndex);
+        Assert.Equal(2, GameDatas.Instance.m_cupIndex);
         // Machine 4 is locked: its handle pours nothing.
         Assert.Equal(0, run.Find("/GameLayer/Drink/juice").transform.childCount);
 
