@@ -44,6 +44,8 @@ public static partial class Scenes
     {
         var layer = Obj("MixFlourLayer", gameLayer);
         var mix = layer.AddComponent<MixFlourLayer>();
+        // Asked before a mixer icon is dragged (it locks nothing here: its list is empty).
+        layer.AddComponent<RewardManager>();
         mix.m_bowMat = new Material(Shader.Find("Sprites/Default"));
         var bowl = mix.m_bowl = Solid("bowl", layer, 0, -1, 2.5f, 2);
         bowl.AddComponent<Container>();
@@ -95,6 +97,7 @@ public static partial class Scenes
         var tool = Off(DragSprite(name, layer, 3, 0, 0, mixCollider, true));
         var agitator = tool.AddComponent<Agitator>();
         agitator.m_type = type;
+        // Left empty in the inspector: Agitator then picks its type's own resting picture.
         agitator.m_originalPath = "";
         agitator.m_inContainerPath = "tool/agitator/agitator1_2.png";
         if (type == Agitator.AgitatorType.eElectric)
@@ -172,7 +175,6 @@ public static partial class Scenes
         freeze.m_cream = SpriteObj("cream", layer, 0, 0.5f).gameObject;
         freeze.m_cream2 = Clear(SpriteObj("cream2", layer, 0, 0.5f));
         freeze.m_progress = ProgressBar("FreezeProgress", canvas);
-        freeze.m_progress.GetComponent<Progress>().m_okPercent = 70;
         return layer;
     }
 
@@ -333,6 +335,8 @@ public static partial class Scenes
         scroll.horizontal = true;
         scroll.vertical = false;
         go.AddComponent<UIEffect>();
+        // Locks every other item from the second on, behind a reward video.
+        go.AddComponent<RewardManager>();
         var viewport = Stretch(UI("Viewport", go));
         viewport.AddComponent<Mask>();
         var content = UI("Content", viewport, 0, 0, 0, cell.y);

@@ -16,21 +16,8 @@ public static partial class Scenes
         var gameLayer = Obj("GameLayer");
 
         // ChooseCupLayer: the cup list (one cell per "slushy_cup" decoration) and the OK mark.
-        var cupScroll = UI("CupScroll", canvas, 0, 120, 1024, 200);
-        var cupContent = UI("content", cupScroll);
-        cupContent.GetComponent<RectTransform>().pivot = new Vector2(0, 0.5f);
-        cupContent.AddComponent<GridLayoutGroup>().cellSize = new Vector2(160, 160);
-        var scrollRect = cupScroll.AddComponent<ScrollRect>();
-        scrollRect.content = cupContent.GetComponent<RectTransform>();
-        scrollRect.vertical = false;
-        cupScroll.AddComponent<UIEffect>();
-        cupScroll.AddComponent<RewardManager>();
-        var cups = cupScroll.AddComponent<CupScrollView>();
-        cups.m_content = cupContent;
-        cups.m_decType = "slushy_cup";
-        cups.m_itemPrefab = Resources.Load<GameObject>(SlushyCupItemAsset);
-        var ok = Off(UIImage("ok", canvas, 0, 0, 60, 60).gameObject);
-        ok.AddComponent<ScaleEffect>().scaleType = ScaleEffect.ScaleType.Enter;
+        var cups = CupList(canvas, 120, "slushy_cup", SlushyCupItemAsset);
+        var ok = OkMark(canvas);
 
         var recipe = DrinkRecipeCard(canvas);
         var ui = GameUI(canvas, ("Btn_Next", 420, -290, 120, 120), ("Btn_Back", -420, -290, 120, 120),

@@ -17,21 +17,8 @@ public static partial class Scenes
         var gameLayer = Obj("GameLayer");
 
         // ChooseCupLayer: the cup list (one cell per "yogurt_cup" decoration) and the OK mark.
-        var cupScroll = UI("CupScroll", canvas, 0, 250, 1024, 200);
-        var cupContent = UI("content", cupScroll);
-        cupContent.GetComponent<RectTransform>().pivot = new Vector2(0, 0.5f);
-        cupContent.AddComponent<GridLayoutGroup>().cellSize = new Vector2(160, 160);
-        var scrollRect = cupScroll.AddComponent<ScrollRect>();
-        scrollRect.content = cupContent.GetComponent<RectTransform>();
-        scrollRect.vertical = false;
-        cupScroll.AddComponent<UIEffect>();
-        cupScroll.AddComponent<RewardManager>();
-        var cups = cupScroll.AddComponent<CupScrollView>();
-        cups.m_content = cupContent;
-        cups.m_decType = "yogurt_cup";
-        cups.m_itemPrefab = Resources.Load<GameObject>(YogurtCupItemAsset);
-        var ok = Off(UIImage("ok", canvas, 0, 0, 60, 60).gameObject);
-        ok.AddComponent<ScaleEffect>().scaleType = ScaleEffect.ScaleType.Enter;
+        var cups = CupList(canvas, 250, "yogurt_cup", YogurtCupItemAsset);
+        var ok = OkMark(canvas);
 
         // FillCupLayer's pages: Page1..Page10 one view width apart; the machines are put on them.
         var creamScroll = CreamPages(canvas, 150);

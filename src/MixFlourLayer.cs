@@ -282,7 +282,6 @@ public class MixFlourLayer : BaseLayer {
                     Sequence sequence = DOTween.Sequence();
                     sequence.AppendInterval(target.GetComponent<SpriteDrag>().backDuring);
                     sequence.AppendCallback(()=>{
-                        target.GetComponent<SpriteDrag>().enabled = true;
                         target.GetComponent<Container>().AddFood("Ingredient/flour_spoon1.png",null,false,3);
                     });
                 }

@@ -122,8 +122,8 @@ public class SpriteDrag : MonoBehaviour
 
     /// <summary>
     /// Slides the sprite back to where its last drag started over backDuring, then raises
-    /// OnTweenBackAction. Works while disabled, and ends a running drag (with its end event).
-    /// It does not enable the component again.
+    /// OnTweenBackAction. Works while disabled, ends a running drag (with its end event), and leaves
+    /// the sprite draggable again, as UGUIDrag's return does.
     /// </summary>
     public void BackPosition()
     {
@@ -141,6 +141,7 @@ public class SpriteDrag : MonoBehaviour
         transform.DOMove(target, backDuring).SetId(this).OnComplete(() =>
         {
             m_isBacking = false;
+            enabled = true;
             canDrag = true;
             if (OnTweenBackAction != null)
             {

@@ -62,14 +62,14 @@ public class CupcakeTests
         // A candy, Next, sprinkles (three pieces a shake), which Btn_Reset clears, sprinkles again.
         var sprinkles = run.Find(Cupcake + "/sprinkle").transform;
         run.Then("drag /Canvas/CandyScrollView/Viewport/Content/CandyBox(Clone)/candy " + Pattern, "wait 2", Next, "wait 7",
-            "drag /Canvas/SprinkleScrollView/Viewport/Content/Image3 " + Pattern, "wait 2");
+            "drag /Canvas/SprinkleScrollView/Viewport/Content/Image2 " + Pattern, "wait 2");
         Assert.True(run.Printed("Load Texture  cupcake/candy/1.png"));
         Assert.Equal(3, sprinkles.childCount);
         run.Then("tap /Canvas/GameUILayer/Btn_Reset");
         Assert.Equal(0, sprinkles.childCount);
 
         // Next captures the cupcake into the recipe card (recipe_cupcake) and the scene ends.
-        run.Then("drag /Canvas/SprinkleScrollView/Viewport/Content/Image5 " + Pattern, "wait 2", Next, "wait 0.5");
+        run.Then("drag /Canvas/SprinkleScrollView/Viewport/Content/Image4 " + Pattern, "wait 2", Next, "wait 0.5");
         var food = run.Find("/Canvas/RecipeCard/mask/food").GetComponent<UnityEngine.UI.Image>().sprite;
         Assert.Equal(Screen.width, (int)food.rect.width);
         Assert.True(run.Line("Load Texture  recipe/recipe_cupcake.png") > run.Output.FindLastIndex(l => l.Contains("> " + Next)));
