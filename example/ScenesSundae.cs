@@ -26,9 +26,7 @@ public static partial class Scenes
         var drop = drink.gameObject.AddComponent<BoxCollider2D>();
         drop.offset = new Vector2(0, 2);
         drop.size = new Vector2(2, 4);
-        var cup = Obj("cup", drink.gameObject).AddComponent<UICup>();
-        cup.m_body = SpriteObj("body", cup.gameObject).gameObject;
-        cup.m_bodyFront = SpriteObj("front", cup.gameObject).gameObject;
+        var cup = CupArt("cup", drink.gameObject);
         cup.m_cupPath = "sundae/cup/cup";
         cup.m_cupFrontSuf = "_1";
         cup.m_cupBackSuf = "_0";
@@ -145,13 +143,7 @@ public static partial class Scenes
 
     /// <summary>The chosen cup sliding in (UICup, its back and front art).</summary>
     [Prefab("Prefab/UISundaeCup")]
-    static GameObject UISundaeCup()
-    {
-        var cup = Obj("UISundaeCup").AddComponent<UICup>();
-        cup.m_body = SpriteObj("body", cup.gameObject).gameObject;
-        cup.m_bodyFront = SpriteObj("front", cup.gameObject).gameObject;
-        return cup.gameObject;
-    }
+    static GameObject UISundaeCup() => CupArt("UISundaeCup", null).gameObject;
 
     /// <summary>The candy in the bowl, poured out (its body is frozen before it is removed).</summary>
     [Prefab("Prefab/CandyInBowl")]

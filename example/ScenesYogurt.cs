@@ -36,9 +36,7 @@ public static partial class Scenes
         // The cup both the fill and the eat steps use: the swirls stack in "juice"; the capture of
         // them goes to "food", the picture the spoon eats (its collider is what the spoon hovers).
         var drink = Obj("Drink", gameLayer, 0, -2.5f).AddComponent<Drink>();
-        var cup = Obj("cup", drink.gameObject).AddComponent<UICup>();
-        cup.m_body = SpriteObj("body", cup.gameObject).gameObject;
-        cup.m_bodyFront = SpriteObj("front", cup.gameObject).gameObject;
+        var cup = CupArt("cup", drink.gameObject);
         cup.m_cupPath = "yogurt/cup/";
         cup.m_cupFrontSuf = "_h";
         cup.m_cupIndex = 0;
@@ -119,12 +117,15 @@ public static partial class Scenes
 
     /// <summary>The chosen cup sliding in (UICup, its back and front art).</summary>
     [Prefab("Prefab/YogurtCup")]
-    static GameObject YogurtCup()
+    static GameObject YogurtCup() => CupArt("YogurtCup", null).gameObject;
+
+    /// <summary>A cup (UICup) with its back and front art.</summary>
+    static UICup CupArt(string name, GameObject parent)
     {
-        var cup = Obj("YogurtCup").AddComponent<UICup>();
+        var cup = Obj(name, parent).AddComponent<UICup>();
         cup.m_body = SpriteObj("body", cup.gameObject).gameObject;
         cup.m_bodyFront = SpriteObj("front", cup.gameObject).gameObject;
-        return cup.gameObject;
+        return cup;
     }
 
     /// <summary>
