@@ -33,15 +33,15 @@ public static partial class Scenes
         shotCam.backgroundColor = new Color(1, 1, 1, 0);
 
         var recipe = IceRecipeCard(canvas);
-        var eat = EatStep(gameLayer, shotCam, recipe);
-        var decorate = DecorateStep(gameLayer, canvas, shotCam, recipe, eat.m_foodRender);
+        var eat = IceEatStep(gameLayer, shotCam, recipe);
+        var decorate = IceDecorateStep(gameLayer, canvas, shotCam, recipe, eat.m_foodRender);
 
         var steps = new GameObject[]
         {
-            ChooseConeStep(gameLayer),
-            CookSugarStep(gameLayer, canvas),
-            MixSyrupStep(gameLayer),
-            AddCreamStep(gameLayer, canvas, shotCam, decorate.m_food.GetComponent<SpriteRenderer>()),
+            IceChooseConeStep(gameLayer),
+            IceCookSugarStep(gameLayer, canvas),
+            IceMixSyrupStep(gameLayer),
+            IceAddCreamStep(gameLayer, canvas, shotCam, decorate.m_food.GetComponent<SpriteRenderer>()),
             decorate.gameObject,
             eat.gameObject,
         };
@@ -121,7 +121,7 @@ public static partial class Scenes
     // ---- the steps ----
 
     /// <summary>Three cones (tags 1-3 are the cone art numbers), each tapped through SpriteTouch; the OK mark.</summary>
-    static GameObject ChooseConeStep(GameObject gameLayer)
+    static GameObject IceChooseConeStep(GameObject gameLayer)
     {
         var layer = IceStep<ChooseConeLayer>(gameLayer, "ChooseConeLayer");
         for (int i = 1; i <= 3; i++)
@@ -140,7 +140,7 @@ public static partial class Scenes
     /// the stove, the pot, the sugar box that pours the candy (kept for the next round), the spoon
     /// that stirs over the pot, and the stirring progress bar.
     /// </summary>
-    static GameObject CookSugarStep(GameObject gameLayer, GameObject canvas)
+    static GameObject IceCookSugarStep(GameObject gameLayer, GameObject canvas)
     {
         var layer = IceStep<CookSugarLayer>(gameLayer, "CookSugarLayer");
         var go = layer.gameObject;
@@ -187,7 +187,7 @@ public static partial class Scenes
     /// Three syrup bowls (tags 0-2) that pour into the big bowl, its masks, and the cone that is
     /// then stirred in the big bowl.
     /// </summary>
-    static GameObject MixSyrupStep(GameObject gameLayer)
+    static GameObject IceMixSyrupStep(GameObject gameLayer)
     {
         var layer = IceStep<MixSyrupLayer>(gameLayer, "MixSyrupLayer");
         var go = layer.gameObject;
@@ -217,7 +217,7 @@ public static partial class Scenes
     /// The ice boxes (UI, IcecreamScrollView over Prefab/IceBox, one per icecream_flavor), the cone
     /// the scoops land on (Icecream) and the capture of the finished cone for the decorate step.
     /// </summary>
-    static GameObject AddCreamStep(GameObject gameLayer, GameObject canvas, Camera shotCam, SpriteRenderer output)
+    static GameObject IceAddCreamStep(GameObject gameLayer, GameObject canvas, Camera shotCam, SpriteRenderer output)
     {
         var layer = IceStep<AddCreamLayer>(gameLayer, "AddCreamLayer");
         var go = layer.gameObject;
@@ -234,7 +234,7 @@ public static partial class Scenes
         layer.m_capture.outPutSprite = output;
 
         // A vertical list on the right; the boxes hang from the content's top-left corner.
-        var list = Off(UI("IcecreamScrollView", canvas, 400, 150, 200, 768));
+        var list = Off(UI("IcecreamScrollView", canvas, 250, 150, 200, 768));
         var scroll = list.AddComponent<ScrollRect>();
         scroll.horizontal = false;
         list.AddComponent<UIEffect>();
@@ -270,7 +270,7 @@ public static partial class Scenes
     /// it), the type list (icecream types) and the item list (UI, ItemCell cells), the banner, and
     /// the capture of the decorated cone for the eat step.
     /// </summary>
-    static IcecreamPage.DecorateLayer DecorateStep(GameObject gameLayer, GameObject canvas, Camera shotCam, GameObject recipe, RenderTexturePainter output)
+    static IcecreamPage.DecorateLayer IceDecorateStep(GameObject gameLayer, GameObject canvas, Camera shotCam, GameObject recipe, RenderTexturePainter output)
     {
         var layer = IceStep<IcecreamPage.DecorateLayer>(gameLayer, "DecorateLayer");
         var go = layer.gameObject;
@@ -301,6 +301,10 @@ public static partial class Scenes
         items.AddComponent<UIEffect>();
         var itemList = items.AddComponent<ScrollViewController>();
         itemList.m_content = UI("content", items, 0, 0, 1024, 120);
+        // The list slides its content's pivot to the screen's left edge, so the pivot is on the left.
+        var itemContent = itemList.m_content.GetComponent<RectTransform>();
+        itemContent.anchorMin = itemContent.anchorMax = itemContent.pivot = new Vector2(0, 0.5f);
+        itemContent.anchoredPosition = Vector2.zero;
         itemList.m_content.AddComponent<GridLayoutGroup>().spacing = new Vector2(20, 0);
         items.GetComponent<ScrollRect>().content = itemList.m_content.GetComponent<RectTransform>();
         itemList.m_itemPrefab = cell;
@@ -313,7 +317,7 @@ public static partial class Scenes
     /// The eat step: the painter showing the decorated cone (erased by taps), its capture (how much
     /// is left), the tap hint, and the recipe card.
     /// </summary>
-    static IcecreamPage.EatLayer EatStep(GameObject gameLayer, Camera shotCam, GameObject recipe)
+    static IcecreamPage.EatLayer IceEatStep(GameObject gameLayer, Camera shotCam, GameObject recipe)
     {
         var layer = IceStep<IcecreamPage.EatLayer>(gameLayer, "EatLayer");
         var go = layer.gameObject;
@@ -328,8 +332,8 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The recipe card (RecipeLayer, UI, hidden until shown): the captured dessert in its mask, the
-    /// card art, and the Next and Photo buttons.
+    /// The recipe card (RecipeLayer, UI, off until the eat step switches it on and shows it): the
+    /// captured dessert in its mask, the card art, and the Next and Photo buttons.
     /// </summary>
     static GameObject IceRecipeCard(GameObject canvas)
     {

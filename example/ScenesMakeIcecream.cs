@@ -22,12 +22,12 @@ public static partial class Scenes
 
         BaseLayer[] steps =
         [
-            PackageMachineStep(gameLayer),
-            MixCreamStep(gameLayer, canvas),
-            AddFlavorStep(gameLayer, canvas),
-            PourCreamStep(gameLayer),
-            DecCreamStep(gameLayer),
-            FreezeStep(gameLayer, canvas),
+            IcePackageMachineStep(gameLayer),
+            IceMixCreamStep(gameLayer, canvas),
+            IceAddFlavorStep(gameLayer, canvas),
+            IcePourCreamStep(gameLayer),
+            IceDecCreamStep(gameLayer),
+            IceFreezeStep(gameLayer, canvas),
         ];
         foreach (var step in steps)
         {
@@ -42,7 +42,7 @@ public static partial class Scenes
     /// Six machine parts (tags 0-5) at the bottom; parts 0-2 go in tag order onto the three outlines
     /// (hover targets under "machine", blinking one at a time), parts 3-5 leave at the end.
     /// </summary>
-    static BaseLayer PackageMachineStep(GameObject gameLayer)
+    static BaseLayer IcePackageMachineStep(GameObject gameLayer)
     {
         var layer = IceStep<PackageMachineLayer>(gameLayer, "PackageMachineLayer");
         var machine = Obj("machine", layer.gameObject);
@@ -68,7 +68,7 @@ public static partial class Scenes
     /// dropped on the mixing spot, the mixers they bring, the stirring progress bar. The layer
     /// carries the RewardManager that can lock the mixers.
     /// </summary>
-    static BaseLayer MixCreamStep(GameObject gameLayer, GameObject canvas)
+    static BaseLayer IceMixCreamStep(GameObject gameLayer, GameObject canvas)
     {
         var layer = IceStep<MixCreamLayer>(gameLayer, "MixCreamLayer");
         var go = layer.gameObject;
@@ -125,7 +125,7 @@ public static partial class Scenes
     /// bottle (poured by tilting or tapping, SpriteTouch; it pours over the middle and stays there
     /// for the next bowl), the spoon and the stirring progress bar.
     /// </summary>
-    static BaseLayer AddFlavorStep(GameObject gameLayer, GameObject canvas)
+    static BaseLayer IceAddFlavorStep(GameObject gameLayer, GameObject canvas)
     {
         var layer = IceStep<AddFlavorLayer>(gameLayer, "AddFlavorLayer");
         var go = layer.gameObject;
@@ -138,7 +138,9 @@ public static partial class Scenes
             bowl.AddComponent<UIEffect>();
             layer.m_bowls[i] = bowl;
         }
-        layer.m_bigBowl = IceDragSprite("bigBowl", go, 0, 1.5f, bowls, isMove: true);
+        // Beside the layer, off: the layer switches it on as it starts and fills it at once, which
+        // needs its Container awake already.
+        layer.m_bigBowl = Off(IceDragSprite("bigBowl", gameLayer, 0, 1.5f, bowls, isMove: true));
         layer.m_bigBowl.AddComponent<Container>();
         layer.m_bigBowl.AddComponent<UIEffect>();
         IcePourer(layer.m_bigBowl, null, keep: true);
@@ -158,7 +160,7 @@ public static partial class Scenes
     }
 
     /// <summary>Four small bowls (tags 0-3, one per flavour of m_flavorsIndex) poured into the box.</summary>
-    static BaseLayer PourCreamStep(GameObject gameLayer)
+    static BaseLayer IcePourCreamStep(GameObject gameLayer)
     {
         var layer = IceStep<PourCreamLayer>(gameLayer, "PourCreamLayer");
         var go = layer.gameObject;
@@ -179,7 +181,7 @@ public static partial class Scenes
     }
 
     /// <summary>The box and the two toppings poured on it: sprinkles (tag 0) and spice (tag 1).</summary>
-    static BaseLayer DecCreamStep(GameObject gameLayer)
+    static BaseLayer IceDecCreamStep(GameObject gameLayer)
     {
         var layer = IceStep<DecCreamLayer>(gameLayer, "DecCreamLayer");
         var go = layer.gameObject;
@@ -202,7 +204,7 @@ public static partial class Scenes
     /// The freezer (door and switch tapped through SpriteTouch, frost glass, bad ice), the box in
     /// it, and the freezing progress bar.
     /// </summary>
-    static BaseLayer FreezeStep(GameObject gameLayer, GameObject canvas)
+    static BaseLayer IceFreezeStep(GameObject gameLayer, GameObject canvas)
     {
         var layer = IceStep<FreezeIcecreamLayer>(gameLayer, "FreezeIcecreamLayer");
         var go = layer.gameObject;

@@ -1,0 +1,78 @@
+using Xunit;
+
+namespace Game.Tests;
+
+/// <summary>
+/// The ice-cream cone (IcecreamMakeScene) with a new flavour made on the way (MakeIcecreamScene),
+/// played from ChooseScene as a player types it.
+/// </summary>
+public class IcecreamTests
+{
+    /// <summary>From ChooseScene, through every step, back to ChooseScene (points are world x,y).</summary>
+    public static readonly string[] Play =
+    [
+        "tap /Canvas/Icecream", "wait 2",
+        // ChooseConeLayer
+        "tap /GameLayer/ChooseConeLayer/cone2", "tap /Canvas/GameUILayer/Btn_Next", "wait 8",
+        // CookSugarLayer: three rounds of candy 0, 1, 2 (top list) onto the pot, then stirring
+        "drag -4.52,2.2 0,-1", "wait 6", "drag /GameLayer/CookSugarLayer/spoon 0,-1 14", "wait 3",
+        "drag -3.32,2.2 0,-1", "wait 6", "drag /GameLayer/CookSugarLayer/spoon 0,-1 14", "wait 3",
+        "drag -2.12,2.2 0,-1", "wait 6", "drag /GameLayer/CookSugarLayer/spoon 0,-1 14", "wait 4",
+        // MixSyrupLayer
+        "drag /GameLayer/MixSyrupLayer/bowl0 0,-1.5", "wait 5", "drag /GameLayer/MixSyrupLayer/bowl1 0,-1.5", "wait 5",
+        "drag /GameLayer/MixSyrupLayer/bowl2 0,-1.5", "wait 5", "drag /GameLayer/MixSyrupLayer/cone 0,-1.5 3", "wait 3",
+        // AddCreamLayer: the empty box of flavour 4 pushes MakeIcecreamScene
+        "tap 2.25,-3", "wait 2",
+        "drag /GameLayer/PackageMachineLayer/part0 -1.5,0.5", "wait 2", "drag /GameLayer/PackageMachineLayer/part1 0,0.5", "wait 2",
+        "drag /GameLayer/PackageMachineLayer/part2 1.5,0.5", "wait 3",
+        "drag /GameLayer/MixCreamLayer/milk 0,-1", "wait 5.5", "drag /GameLayer/MixCreamLayer/sugar 0,-1", "wait 5.5",
+        "drag /GameLayer/MixCreamLayer/egg0 0,-1", "wait 3.5", "drag /GameLayer/MixCreamLayer/egg1 0,-1", "wait 3.5",
+        "drag /GameLayer/MixCreamLayer/butter 0,-1", "wait 5.5", "drag /GameLayer/MixCreamLayer/salt 0,-1", "wait 5.5",
+        "drag /GameLayer/MixCreamLayer/normalIcon 0,-1", "wait 1", "drag /GameLayer/MixCreamLayer/normalTool 0,-1 18", "wait 3",
+        "drag /GameLayer/bigBowl -3,-2", "wait 5", "drag /GameLayer/bigBowl -1,-2", "wait 5",
+        "drag /GameLayer/bigBowl 1,-2", "wait 5", "drag /GameLayer/bigBowl 3,-2", "wait 5",
+        "tilt -0.5", "wait 1", "tilt 0", "wait 5", "drag /GameLayer/AddFlavorLayer/spoon 0,-1 8", "wait 2",
+        "tap 0,1.2", "wait 5", "drag /GameLayer/AddFlavorLayer/spoon 0,-1 8", "wait 2",
+        "tap 0,1.2", "wait 5", "drag /GameLayer/AddFlavorLayer/spoon 0,-1 8", "wait 2",
+        "tap 0,1.2", "wait 5", "drag /GameLayer/AddFlavorLayer/spoon 0,-1 8", "wait 3",
+        "drag /GameLayer/PourCreamLayer/bowl0 0,-1.5", "wait 5", "drag /GameLayer/PourCreamLayer/bowl1 0,-1.5", "wait 5",
+        "drag /GameLayer/PourCreamLayer/bowl2 0,-1.5", "wait 5", "drag /GameLayer/PourCreamLayer/bowl3 0,-1.5", "wait 9",
+        "drag /GameLayer/DecCreamLayer/sprinkle 0,-1.5", "wait 5", "drag /GameLayer/DecCreamLayer/spice 0,-1.5", "wait 7",
+        "tap 0,3", "wait 1.5", "tap 2.5,-1.5", "wait 7.5", "tap 2.5,-1.5", "wait 4",
+        // back in AddCreamLayer: two scoops of the new flavour onto the cone
+        "drag 2.25,-1.3 -1.5,-0.3", "wait 1", "drag 2.25,-1.3 -1.5,0.3", "wait 1",
+        "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
+        // DecorateLayer: candy, its first item, two taps on the cone
+        "tap /Canvas/TypeScrollView/content/0", "wait 6", "tap /Canvas/DecorationScrollView/content/0", "wait 1",
+        "tap 0,0.5", "tap 0.3,-0.5", "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
+        // EatLayer: bites down the cone until Btn_Next shows, then the recipe card's Next
+        "tap -0.2,-0.6", "tap 0.3,-0.6", "tap -0.2,-0.1", "tap 0.3,-0.1", "tap -0.2,0.4", "tap 0.3,0.4",
+        "tap -0.2,0.9", "tap 0.3,0.9", "wait 1", "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
+        "tap /Canvas/RecipeLayer/btnNext", "wait 2",
+    ];
+
+    [Fact]
+    public void A_cone_with_a_new_flavour_is_made_eaten_and_counted_from_ChooseScene()
+    {
+        var run = HostRun.Start();
+        MySceneManager.Instance.ReplaceScene(MySceneManager.ChooseScene);
+        run.Then(["wait 2", .. Play]);
+
+        string[] steps =
+        [
+            "[scene] loaded IcecreamMakeScene", "====choose====2", "onStart==MixSyrupLayer", "onStart==AddCreamLayer",
+            "[scene] loaded MakeIcecreamScene", "onStart==MixCreamLayer", "onStart==AddFlavorLayer", "onStart==PourCreamLayer",
+            "onStart==DecCreamLayer", "onStart==FreezeIcecreamLayer", "FreezeStop", "[scene] unloaded MakeIcecreamScene",
+            "onStart==DecorateLayer", "onStart==EatLayer", "show button Btn_EatAgain====True",
+            "[prefs] lv_complete_count = 1", "[scene] loaded ChooseScene",
+        ];
+        int at = 0;
+        foreach (var step in steps)
+        {
+            at = run.Output.FindIndex(at, l => l.Contains(step));
+            Assert.True(at >= 0, "reached: " + step);
+        }
+        Assert.Contains(4, GameDatas.Instance.m_icecreamUnlock);
+        Assert.False(run.Printed("[exception]"));
+    }
+}
