@@ -200,7 +200,7 @@ public sealed class Host
 
     /// <summary>
     /// The object at a hierarchy path, in any loaded scene (newest first) or kept across loads; an
-    /// active match is preferred, else an inactive one. "/A/B" starts at a root named A; "A/B" may
+    /// shown match (active, not scaled to nothing) is preferred, else any. "/A/B" starts at a root named A; "A/B" may
     /// start anywhere.
     /// </summary>
     public static GameObject Find(string path)
@@ -212,18 +212,18 @@ public sealed class Host
         return (Find(starts, names, true) ?? Find(starts, names, false))?.gameObject;
     }
 
-    static Transform Find(IEnumerable<Transform> starts, string[] names, bool activeOnly) =>
-        starts.Select(t => Walk(t, names, 0, activeOnly)).FirstOrDefault(t => t != null);
+    static Transform Find(IEnumerable<Transform> starts, string[] names, bool shownOnly) =>
+        starts.Select(t => Walk(t, names, 0, shownOnly)).FirstOrDefault(t => t != null);
 
     /// <summary>t if its name is names[i] and the rest of the names lead down from it.</summary>
-    static Transform Walk(Transform t, string[] names, int i, bool activeOnly)
+    static Transform Walk(Transform t, string[] names, int i, bool shownOnly)
     {
-        if (t.name != names[i] || (activeOnly && !t.gameObject.activeInHierarchy))
+        if (t.name != names[i] || (shownOnly && !(t.gameObject.activeInHierarchy && t.lossyScale.x != 0 && t.lossyScale.y != 0)))
             return null;
         if (i == names.Length - 1)
             return t;
         for (int c = 0; c < t.childCount; c++)
-            if (Walk(t.GetChild(c), names, i + 1, activeOnly) is { } found)
+            if (Walk(t.GetChild(c), names, i + 1, shownOnly) is { } found)
                 return found;
         return null;
     }

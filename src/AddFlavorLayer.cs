@@ -125,7 +125,6 @@ public class AddFlavorLayer : BaseLayer
             else if (index == i)
             {
                 m_curBowl = go;
-                go.SetActive(true);
 				go.transform.DOMove(new Vector3(0,-1,0),1f).SetDelay(0.5f);
 				go.transform.DOScale(2f, 1);
             }

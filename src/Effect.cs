@@ -99,7 +99,8 @@ public class Effect : MonoBehaviour
     }
 
     /// <summary>
-    /// Hides the object; with isHide the GameObject is also deactivated before OnDisAppearEnd.
+    /// Hides the object and raises OnDisAppearEnd. The GameObject stays active: callers that want
+    /// it off switch it off in OnDisAppearEnd, and some show it again there.
     /// </summary>
     public virtual void disAppear(bool isHide = false)
     {
@@ -129,10 +130,6 @@ public class Effect : MonoBehaviour
 
     protected void DisAppearEnd(bool isHide)
     {
-        if (isHide)
-        {
-            gameObject.SetActive(false);
-        }
         if (OnDisAppearEnd != null)
         {
             OnDisAppearEnd();

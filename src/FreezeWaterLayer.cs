@@ -47,10 +47,10 @@ public class FreezeWaterLayer : BaseLayer
         {
             container.AddFood("tool/module/water" + (m_modelIndex + 1) + "_" + (i + 1) + ".png", null, false);
         }
-        m_freezer.GetComponent<UIEffect>().show();
         m_freezer.GetComponent<Freezer>().Reset();
         m_freezer.GetComponent<Freezer>().OpenDoor();
         m_freezer.GetComponent<Freezer>().SetDoorEnable();
+        m_freezer.GetComponent<UIEffect>().show();
         m_model.GetComponent<UIEffect>().show();
         };
         m_progress.GetComponent<UIEffect>().OnDisAppearEnd+=()=>{

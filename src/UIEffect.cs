@@ -69,7 +69,7 @@ public class UIEffect : Effect
     }
 
     /// <summary>
-    /// Scales to zero, then (with isHide) deactivates and raises OnDisAppearEnd. An object that is
+    /// Scales to zero, then raises OnDisAppearEnd. An object that is
     /// already inactive is left as it is.
     /// </summary>
     public override void disAppear(bool isHide = false)

@@ -58,9 +58,9 @@ public class FillCupLayer : BaseLayer{
 
         m_machine.GetComponent<UIEffect>().OnDisAppearEnd += delegate
         {
-            m_machine.GetComponent<UIEffect>().show();
             m_machine.UpdateFlavor(m_curStep);
             m_machine.SetHandleEnable(true);
+            m_machine.GetComponent<UIEffect>().show();
             m_finish = false;
             m_click = false;
         };

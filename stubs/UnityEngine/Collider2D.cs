@@ -80,7 +80,8 @@ namespace UnityEngine
                 if (cross < 0f) neg = true;
                 if (cross > 0f) pos = true;
             }
-            return !(neg && pos);
+            // An outline with no area (an object scaled to nothing) contains no point.
+            return (neg || pos) && !(neg && pos);
         }
 
         internal Vector2[] BoxCorners(Vector2 size)
@@ -143,7 +144,8 @@ namespace UnityEngine
 
         public override bool OverlapPoint(Vector2 point)
         {
-            return (point - WorldCenter()).magnitude <= WorldRadius();
+            float r = WorldRadius();
+            return r > 0f && (point - WorldCenter()).magnitude <= r;
         }
     }
 

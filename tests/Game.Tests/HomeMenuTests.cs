@@ -31,7 +31,7 @@ public class HomeMenuTests
         Assert.True(popup.activeInHierarchy);
 
         run.Then("key Escape");
-        Assert.False(popup.activeInHierarchy);
+        Assert.Equal(Vector3.zero, popup.transform.localScale);
         Assert.False(run.Printed("[quit]"));
 
         run.Then("key Escape", "tap /Canvas/PopupLayer(Clone)/root/btnYES");
@@ -44,7 +44,7 @@ public class HomeMenuTests
         var run = HostRun.Start("tap /Canvas/GameUILayer/Btn_Rateus", "tap /Canvas/RateusLayer(Clone)/root/btnRateus");
         Assert.Equal(1, PlayerPrefs.GetInt("rate_us"));
         Assert.True(run.Line("[store] rate us page opened") > run.Line("> tap /Canvas/RateusLayer(Clone)/root/btnRateus"));
-        Assert.False(run.Find("/Canvas/RateusLayer(Clone)").activeInHierarchy);
+        Assert.Equal(Vector3.zero, run.Find("/Canvas/RateusLayer(Clone)").transform.localScale);
     }
 
     [Fact]
