@@ -50,10 +50,10 @@ public static partial class Scenes
         var bowl = mix.m_bowl = Solid("bowl", layer, 0, -1, 2.5f, 2);
         bowl.AddComponent<Container>();
 
-        mix.m_milk = Pourer(DragSprite("milk", layer, -4, 1.8f, 0, bowl), bowl);
+        mix.m_milk = Pourer(DragSprite("milk", layer, -4, 1.8f, 0, bowl), bowl, AboveRight);
         mix.m_milk.AddComponent<Container>();
-        mix.m_salt = Pourer(DragSprite("salt", layer, -4, 0.3f, 1, bowl), bowl);
-        mix.m_powder = Pourer(DragSprite("powder", layer, -4, -1.2f, 2, bowl), bowl);
+        mix.m_salt = Pourer(DragSprite("salt", layer, -4, 0.3f, 1, bowl), bowl, AboveRight);
+        mix.m_powder = Pourer(DragSprite("powder", layer, -4, -1.2f, 2, bowl), bowl, AboveRight);
 
         // Flour, spoon and sieve come in after the three pours; the sieve is tapped (or shaken).
         var sieve = mix.m_sieve = Off(Solid("sieve", layer, 0, 1.6f, 2.5f, 0.8f));
@@ -64,14 +64,12 @@ public static partial class Scenes
         mix.m_flour = Off(SpriteObj("flour", layer, 4, 2).gameObject);
         mix.m_flour.AddComponent<UIEffect>();
         // The spoon pours three times, so it stays after each pour.
-        var spoon = mix.m_flourSpoon = Off(Pourer(DragSprite("flourSpoon", layer, 4, 0.3f, 3, sieve), sieve));
-        spoon.GetComponent<PourIngredient>().disAppearAffterEffect = false;
-        spoon.GetComponent<PourIngredient>().destoryAffterDisppear = false;
+        var spoon = mix.m_flourSpoon = Off(Pourer(DragSprite("flourSpoon", layer, 4, 0.3f, 3, sieve), sieve, AboveRight, keep: true));
         spoon.AddComponent<Container>().m_foodTexture = Blank().texture;
         spoon.AddComponent<UIEffect>();
 
         // The colour bottle takes the flavour dropped from the list; tilting or a tap pours it.
-        var bottle = mix.m_flavorBottle = Off(Pourer(Solid("flavorBottle", layer, 2.5f, 1.5f), bowl));
+        var bottle = mix.m_flavorBottle = Off(Pourer(Solid("flavorBottle", layer, 2.5f, 1.5f), bowl, AboveRight));
         bottle.AddComponent<SpriteTouch>().onDownCallback = _ => mix.OnFlavorBottleClick();
         SpriteObj("cap", bottle, 0, 0.6f);
         Obj("cappos", bottle, 0, 0.6f);
@@ -88,7 +86,7 @@ public static partial class Scenes
         mix.m_mixToolElectric = MixTool("mixToolElectric", layer, Agitator.AgitatorType.eElectric, mixCollider);
         mix.m_mixToolNormal = MixTool("mixToolNormal", layer, Agitator.AgitatorType.eNormal, mixCollider);
 
-        mix.m_progress = ProgressBar("MixProgress", canvas);
+        mix.m_progress = ProgressBar("MixProgress", canvas).gameObject;
         return layer;
     }
 
@@ -174,7 +172,7 @@ public static partial class Scenes
         freeze.m_tray = tray.GetComponent<Tray>();
         freeze.m_cream = SpriteObj("cream", layer, 0, 0.5f).gameObject;
         freeze.m_cream2 = Clear(SpriteObj("cream2", layer, 0, 0.5f));
-        freeze.m_progress = ProgressBar("FreezeProgress", canvas);
+        freeze.m_progress = ProgressBar("FreezeProgress", canvas).gameObject;
         return layer;
     }
 
@@ -225,16 +223,9 @@ public static partial class Scenes
             "cupcake_sprinkle", "cupcake/sprinkle/icon/", new Vector2(100, 100), new Vector2(10, 10));
 
         // Btn_Next's capture: a camera that renders the ScreenShot layer, over the cupcake's place.
-        var captureCam = Off(Obj("CaptureCamera", layer));
-        captureCam.transform.position = new Vector3(0, 0, -10);
-        var cam = captureCam.AddComponent<Camera>();
-        cam.orthographic = true;
-        cam.orthographicSize = 3.84f;
-        cam.cullingMask = LayerMask.GetMask("ScreenShot");
-        var capture = slice.m_capture = Obj("capture", layer, -1, 0).AddComponent<ScreenCaptureRect>();
-        capture.renderCamera = cam;
-        capture.captureList = [cupcake.transform];
-        capture.captureSize = new Vector2(3, 4);
+        var cam = CaptureCamera(layer);
+        cam.transform.position = new Vector3(0, 0, -10);
+        slice.m_capture = Capture(layer, -1, 0, cam, new Vector2(3, 4), [cupcake.transform]);
 
         slice.m_recipy = RecipeCard(canvas);
         return layer;
@@ -270,91 +261,6 @@ public static partial class Scenes
         box.m_candies = [];
         box.m_triggle = UI("triggle", cell);
         return cell;
-    }
-
-    // ---- shared bits of this scene ----
-
-    /// <summary>A blank sprite scaled to w x h world units with a collider fitted to it.</summary>
-    static GameObject Solid(string name, GameObject parent, float x, float y, float w = 1, float h = 1)
-    {
-        var go = SpriteObj(name, parent, x, y).gameObject;
-        go.transform.localScale = new Vector3(w, h, 1);
-        go.AddComponent<BoxCollider2D>();
-        return go;
-    }
-
-    /// <summary>A sprite the player drags (SpriteDrag) over the colliders under target; tag names it to the layer.</summary>
-    static GameObject DragSprite(string name, GameObject parent, float x, float y, int tag, GameObject target, bool isMove = false)
-    {
-        var go = Solid(name, parent, x, y);
-        go.AddComponent<SpriteDrag>();
-        var tool = go.AddComponent<CollisionSpriteTool>();
-        tool.collidersContainer = target != null ? target.transform : null;
-        tool.isMove = isMove;
-        go.AddComponent<BaseObject>().tag = tag;
-        return go;
-    }
-
-    /// <summary>Adds a PourIngredient that pours into target from above its right side.</summary>
-    static GameObject Pourer(GameObject go, GameObject target)
-    {
-        var pour = go.AddComponent<PourIngredient>();
-        pour.target = target;
-        pour.targetOffset = new Vector3(1, 1.2f, 0);
-        return go;
-    }
-
-    static GameObject Clear(SpriteRenderer sr)
-    {
-        sr.color = new Color(1, 1, 1, 0);
-        return sr.gameObject;
-    }
-
-    /// <summary>A progress bar (UI, off until the layer shows it): the bar slides right from its rest place.</summary>
-    static GameObject ProgressBar(string name, GameObject canvas)
-    {
-        var go = Off(UI(name, canvas, 0, 320, 400, 40));
-        go.AddComponent<UIEffect>();
-        var progress = go.AddComponent<Progress>();
-        progress.m_bar = UIImage("bar", go, 0, 0, 400, 40).gameObject;
-        progress.m_check = UI("check", go);
-        return go;
-    }
-
-    /// <summary>
-    /// A horizontal item list along the bottom (off until the layer shows it): ScrollRect, UIEffect,
-    /// a masked Viewport and its Content, from whose top-left corner the items are laid out. The list
-    /// slides its content in while its UIEffect still holds it at scale 0, so the content's top lands
-    /// on the list's middle line and the items lie below it.
-    /// </summary>
-    static T ItemList<T>(string name, GameObject canvas, GameObject target, string decType, string pathPre,
-        Vector2 cell, Vector2 spacing) where T : DragItemScrollViewController
-    {
-        var go = Off(UI(name, canvas, 0, -260, 1024, 200));
-        var scroll = go.AddComponent<ScrollRect>();
-        scroll.horizontal = true;
-        scroll.vertical = false;
-        go.AddComponent<UIEffect>();
-        // Locks every other item from the second on, behind a reward video.
-        go.AddComponent<RewardManager>();
-        var viewport = Stretch(UI("Viewport", go));
-        viewport.AddComponent<Mask>();
-        var content = UI("Content", viewport, 0, 0, 0, cell.y);
-        var rt = content.GetComponent<RectTransform>();
-        rt.anchorMin = rt.anchorMax = rt.pivot = new Vector2(0, 1);
-        rt.anchoredPosition = Vector2.zero;
-        scroll.viewport = viewport.GetComponent<RectTransform>();
-        scroll.content = rt;
-        var list = go.AddComponent<T>();
-        list.m_content = content;
-        list.m_actionTarget = target;
-        list.m_decType = decType;
-        list.m_pathPre = pathPre;
-        list.m_pathSuf = "";
-        list.m_cellSize = cell;
-        list.m_spacing = spacing;
-        list.m_autoLoad = true;
-        return list;
     }
 
     [Prefab("Prefab/PourFlour")]

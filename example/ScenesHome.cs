@@ -34,20 +34,4 @@ public static partial class Scenes
         home.m_gameUI = ui;
         home.m_gameLayer = gameLayer;
     }
-
-    /// <summary>
-    /// "/Canvas/GameUILayer" with GameUIManager and its buttons (matched by name): UI images with a
-    /// UIEffect, hidden until the scene shows them.
-    /// </summary>
-    static GameObject GameUI(GameObject canvas, params (string name, float x, float y, float w, float h)[] buttons)
-    {
-        var ui = Stretch(UI("GameUILayer", canvas));
-        foreach (var b in buttons)
-        {
-            var btn = Off(UIImage(b.name, ui, b.x, b.y, b.w, b.h).gameObject);
-            btn.AddComponent<UIEffect>();
-        }
-        ui.AddComponent<GameUIManager>();
-        return ui;
-    }
 }

@@ -24,11 +24,8 @@ public static partial class Scenes
             ("Btn_Reset", -420, -150, 120, 120), ("Btn_EatAgain", 420, -150, 120, 120));
         var gameLayer = Obj("GameLayer");
         // The capture camera renders only the ScreenShot layer, onto a transparent ground.
-        var shotCam = Off(Obj("CaptureCamera")).AddComponent<Camera>();
-        shotCam.orthographic = true;
-        shotCam.orthographicSize = 3.84f;
+        var shotCam = CaptureCamera(null);
         shotCam.transform.position = new Vector3(0, 0, -10);
-        shotCam.cullingMask = 1 << LayerMask.NameToLayer("ScreenShot");
         shotCam.clearFlags = CameraClearFlags.SolidColor;
         shotCam.backgroundColor = new Color(1, 1, 1, 0);
 
@@ -51,43 +48,6 @@ public static partial class Scenes
         controller.m_nextStepLayer = steps;
         controller.m_gameUI = ui;
         controller.m_gameLayer = gameLayer;
-    }
-
-    /// <summary>A step layer under /GameLayer, inactive (the controller switches steps on).</summary>
-    static T IceStep<T>(GameObject gameLayer, string name) where T : BaseLayer =>
-        Off(Obj(name, gameLayer)).AddComponent<T>();
-
-    /// <summary>A world sprite with a box collider (pressed, hovered or dropped on), w x h units.</summary>
-    static GameObject IceSolid(string name, GameObject parent, float x, float y, float w = 1, float h = 1)
-    {
-        var go = SpriteObj(name, parent, x, y).gameObject;
-        go.AddComponent<BoxCollider2D>().size = new Vector2(w, h);
-        return go;
-    }
-
-    /// <summary>
-    /// A sprite the player drags (SpriteDrag + CollisionSpriteTool): a fixed tool (isMove false) acts
-    /// once when it reaches a collider under target; a moving one reports every hover tick.
-    /// </summary>
-    static GameObject IceDragSprite(string name, GameObject parent, float x, float y, GameObject target, bool isMove = false, int tag = 0)
-    {
-        var go = IceSolid(name, parent, x, y);
-        go.AddComponent<SpriteDrag>();
-        var tool = go.AddComponent<CollisionSpriteTool>();
-        tool.collidersContainer = target.transform;
-        tool.isMove = isMove;
-        go.AddComponent<BaseObject>().tag = tag;
-        return go;
-    }
-
-    /// <summary>A sprite that pours into target (PourIngredient); with keep, it stays for another pour.</summary>
-    static PourIngredient IcePourer(GameObject go, GameObject target, bool keep = false)
-    {
-        var pour = go.AddComponent<PourIngredient>();
-        pour.target = target;
-        pour.disAppearAffterEffect = !keep;
-        pour.destoryAffterDisppear = !keep;
-        return pour;
     }
 
     /// <summary>A progress bar (UI, no graphic): m_bar slides along its own 400 px width.</summary>
@@ -123,10 +83,10 @@ public static partial class Scenes
     /// <summary>Three cones (tags 1-3 are the cone art numbers), each tapped through SpriteTouch; the OK mark.</summary>
     static GameObject IceChooseConeStep(GameObject gameLayer)
     {
-        var layer = IceStep<ChooseConeLayer>(gameLayer, "ChooseConeLayer");
+        var layer = Step<ChooseConeLayer>(gameLayer, "ChooseConeLayer");
         for (int i = 1; i <= 3; i++)
         {
-            var cone = IceSolid("cone" + i, layer.gameObject, -5 + 2.5f * i, -0.5f);
+            var cone = BoxSprite("cone" + i, layer.gameObject, -5 + 2.5f * i, -0.5f);
             cone.AddComponent<BaseObject>().tag = i;
             cone.AddComponent<SpriteTouch>().onUpCallback = layer.OnConeClick;
         }
@@ -142,7 +102,7 @@ public static partial class Scenes
     /// </summary>
     static GameObject IceCookSugarStep(GameObject gameLayer, GameObject canvas)
     {
-        var layer = IceStep<CookSugarLayer>(gameLayer, "CookSugarLayer");
+        var layer = Step<CookSugarLayer>(gameLayer, "CookSugarLayer");
         var go = layer.gameObject;
 
         var stove = SpriteObj("stove", go, 0, -2.2f).gameObject;
@@ -151,28 +111,23 @@ public static partial class Scenes
         layer.m_stove.m_fire = SpriteObj("fire", stove, 0, 0.5f).gameObject;
         stove.AddComponent<UIEffect>();
 
-        layer.m_pot = IceSolid("pot", go, 0, -1, 2, 1);
+        layer.m_pot = BoxSprite("pot", go, 0, -1, 2, 1);
         layer.m_pot.AddComponent<Container>();
         layer.m_pot.AddComponent<UIEffect>();
         layer.m_potMat = new Material(Shader.Find("Sprites/Default"));
 
-        layer.m_sugarBox = Off(IceSolid("sugarBox", go, 0, 1));
+        layer.m_sugarBox = Off(BoxSprite("sugarBox", go, 0, 1));
         layer.m_sugarBox.AddComponent<Container>();
-        IcePourer(layer.m_sugarBox, layer.m_pot, keep: true);
+        Pourer(layer.m_sugarBox, layer.m_pot, keep: true);
 
-        layer.m_spoon = Off(IceDragSprite("spoon", go, 3, -1, layer.m_pot, isMove: true));
+        layer.m_spoon = Off(DragSprite(BoxSprite("spoon", go, 3, -1), layer.m_pot, isMove: true));
         layer.m_spoon.AddComponent<UIEffect>();
         // On the tool layer, above the pot and the candy, so a press on it picks it up where it was left.
         layer.m_spoon.GetComponent<SpriteRenderer>().sortingLayerName = "Tool";
         layer.m_progress = IceProgressBar(canvas, 0, 130);
 
-        var list = Off(UI("SugarScrollView", canvas, 0, 280, 1024, 160));
-        var scroll = list.AddComponent<ScrollRect>();
-        scroll.vertical = false;
-        list.AddComponent<UIEffect>();
-        var candy = list.AddComponent<CandyBoxScrollViewController>();
-        candy.m_content = UI("content", list, 0, 0, 1024, 160);
-        scroll.content = candy.m_content.GetComponent<RectTransform>();
+        var (candy, candyContent) = ScrollList<CandyBoxScrollViewController>("SugarScrollView", canvas, 0, 280, 1024, 160);
+        candy.m_content = candyContent.gameObject;
         candy.prefab = Resources.Load<GameObject>("Prefab/CandyBox");
         candy.m_actionTarget = layer.m_pot;
         candy.m_decType = "icecream_syrup";
@@ -189,27 +144,23 @@ public static partial class Scenes
     /// </summary>
     static GameObject IceMixSyrupStep(GameObject gameLayer)
     {
-        var layer = IceStep<MixSyrupLayer>(gameLayer, "MixSyrupLayer");
+        var layer = Step<MixSyrupLayer>(gameLayer, "MixSyrupLayer");
         var go = layer.gameObject;
-        layer.m_bigBowl = IceSolid("bigBowl", go, 0, -1.5f, 2, 1);
+        layer.m_bigBowl = BoxSprite("bigBowl", go, 0, -1.5f, 2, 1);
         layer.m_bigBowl.AddComponent<Container>();
         layer.m_syrupBowlMask = [new Material(Shader.Find("Sprites/Default")), new Material(Shader.Find("Sprites/Default")), new Material(Shader.Find("Sprites/Default"))];
         layer.m_bowls = new GameObject[3];
         for (int i = 0; i < 3; i++)
         {
-            var bowl = IceDragSprite("bowl" + i, go, -3 + 3 * i, 1.5f, layer.m_bigBowl, tag: i);
+            var bowl = DragSprite(BoxSprite("bowl" + i, go, -3 + 3 * i, 1.5f), layer.m_bigBowl, tag: i);
             bowl.AddComponent<Container>();
             bowl.AddComponent<SortLayerManager>();
-            IcePourer(bowl, layer.m_bigBowl);
+            Pourer(bowl, layer.m_bigBowl);
             layer.m_bowls[i] = bowl;
         }
         var cone = IceCone(go, 3.5f, -1.5f, 0).gameObject;
         cone.AddComponent<BoxCollider2D>();
-        cone.AddComponent<SpriteDrag>();
-        var tool = cone.AddComponent<CollisionSpriteTool>();
-        tool.collidersContainer = layer.m_bigBowl.transform;
-        tool.isMove = true;
-        layer.m_cone = Off(cone);
+        layer.m_cone = Off(SpriteTool(cone, layer.m_bigBowl, isMove: true));
         return go;
     }
 
@@ -219,7 +170,7 @@ public static partial class Scenes
     /// </summary>
     static GameObject IceAddCreamStep(GameObject gameLayer, GameObject canvas, Camera shotCam, SpriteRenderer output)
     {
-        var layer = IceStep<AddCreamLayer>(gameLayer, "AddCreamLayer");
+        var layer = Step<AddCreamLayer>(gameLayer, "AddCreamLayer");
         var go = layer.gameObject;
 
         var icecreamObj = Obj("icecream", go, -1.5f, -2);
@@ -230,20 +181,14 @@ public static partial class Scenes
         icecream.m_rect.AddComponent<BoxCollider2D>().size = new Vector2(2.6f, 3);
         layer.m_icecream = icecream;
 
-        layer.m_capture = IceCapture(go, shotCam, icecreamObj.transform);
+        layer.m_capture = Capture(go, 0, 0.2f, shotCam, new Vector2(4, 6.5f), [icecreamObj.transform]);
         layer.m_capture.outPutSprite = output;
 
         // A vertical list on the right; the boxes hang from the content's top-left corner.
-        var list = Off(UI("IcecreamScrollView", canvas, 250, 150, 200, 768));
-        var scroll = list.AddComponent<ScrollRect>();
-        scroll.horizontal = false;
-        list.AddComponent<UIEffect>();
-        var boxes = list.AddComponent<IcecreamScrollView>();
-        boxes.m_content = UI("content", list, 0, 0, 200, 768);
-        var content = boxes.m_content.GetComponent<RectTransform>();
+        var (boxes, content) = ScrollList<IcecreamScrollView>("IcecreamScrollView", canvas, 250, 150, 200, 768, vertical: true);
+        boxes.m_content = content.gameObject;
         content.anchorMin = content.anchorMax = content.pivot = new Vector2(0, 1);
         content.anchoredPosition = Vector2.zero;
-        scroll.content = content;
         boxes.m_decType = "icecream_flavor";
         boxes.m_cellSize = new Vector2(150, 150);
         boxes.m_spacing = new Vector2(0, 10);
@@ -253,63 +198,41 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// A ScreenCaptureRect at (0, 0.2) over a 4 x 6.5 unit area, shooting the targets with the
-    /// capture camera.
-    /// </summary>
-    static ScreenCaptureRect IceCapture(GameObject parent, Camera shotCam, params Transform[] targets)
-    {
-        var capture = Obj("capture", parent, 0, 0.2f).AddComponent<ScreenCaptureRect>();
-        capture.renderCamera = shotCam;
-        capture.captureSize = new Vector2(4, 6.5f);
-        capture.captureList = targets;
-        return capture;
-    }
-
-    /// <summary>
     /// The decorate step: the captured cone (m_food, also the tap shape, with the decorations under
     /// it), the type list (icecream types) and the item list (UI, ItemCell cells), the banner, and
     /// the capture of the decorated cone for the eat step.
     /// </summary>
     static IcecreamPage.DecorateLayer IceDecorateStep(GameObject gameLayer, GameObject canvas, Camera shotCam, GameObject recipe, RenderTexturePainter output)
     {
-        var layer = IceStep<IcecreamPage.DecorateLayer>(gameLayer, "DecorateLayer");
+        var layer = Step<IcecreamPage.DecorateLayer>(gameLayer, "DecorateLayer");
         var go = layer.gameObject;
         layer.m_food = SpriteObj("food", go, 0, 0.2f).gameObject;
         layer.m_foodShapCol = layer.m_food;
         layer.m_decorations = Obj("decorations", layer.m_food).transform;
-        layer.m_capture = IceCapture(go, shotCam, layer.m_food.transform);
+        layer.m_capture = Capture(go, 0, 0.2f, shotCam, new Vector2(4, 6.5f), [layer.m_food.transform]);
         layer.m_capture.outPutPainter = output;
         layer.m_recipy = recipe;
 
         var cell = IceItemCell();
-        var types = Off(UI("TypeScrollView", canvas, 0, -320, 600, 120));
-        types.AddComponent<ScrollRect>().vertical = false;
-        types.AddComponent<UIEffect>();
-        var typeList = types.AddComponent<TypeScrollViewController>();
-        typeList.m_content = UI("content", types, 0, 0, 600, 120);
+        var (typeList, typeContent) = ScrollList<TypeScrollViewController>("TypeScrollView", canvas, 0, -320, 600, 120);
+        typeList.m_content = typeContent.gameObject;
         typeList.m_content.AddComponent<GridLayoutGroup>().spacing = new Vector2(20, 0);
-        types.GetComponent<ScrollRect>().content = typeList.m_content.GetComponent<RectTransform>();
         typeList.m_decType = DecorationConfig.m_packageIcecream;
         typeList.m_itemPrefab = cell;
         typeList.m_autoLoad = true;
-        layer.m_typeScrollView = types;
+        layer.m_typeScrollView = typeList.gameObject;
 
         layer.m_banner = Off(UIImage("banner", canvas, 0, 300, 1024, 140).gameObject);
         layer.m_banner.AddComponent<UIEffect>();
-        var items = Off(UI("DecorationScrollView", canvas, 0, 300, 1024, 120));
-        items.AddComponent<ScrollRect>().vertical = false;
-        items.AddComponent<UIEffect>();
-        var itemList = items.AddComponent<ScrollViewController>();
-        itemList.m_content = UI("content", items, 0, 0, 1024, 120);
+        var (itemList, itemContent) = ScrollList<ScrollViewController>("DecorationScrollView", canvas, 0, 300, 1024, 120);
+        itemList.m_content = itemContent.gameObject;
         // The list slides its content's pivot to the screen's left edge, so the pivot is on the left.
-        var itemContent = itemList.m_content.GetComponent<RectTransform>();
         itemContent.anchorMin = itemContent.anchorMax = itemContent.pivot = new Vector2(0, 0.5f);
         itemContent.anchoredPosition = Vector2.zero;
         itemList.m_content.AddComponent<GridLayoutGroup>().spacing = new Vector2(20, 0);
-        items.GetComponent<ScrollRect>().content = itemList.m_content.GetComponent<RectTransform>();
         itemList.m_itemPrefab = cell;
         itemList.m_autoLoad = false;
-        layer.m_decorateionScrollView = items;
+        layer.m_decorateionScrollView = itemList.gameObject;
         return layer;
     }
 
@@ -319,12 +242,12 @@ public static partial class Scenes
     /// </summary>
     static IcecreamPage.EatLayer IceEatStep(GameObject gameLayer, Camera shotCam, GameObject recipe)
     {
-        var layer = IceStep<IcecreamPage.EatLayer>(gameLayer, "EatLayer");
+        var layer = Step<IcecreamPage.EatLayer>(gameLayer, "EatLayer");
         var go = layer.gameObject;
         var food = Obj("food", go, 0, 0.2f);
         food.AddComponent<SpriteRenderer>();
         layer.m_foodRender = food.AddComponent<RenderTexturePainter>();
-        layer.m_capture = IceCapture(go, shotCam, food.transform);
+        layer.m_capture = Capture(go, 0, 0.2f, shotCam, new Vector2(4, 6.5f), [food.transform]);
         layer.m_tapEat = SpriteObj("tapEat", go, 3.5f, -2.5f).gameObject;
         layer.m_tapEat.AddComponent<UIEffect>();
         layer.m_recipy = recipe;
@@ -337,9 +260,8 @@ public static partial class Scenes
     /// </summary>
     static GameObject IceRecipeCard(GameObject canvas)
     {
-        var root = Off(Stretch(UI("RecipeLayer", canvas)));
-        root.AddComponent<UIEffect>();
-        var card = root.AddComponent<RecipeLayer>();
+        var card = FullScreenCard(canvas, "RecipeLayer");
+        var root = card.gameObject;
         card.m_foodFrame = UIImage("frame", root, 0, 0, 700, 600).gameObject;
         card.m_mask = UI("mask", root, 0, 40, 500, 400);
         card.m_food = UIImage("food", card.m_mask).gameObject;

@@ -24,10 +24,10 @@ public static partial class Scenes
         mix.m_bowl.AddComponent<BoxCollider2D>().size = new Vector2(2, 1.5f);
         mix.m_bowl.AddComponent<Container>();
         mix.m_bowl.AddComponent<UIEffect>();
-        mix.m_haveCream = Pourer(DragSprite("haveCream", m, -3.5f, -1f, 1, mix.m_bowl), mix.m_bowl);
+        mix.m_haveCream = Pourer(DragSprite("haveCream", m, -3.5f, -1f, 1, mix.m_bowl), mix.m_bowl, AboveRight);
         mix.m_yogurt = SpriteObj("yogurt", m, 3.5f, -2).gameObject;
         mix.m_yogurt.AddComponent<UIEffect>();
-        mix.m_yogurtSpoon = Pourer(DragSprite("yogurtSpoon", m, 3.5f, -0.5f, 0, mix.m_bowl), mix.m_bowl);
+        mix.m_yogurtSpoon = Pourer(DragSprite("yogurtSpoon", m, 3.5f, -0.5f, 0, mix.m_bowl), mix.m_bowl, AboveRight);
         mix.m_yogurtSpoon.AddComponent<UIEffect>();
         mix.m_board = Off(SpriteObj("board", m, 0, -1).gameObject);
         mix.m_board.AddComponent<UIEffect>();
@@ -48,43 +48,33 @@ public static partial class Scenes
         agitator.m_stick = SpriteObj("stick", mix.m_mixToolElectric).gameObject;
         agitator.m_stick.AddComponent<AnimationHelp>();
         // The bar slides along its own width as the mix goes on.
-        var progressObj = Off(UI("progress", canvas, 0, 300, 400, 40));
-        progressObj.AddComponent<UIEffect>();
-        var progress = progressObj.AddComponent<Progress>();
+        var progress = ProgressBar("progress", canvas, 300, barX: -400);
         progress.m_type = Progress.ProgressType.Manual;
-        progress.m_bar = UIImage("bar", progressObj, -400, 0, 400, 40).gameObject;
-        progress.m_check = UI("check", progressObj);
-        mix.m_progress = progressObj;
+        mix.m_progress = progress.gameObject;
 
         // PourMixLayer: pour the mix into the machine under its cover, then its switch.
-        var pourMix = Off(Obj("PourMixLayer", gameLayer)).AddComponent<YogurtPage.PourMixLayer>();
+        var pourMix = Step<YogurtPage.PourMixLayer>(gameLayer, "PourMixLayer");
         var p = pourMix.gameObject;
         pourMix.m_machine = SpriteObj("machine", p, 0, 1).gameObject;
         pourMix.m_machine.AddComponent<BoxCollider2D>();
         pourMix.m_cover = SpriteObj("cover", pourMix.m_machine, 0, 0.7f).gameObject;
-        pourMix.m_syrup = SpriteObj("syrup", pourMix.m_machine).gameObject;
-        pourMix.m_syrup.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);
+        pourMix.m_syrup = Clear(SpriteObj("syrup", pourMix.m_machine));
         pourMix.m_switch = SpriteObj("switch", p, 2, 0).gameObject;
         pourMix.m_switch.AddComponent<BoxCollider2D>();
         pourMix.m_switch.AddComponent<SpriteTouch>();
-        pourMix.m_bowl = Pourer(DragSprite("bowl", p, -3, -2, 0, pourMix.m_machine), pourMix.m_machine);
+        pourMix.m_bowl = Pourer(DragSprite("bowl", p, -3, -2, 0, pourMix.m_machine), pourMix.m_machine, AboveRight);
         pourMix.m_bowl.AddComponent<Container>();
 
         // PourCreamLayer: the machines on pages again; the cup of cream goes into the flavour's one.
         var creamScroll = CreamPages(canvas, 100);
-        var pourCream = Off(Obj("PourCreamLayer", gameLayer)).AddComponent<YogurtPage.PourCreamLayer>();
+        var pourCream = Step<YogurtPage.PourCreamLayer>(gameLayer, "PourCreamLayer");
         pourCream.m_scrollView = creamScroll;
         var pourPoint = Obj("pourPoint", pourCream.gameObject, 0, 1);
-        pourCream.m_cup = Pourer(DragSprite("cup", pourCream.gameObject, -3, -2, 0, pourPoint), pourPoint);
+        pourCream.m_cup = Pourer(DragSprite("cup", pourCream.gameObject, -3, -2, 0, pourPoint), pourPoint, AboveRight);
         pourCream.m_cup.AddComponent<Container>();
         pourCream.m_cup.GetComponent<CollisionSpriteTool>().collidersContainer = creamScroll.transform.Find("content");
 
-        foreach (BaseLayer layer in new BaseLayer[] { mix, pourMix, pourCream })
-        {
-            layer.m_gameUI = ui.GetComponent<GameUIManager>();
-            layer.m_sceneManager = controller;
-        }
-        controller.m_nextStepLayer = [mix.gameObject, pourMix.gameObject, pourCream.gameObject];
+        SubSceneSteps(controller, ui.GetComponent<GameUIManager>(), mix, pourMix, pourCream);
         controller.m_gameUI = ui;
         controller.m_gameLayer = gameLayer;
     }

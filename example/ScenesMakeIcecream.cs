@@ -29,13 +29,8 @@ public static partial class Scenes
             IceDecCreamStep(gameLayer),
             IceFreezeStep(gameLayer, canvas),
         ];
-        foreach (var step in steps)
-        {
-            step.m_sceneManager = controller;
-            step.m_gameUI = ui;
-        }
+        SubSceneSteps(controller, ui, steps);
         steps[0].gameObject.SetActive(true);
-        controller.m_nextStepLayer = System.Array.ConvertAll(steps, s => s.gameObject);
     }
 
     /// <summary>
@@ -44,18 +39,18 @@ public static partial class Scenes
     /// </summary>
     static BaseLayer IcePackageMachineStep(GameObject gameLayer)
     {
-        var layer = IceStep<PackageMachineLayer>(gameLayer, "PackageMachineLayer");
+        var layer = Step<PackageMachineLayer>(gameLayer, "PackageMachineLayer");
         var machine = Obj("machine", layer.gameObject);
         layer.m_utilsPos = new GameObject[3];
         for (int i = 0; i < 3; i++)
         {
-            layer.m_utilsPos[i] = IceSolid("pos" + i, machine, -1.5f + 1.5f * i, 0.5f);
+            layer.m_utilsPos[i] = BoxSprite("pos" + i, machine, -1.5f + 1.5f * i, 0.5f);
             layer.m_utilsPos[i].GetComponent<SpriteRenderer>().enabled = false;
         }
         layer.m_utils = new GameObject[6];
         for (int i = 0; i < 6; i++)
         {
-            var part = IceDragSprite("part" + i, layer.gameObject, -3.75f + 1.5f * i, -2.5f, machine, isMove: true, tag: i);
+            var part = DragSprite(BoxSprite("part" + i, layer.gameObject, -3.75f + 1.5f * i, -2.5f), machine, tag: i, isMove: true);
             part.AddComponent<SortLayerManager>();
             part.AddComponent<UIEffect>();
             layer.m_utils[i] = part;
@@ -70,23 +65,23 @@ public static partial class Scenes
     /// </summary>
     static BaseLayer IceMixCreamStep(GameObject gameLayer, GameObject canvas)
     {
-        var layer = IceStep<MixCreamLayer>(gameLayer, "MixCreamLayer");
+        var layer = Step<MixCreamLayer>(gameLayer, "MixCreamLayer");
         var go = layer.gameObject;
         go.AddComponent<RewardManager>();
-        layer.m_bowl = IceSolid("bowl", go, 0, -1, 2, 1);
+        layer.m_bowl = BoxSprite("bowl", go, 0, -1, 2, 1);
         layer.m_bowl.AddComponent<Container>();
         layer.bowlMat = new Material(Shader.Find("Sprites/Default"));
 
         GameObject Ingredient(string name, float x, float y, int tag)
         {
-            var item = IceDragSprite(name, go, x, y, layer.m_bowl, tag: tag);
+            var item = DragSprite(BoxSprite(name, go, x, y), layer.m_bowl, tag: tag);
             item.AddComponent<Container>();
             return item;
         }
         layer.m_milk = Ingredient("milk", -4, 1.5f, 0);
-        IcePourer(layer.m_milk, layer.m_bowl);
+        Pourer(layer.m_milk, layer.m_bowl);
         layer.m_sugar = Ingredient("sugar", -2.5f, 2, 1);
-        IcePourer(layer.m_sugar, layer.m_bowl);
+        Pourer(layer.m_sugar, layer.m_bowl);
         layer.m_egg0 = Ingredient("egg0", 2.5f, 2, 2);
         layer.m_egg1 = Ingredient("egg1", 4, 1.5f, 2);
         foreach (var egg in new[] { layer.m_egg0, layer.m_egg1 })
@@ -96,18 +91,18 @@ public static partial class Scenes
             crack.crackAnimationPath = "Ingredient/egg";
         }
         layer.m_butter = Ingredient("butter", -4, -2, 3);
-        IcePourer(layer.m_butter, layer.m_bowl);
+        Pourer(layer.m_butter, layer.m_bowl);
         layer.m_salt = Ingredient("salt", 4, -2, 4);
-        IcePourer(layer.m_salt, layer.m_bowl);
+        Pourer(layer.m_salt, layer.m_bowl);
         layer.m_butter.AddComponent<UIEffect>();
         layer.m_salt.AddComponent<UIEffect>();
 
-        layer.m_mixCollider = IceSolid("mixCollider", go, 0, -1, 2, 1);
+        layer.m_mixCollider = BoxSprite("mixCollider", go, 0, -1, 2, 1);
         layer.m_mixCollider.GetComponent<SpriteRenderer>().enabled = false;
         layer.m_mixCollider.AddComponent<UIEffect>();
         GameObject Mixer(string name, float x, float y, int tag)
         {
-            var mixer = IceDragSprite(name, go, x, y, layer.m_mixCollider, isMove: name.EndsWith("Tool"), tag: tag);
+            var mixer = DragSprite(BoxSprite(name, go, x, y), layer.m_mixCollider, tag: tag, isMove: name.EndsWith("Tool"));
             mixer.AddComponent<UIEffect>();
             return mixer;
         }
@@ -127,32 +122,32 @@ public static partial class Scenes
     /// </summary>
     static BaseLayer IceAddFlavorStep(GameObject gameLayer, GameObject canvas)
     {
-        var layer = IceStep<AddFlavorLayer>(gameLayer, "AddFlavorLayer");
+        var layer = Step<AddFlavorLayer>(gameLayer, "AddFlavorLayer");
         var go = layer.gameObject;
         var bowls = Obj("bowls", go);
         layer.m_bowls = new GameObject[4];
         for (int i = 0; i < 4; i++)
         {
-            var bowl = IceSolid("bowl" + i, bowls, -3 + 2 * i, -2);
+            var bowl = BoxSprite("bowl" + i, bowls, -3 + 2 * i, -2);
             bowl.AddComponent<Container>();
             bowl.AddComponent<UIEffect>();
             layer.m_bowls[i] = bowl;
         }
         // Beside the layer, off: the layer switches it on as it starts and fills it at once, which
         // needs its Container awake already.
-        layer.m_bigBowl = Off(IceDragSprite("bigBowl", gameLayer, 0, 1.5f, bowls, isMove: true));
+        layer.m_bigBowl = Off(DragSprite(BoxSprite("bigBowl", gameLayer, 0, 1.5f), bowls, isMove: true));
         layer.m_bigBowl.AddComponent<Container>();
         layer.m_bigBowl.AddComponent<UIEffect>();
-        IcePourer(layer.m_bigBowl, null, keep: true);
+        Pourer(layer.m_bigBowl, null, keep: true);
 
-        layer.m_flavorBottle = Off(IceSolid("bottle", go, 3.5f, 1.5f));
+        layer.m_flavorBottle = Off(BoxSprite("bottle", go, 3.5f, 1.5f));
         layer.m_flavorBottle.AddComponent<UIEffect>();
         var touch = layer.m_flavorBottle.AddComponent<SpriteTouch>();
         touch.onUpCallback = _ => layer.OnFlavorBottleClick();
         touch.enabled = false;
-        IcePourer(layer.m_flavorBottle, Obj("pourPos", go, 0, 1.2f), keep: true);
+        Pourer(layer.m_flavorBottle, Obj("pourPos", go, 0, 1.2f), keep: true);
 
-        layer.m_spoon = Off(IceDragSprite("spoon", go, -3.5f, 1, bowls, isMove: true));
+        layer.m_spoon = Off(DragSprite(BoxSprite("spoon", go, -3.5f, 1), bowls, isMove: true));
         layer.m_spoon.AddComponent<UIEffect>();
         layer.m_spoon.AddComponent<SpriteTouch>();
         layer.m_progress = IceProgressBar(canvas, 0, 300);
@@ -162,18 +157,18 @@ public static partial class Scenes
     /// <summary>Four small bowls (tags 0-3, one per flavour of m_flavorsIndex) poured into the box.</summary>
     static BaseLayer IcePourCreamStep(GameObject gameLayer)
     {
-        var layer = IceStep<PourCreamLayer>(gameLayer, "PourCreamLayer");
+        var layer = Step<PourCreamLayer>(gameLayer, "PourCreamLayer");
         var go = layer.gameObject;
-        layer.m_box = IceSolid("box", go, 0, -1.5f, 3, 1);
+        layer.m_box = BoxSprite("box", go, 0, -1.5f, 3, 1);
         layer.m_box.AddComponent<Container>();
         layer.m_bowls = new GameObject[4];
         for (int i = 0; i < 4; i++)
         {
-            var bowl = IceDragSprite("bowl" + i, go, -3 + 2 * i, 1.5f, layer.m_box, tag: i);
+            var bowl = DragSprite(BoxSprite("bowl" + i, go, -3 + 2 * i, 1.5f), layer.m_box, tag: i);
             bowl.AddComponent<Container>();
             bowl.AddComponent<SortLayerManager>();
             bowl.AddComponent<UIEffect>();
-            IcePourer(bowl, layer.m_box);
+            Pourer(bowl, layer.m_box);
             layer.m_bowls[i] = bowl;
         }
         layer.m_boxMats = [];
@@ -183,16 +178,16 @@ public static partial class Scenes
     /// <summary>The box and the two toppings poured on it: sprinkles (tag 0) and spice (tag 1).</summary>
     static BaseLayer IceDecCreamStep(GameObject gameLayer)
     {
-        var layer = IceStep<DecCreamLayer>(gameLayer, "DecCreamLayer");
+        var layer = Step<DecCreamLayer>(gameLayer, "DecCreamLayer");
         var go = layer.gameObject;
-        layer.m_box = IceSolid("box", go, 0, -1.5f, 3, 1);
+        layer.m_box = BoxSprite("box", go, 0, -1.5f, 3, 1);
         layer.m_box.AddComponent<Container>();
         GameObject Topping(string name, float x, int tag)
         {
-            var topping = IceDragSprite(name, go, x, 1.5f, layer.m_box, tag: tag);
+            var topping = DragSprite(BoxSprite(name, go, x, 1.5f), layer.m_box, tag: tag);
             topping.AddComponent<SortLayerManager>();
             topping.AddComponent<UIEffect>();
-            IcePourer(topping, layer.m_box);
+            Pourer(topping, layer.m_box);
             return topping;
         }
         layer.m_sprinkle = Topping("sprinkle", -3, 0);
@@ -206,26 +201,20 @@ public static partial class Scenes
     /// </summary>
     static BaseLayer IceFreezeStep(GameObject gameLayer, GameObject canvas)
     {
-        var layer = IceStep<FreezeIcecreamLayer>(gameLayer, "FreezeIcecreamLayer");
+        var layer = Step<FreezeIcecreamLayer>(gameLayer, "FreezeIcecreamLayer");
         var go = layer.gameObject;
         layer.m_freezer = Obj("freezer", go);
         layer.m_freezer.AddComponent<UIEffect>();
         var freezer = layer.m_freezer.AddComponent<Freezer>();
-        freezer.m_door = IceSolid("door", layer.m_freezer, 0, 0);
+        freezer.m_door = BoxSprite("door", layer.m_freezer, 0, 0);
         freezer.m_door.AddComponent<SpriteTouch>().onUpCallback = _ => freezer.OnDoorMoveEnd();
-        freezer.m_switch = IceSolid("switch", layer.m_freezer, 2.5f, -1.5f);
+        freezer.m_switch = BoxSprite("switch", layer.m_freezer, 2.5f, -1.5f);
         freezer.m_switch.AddComponent<SpriteTouch>().onUpCallback = _ => freezer.OnSwitchClick();
-        SpriteRenderer Clear(string name)
-        {
-            var sr = SpriteObj(name, layer.m_freezer);
-            sr.color = new Color(1, 1, 1, 0);
-            return sr;
-        }
-        freezer.m_glass = Clear("glass").gameObject;
-        freezer.m_glass2 = Clear("glass2").gameObject;
-        freezer.m_badIce = Clear("badIce").gameObject;
+        freezer.m_glass = Clear(SpriteObj("glass", layer.m_freezer));
+        freezer.m_glass2 = Clear(SpriteObj("glass2", layer.m_freezer));
+        freezer.m_badIce = Clear(SpriteObj("badIce", layer.m_freezer));
 
-        layer.m_box = IceSolid("box", go, 0, -1, 2, 1);
+        layer.m_box = BoxSprite("box", go, 0, -1, 2, 1);
         layer.m_box.AddComponent<Container>();
         layer.m_box.AddComponent<UIEffect>();
         layer.m_progress = IceProgressBar(canvas, 0, 300);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 
 namespace GameHost;
 
@@ -25,17 +24,12 @@ public static partial class Scenes
         pour.m_model.AddComponent<UIEffect>();
         pour.m_water = SpriteObj("water", pour.gameObject, -3, -1).gameObject;
         pour.m_water.AddComponent<BoxCollider2D>();
-        pour.m_water.AddComponent<SpriteDrag>();
-        pour.m_water.AddComponent<CollisionSpriteTool>().collidersContainer = pour.m_model.transform;
-        var jug = pour.m_water.AddComponent<PourIngredient>();
-        jug.target = pour.m_model;
-        jug.disAppearAffterEffect = false;
-        jug.destoryAffterDisppear = false;
+        Pourer(SpriteTool(pour.m_water, pour.m_model), pour.m_model, keep: true);
         pour.m_water.AddComponent<UIEffect>();
 
         // FreezeWaterLayer: the freezer (door and switch are SpriteTouch sprites), the mould in it,
         // and the freezing bar (the ok mark at 70%, then the countdown to spoiling).
-        var freeze = Off(Obj("FreezeWaterLayer", gameLayer)).AddComponent<FreezeWaterLayer>();
+        var freeze = Step<FreezeWaterLayer>(gameLayer, "FreezeWaterLayer");
         freeze.m_freezer = SpriteObj("freezer", freeze.gameObject, 0, 0.3f).gameObject;
         freeze.m_freezer.AddComponent<UIEffect>();
         var freezer = freeze.m_freezer.AddComponent<Freezer>();
@@ -47,17 +41,14 @@ public static partial class Scenes
         freeze.m_model = Mould("model", freeze.gameObject, 0, 0.3f);
         freeze.m_model.AddComponent<UIEffect>();
         freeze.m_model.transform.localScale = Vector3.one * 0.8f;
-        freeze.m_progress = Off(UI("progress", canvas, 0, 320, 400, 40));
-        freeze.m_progress.AddComponent<UIEffect>();
-        var progress = freeze.m_progress.AddComponent<Progress>();
-        progress.m_bar = UIImage("bar", freeze.m_progress, -200, 0, 40, 40).gameObject;
-        progress.m_check = UI("check", freeze.m_progress);
+        var progress = ProgressBar("progress", canvas, 320, barX: -200, barW: 40);
+        freeze.m_progress = progress.gameObject;
         progress.m_type = Progress.ProgressType.BadTime;
         progress.m_okPercent = 70;
 
         // AddBlenderLayer: a blender is picked on the canvas, then the ice mould and the fruit bowl
         // (tags IngredientTag.eIce, eFruit) are dragged into its cup.
-        var blender = Off(Obj("AddBlenderLayer", gameLayer)).AddComponent<AddBlenderLayer>();
+        var blender = Step<AddBlenderLayer>(gameLayer, "AddBlenderLayer");
         var choose = Off(Stretch(UI("ChooseBlenderLayer", canvas)));
         choose.AddComponent<ChooseBlenderLayer>().m_blenders =
             [UIImage("blender0", choose, -200, 0, 200, 300).gameObject, UIImage("blender1", choose, 200, 0, 200, 300).gameObject];
@@ -72,7 +63,7 @@ public static partial class Scenes
         blender.m_bowl = Ingredient(Off(bowl.gameObject), 1);
 
         // PourJuiceLayer: one machine per page (Page1..Page12), the new cup is dragged onto the chosen one.
-        var pourJuice = Off(Obj("PourJuiceLayer", gameLayer)).AddComponent<PourJuiceLayer>();
+        var pourJuice = Step<PourJuiceLayer>(gameLayer, "PourJuiceLayer");
         var pages = Off(UI("MachinePages", canvas, 0, 0, 1024, 768));
         var content = UI("content", pages);
         for (int i = 0; i < 12; i++)
@@ -82,14 +73,7 @@ public static partial class Scenes
         pourJuice.m_cup = Obj("cup", pourJuice.gameObject, -3.5f, -2);
         pourJuice.m_cup.AddComponent<UIEffect>();
 
-        BaseLayer[] layers = [pour, freeze, blender, pourJuice];
-        foreach (var layer in layers)
-        {
-            // Bound in the scene: while it is pushed, "/SceneController" could be the other scene's.
-            layer.m_sceneManager = controller;
-            layer.m_gameUI = ui.GetComponent<GameUIManager>();
-        }
-        controller.m_nextStepLayer = System.Array.ConvertAll(layers, l => l.gameObject);
+        SubSceneSteps(controller, ui.GetComponent<GameUIManager>(), pour, freeze, blender, pourJuice);
     }
 
     /// <summary>A mould or bowl whose layers Container stacks (its collider sizes the food mask).</summary>
@@ -104,19 +88,9 @@ public static partial class Scenes
     /// <summary>A blender ingredient: dragged (its tag says which), poured into the cup, then it leaves.</summary>
     static GameObject Ingredient(GameObject go, int tag)
     {
-        go.AddComponent<SpriteDrag>();
-        go.AddComponent<CollisionSpriteTool>();
+        SpriteTool(go, null);
         go.AddComponent<PourIngredient>();
         go.AddComponent<BaseObject>().tag = tag;
-        return go;
-    }
-
-    /// <summary>A SpriteTouch sprite whose press the scene wires to a method.</summary>
-    static GameObject Touch(GameObject go, UnityAction press)
-    {
-        go.AddComponent<BoxCollider2D>();
-        go.AddComponent<SpriteTouch>();
-        go.AddComponent<Calls>().onPress.AddListener(press);
         return go;
     }
 
@@ -157,8 +131,7 @@ public static partial class Scenes
     {
         var root = SpriteObj(name, null).gameObject;
         root.AddComponent<BoxCollider2D>();
-        root.AddComponent<SpriteDrag>();
-        root.AddComponent<CollisionSpriteTool>();
+        SpriteTool(root, null);
         var cup = root.AddComponent<BlenderCup>();
         cup.m_lid = SpriteObj("lid", root, 0, 0.6f).gameObject;
         cup.m_juice = Obj("juice", root);
@@ -190,20 +163,4 @@ public static partial class Scenes
     /// <summary>The juice stream of a machine or a blender cup.</summary>
     [Prefab("Prefab/PourJuice")]
     static GameObject PourJuice() => Particles("PourJuice");
-}
-
-/// <summary>
-/// What a scene's inspector wires to the release of a SpriteTouch press (a persistent call, kept by
-/// Instantiate); the press itself goes through Calls.
-/// </summary>
-public sealed class Releases : MonoBehaviour
-{
-    public UnityEvent onRelease = new UnityEvent();
-
-    void Awake()
-    {
-        var touch = GetComponent<SpriteTouch>();
-        if (touch)
-            touch.onUpCallback = _ => onRelease.Invoke();
-    }
 }

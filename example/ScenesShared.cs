@@ -1,8 +1,10 @@
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace GameHost;
 
-// Prefabs instantiated from more than one scene.
+// Prefabs instantiated from more than one scene, and the pieces several scenes build alike.
 public static partial class Scenes
 {
     /// <summary>The step-finished particle, played by BasePageManager as /GameLayer/FinishParticle.</summary>
@@ -35,5 +37,130 @@ public static partial class Scenes
         var go = new GameObject(name);
         go.AddComponent<Particle2DSystem>();
         return go;
+    }
+
+    // ---- pieces of the drink and dessert scenes (slushy, sundae, yogurt and their sub-scenes) ----
+
+    /// <summary>A full-screen recipe card (RecipeLayer, UI) under the canvas, off until its step switches it on and shows it (UIEffect).</summary>
+    static RecipeLayer FullScreenCard(GameObject canvas, string name)
+    {
+        var card = Off(Stretch(UI(name, canvas)));
+        card.AddComponent<UIEffect>();
+        return card.AddComponent<RecipeLayer>();
+    }
+
+    /// <summary>
+    /// The recipe card (RecipeLayer, full screen), off until the eat or drink step shows it: its photo
+    /// button saves the screen it captures, its Next closes it; with frame, the frame shows the recipe's art.
+    /// </summary>
+    static GameObject DrinkRecipeCard(GameObject canvas, bool frame = true)
+    {
+        var recipe = FullScreenCard(canvas, "Recipe");
+        var card = recipe.gameObject;
+        recipe.m_btnNext = UIImage("btnNext", card, 420, -290, 120, 120).gameObject;
+        recipe.m_btnPhoto = UIImage("btnPhoto", card, 280, -290, 120, 120).gameObject;
+        if (frame)
+            recipe.m_foodFrame = UIImage("foodFrame", card, 0, 0, 600, 500).gameObject;
+        return card;
+    }
+
+    /// <summary>
+    /// Binds a pushed sub-scene's steps to its own controller and GameUIManager, as the scene serializes
+    /// them (while two scenes are loaded a lookup of /SceneController or /Canvas may find the other
+    /// scene's), and makes them the controller's steps, in order.
+    /// </summary>
+    static void SubSceneSteps(BasePageManager controller, GameUIManager ui, params BaseLayer[] steps)
+    {
+        foreach (var step in steps)
+        {
+            step.m_sceneManager = controller;
+            step.m_gameUI = ui;
+        }
+        controller.m_nextStepLayer = System.Array.ConvertAll(steps, s => s.gameObject);
+    }
+
+    /// <summary>The eat step's spoon (dragged; its Triggle hovers target, the food, if given) and the scoop on it.</summary>
+    static GameObject EatSpoon(GameObject layer, GameObject target, out GameObject spoonIn)
+    {
+        var spoon = SpriteObj("spoon", layer, 1.26f, 1.38f).gameObject;
+        spoon.AddComponent<BoxCollider2D>();
+        SpriteTool(spoon, target, isMove: true);
+        spoon.AddComponent<UIEffect>();
+        spoon.AddComponent<SortLayerManager>();
+        Obj("Triggle", spoon, -0.3f, -0.4f);
+        spoonIn = SpriteObj("spoonIn", spoon, -0.3f, -0.4f).gameObject;
+        return spoon;
+    }
+
+    /// <summary>The "tap to eat" hint of an eat or drink step, off until the step shows it.</summary>
+    static GameObject TapEatHint(GameObject layer)
+    {
+        var hint = Off(SpriteObj("tapEat", layer, -2.5f, 0).gameObject);
+        hint.AddComponent<UIEffect>();
+        return hint;
+    }
+
+    /// <summary>The cream machines' page view at y px (Page1..Page10), in the yogurt and MakeCreamScene.</summary>
+    static GameObject CreamPages(GameObject canvas, float y) => Pages("CreamScroll", canvas, 10, y);
+
+    /// <summary>A cup (UICup) with its back and front art.</summary>
+    static UICup CupArt(string name, GameObject parent)
+    {
+        var cup = Obj(name, parent).AddComponent<UICup>();
+        cup.m_body = SpriteObj("body", cup.gameObject).gameObject;
+        cup.m_bodyFront = SpriteObj("front", cup.gameObject).gameObject;
+        return cup;
+    }
+
+    /// <summary>The slushy's cup list cell asset (CupScrollView.m_itemPrefab).</summary>
+    const string SlushyCupItemAsset = "Assets/SlushyCupItem";
+
+    /// <summary>The yogurt's and the sundae's cup list cell asset (CupScrollView.m_itemPrefab).</summary>
+    const string YogurtCupItemAsset = "Assets/YogurtCupItem";
+
+    /// <summary>A cup list's cell, a prefab asset bound to CupScrollView.m_itemPrefab; a tap calls UICup.OnCupClick.</summary>
+    [Prefab(SlushyCupItemAsset)]
+    [Prefab(YogurtCupItemAsset)]
+    static GameObject CupItem()
+    {
+        var item = UIImage("Cup", null, 0, 0, 140, 140).gameObject;
+        item.AddComponent<BaseObject>();
+        var cup = item.AddComponent<UICup>();
+        item.AddComponent<Calls>().onPress.AddListener(cup.OnCupClick);
+        return item;
+    }
+}
+
+/// <summary>
+/// What a scene's inspector wires to a press (a persistent call, kept by Instantiate): a UI click on
+/// this object, or the press its SpriteTouch reports.
+/// </summary>
+public sealed class Calls : MonoBehaviour, IPointerClickHandler
+{
+    public UnityEvent onPress = new UnityEvent();
+
+    void Awake()
+    {
+        var touch = GetComponent<SpriteTouch>();
+        if (touch)
+            touch.onDownCallback = _ => onPress.Invoke();
+    }
+
+    public void OnPointerClick(PointerEventData eventData) => onPress.Invoke();
+}
+
+/// <summary>
+/// What a scene's inspector wires to the release of a SpriteTouch press (a persistent call, kept by
+/// Instantiate); the press itself goes through Calls.
+/// </summary>
+public sealed class Releases : MonoBehaviour
+{
+    public UnityEvent onRelease = new UnityEvent();
+
+    void Awake()
+    {
+        var touch = GetComponent<SpriteTouch>();
+        if (touch)
+            touch.onUpCallback = _ => onRelease.Invoke();
     }
 }

@@ -28,14 +28,14 @@ public static partial class Scenes
         choose.m_scrollview = cups;
 
         // FillCupLayer: the machine (held handle) fills the cup's juice in three bands.
-        var fill = Off(Obj("FillCupLayer", gameLayer)).AddComponent<SlushPage.FillCupLayer>();
+        var fill = Step<SlushPage.FillCupLayer>(gameLayer, "FillCupLayer");
         fill.m_machine = Machine("machine", fill.gameObject, 2, 0.5f);
         fill.m_machine.gameObject.AddComponent<UIEffect>();
         fill.m_drink = SlushyDrink("drink", fill.gameObject, -2, -1.5f);
 
         // DecorateLayer: the stir stick, then cream (tag 0), five powders (tags 1-5) and the lid (tag 6),
         // each dropped on the drink; the drink with its topping is captured for the next steps.
-        var decorate = Off(Obj("DecorateLayer", gameLayer)).AddComponent<SlushyPage.DecorateLayer>();
+        var decorate = Step<SlushyPage.DecorateLayer>(gameLayer, "DecorateLayer");
         var decDrink = SlushyDrink("drink", decorate.gameObject, 0, -1.5f);
         decDrink.gameObject.AddComponent<BoxCollider2D>();
         for (int i = 1; i <= 3; i++)
@@ -57,25 +57,14 @@ public static partial class Scenes
             tool.AddComponent<BaseObject>().tag = i;
             tool.AddComponent<SortLayerManager>();
             if (i < 6)
-            {
-                var pour = tool.AddComponent<PourIngredient>();
-                pour.target = decDrink.gameObject;
-                pour.targetOffset = new Vector3(0, 1.5f, 0);
-            }
+                Pourer(tool, decDrink.gameObject, new Vector3(0, 1.5f, 0));
             decorate.m_ingredients[i] = tool;
         }
-        var captureCam = Off(Obj("CaptureCamera", cam.gameObject)).AddComponent<Camera>();
-        captureCam.orthographic = true;
-        captureCam.orthographicSize = 3.84f;
-        captureCam.cullingMask = LayerMask.GetMask("ScreenShot");
-        var capture = Obj("capture", decorate.gameObject, 0, -1).AddComponent<ScreenCaptureRect>();
-        capture.renderCamera = captureCam;
-        capture.captureSize = new Vector2(3, 4);
-        capture.captureList = [decDrink.transform];
+        var capture = Capture(decorate.gameObject, 0, -1, CaptureCamera(cam.gameObject), new Vector2(3, 4), [decDrink.transform]);
         decorate.m_capture = capture;
 
         // AddStrawLayer: the captured drink and the five straws (straw1..straw5, tags 0-4).
-        var straw = Off(Obj("AddStrawLayer", gameLayer)).AddComponent<AddStrawLayer>();
+        var straw = Step<AddStrawLayer>(gameLayer, "AddStrawLayer");
         var strawDrink = SlushyDrink("drink", straw.gameObject, 0, -1.5f);
         strawDrink.gameObject.AddComponent<BoxCollider2D>();
         strawDrink.gameObject.AddComponent<UIEffect>();
@@ -88,14 +77,13 @@ public static partial class Scenes
                 .AddComponent<BaseObject>().tag = i;
 
         // DrinkLayer: the same drink, its straw held to drink; the tap hint; the recipe card.
-        var drinkLayer = Off(Obj("DrinkLayer", gameLayer)).AddComponent<DrinkLayer>();
+        var drinkLayer = Step<DrinkLayer>(gameLayer, "DrinkLayer");
         var drink = SlushyDrink("drink", drinkLayer.gameObject, 0, -1.5f);
         drink.gameObject.AddComponent<UIEffect>();
         drink.m_straw = SpriteObj("straw", drink.gameObject, 0.3f, 1.2f).gameObject;
         drink.m_straw.AddComponent<SpriteTouch>();
         drinkLayer.m_drink = drink;
-        drinkLayer.m_tapEat = Off(SpriteObj("tapEat", drinkLayer.gameObject, -2.5f, 0).gameObject);
-        drinkLayer.m_tapEat.AddComponent<UIEffect>();
+        drinkLayer.m_tapEat = TapEatHint(drinkLayer.gameObject);
         drinkLayer.m_recipy = recipe;
 
         // The capture is what the straw and drink steps show as their drink.
@@ -116,9 +104,7 @@ public static partial class Scenes
     static Drink SlushyDrink(string name, GameObject parent, float x, float y)
     {
         var drink = Obj(name, parent, x, y).AddComponent<Drink>();
-        var cup = Obj("cup", drink.gameObject).AddComponent<UICup>();
-        cup.m_body = Obj("body", cup.gameObject);
-        cup.m_body.AddComponent<SpriteRenderer>();
+        var cup = SlushyCupArt("cup", drink.gameObject);
         cup.m_cupPath = "slushy/cup/cup";
         cup.m_cupIndex = 0;
         drink.m_cup = cup;
@@ -133,43 +119,19 @@ public static partial class Scenes
     static GameObject DecorTool(GameObject go, Drink drink)
     {
         go.AddComponent<BoxCollider2D>();
-        go.AddComponent<SpriteDrag>();
-        go.AddComponent<CollisionSpriteTool>().collidersContainer = drink.transform;
-        return go;
-    }
-
-    /// <summary>The recipe card (RecipeLayer), off until DrinkLayer shows it: its Next closes it; the frame shows the recipe's art.</summary>
-    static GameObject DrinkRecipeCard(GameObject canvas)
-    {
-        var card = Off(Stretch(UI("Recipe", canvas)));
-        card.AddComponent<UIEffect>();
-        var recipe = card.AddComponent<RecipeLayer>();
-        recipe.m_btnNext = UIImage("btnNext", card, 420, -290, 120, 120).gameObject;
-        recipe.m_btnPhoto = UIImage("btnPhoto", card, 280, -290, 120, 120).gameObject;
-        recipe.m_foodFrame = UIImage("foodFrame", card, 0, 0, 600, 500).gameObject;
-        return card;
-    }
-
-    /// <summary>The cup list's cell, a prefab asset bound to CupScrollView.m_itemPrefab; a tap calls UICup.OnCupClick.</summary>
-    const string SlushyCupItemAsset = "Assets/SlushyCupItem";
-
-    [Prefab(SlushyCupItemAsset)]
-    static GameObject SlushyCupItem()
-    {
-        var item = UIImage("Cup", null, 0, 0, 140, 140).gameObject;
-        item.AddComponent<BaseObject>();
-        var cup = item.AddComponent<UICup>();
-        item.AddComponent<Calls>().onPress.AddListener(cup.OnCupClick);
-        return item;
+        return SpriteTool(go, drink.gameObject);
     }
 
     /// <summary>The chosen cup sliding in (UICup and its art).</summary>
     [Prefab("Prefab/SlushyCup")]
-    static GameObject SlushyCup()
+    static GameObject SlushyCup() => SlushyCupArt("SlushyCup", null).gameObject;
+
+    /// <summary>A slushy cup's art (UICup): a body renderer whose picture the cup loads.</summary>
+    static UICup SlushyCupArt(string name, GameObject parent)
     {
-        var cup = Obj("SlushyCup").AddComponent<UICup>();
+        var cup = Obj(name, parent).AddComponent<UICup>();
         cup.m_body = Obj("body", cup.gameObject);
         cup.m_body.AddComponent<SpriteRenderer>();
-        return cup.gameObject;
+        return cup;
     }
 }

@@ -36,15 +36,9 @@ public static partial class Scenes
         drink.m_pathPre = "sundae/juice/";
         drink.m_minY = -1;
         drink.m_top = Obj("top", drink.gameObject, 0, 3);
-        SpriteObj("cream", drink.m_top).color = new Color(1, 1, 1, 0);
-        SpriteObj("candy", drink.m_top).color = new Color(1, 1, 1, 0);
-        var captureCam = Off(Obj("CaptureCamera", cam.gameObject)).AddComponent<Camera>();
-        captureCam.orthographic = true;
-        captureCam.orthographicSize = 3.84f;
-        captureCam.cullingMask = LayerMask.GetMask("ScreenShot");
-        var capture = Obj("capture", drink.gameObject, 0, 2).AddComponent<ScreenCaptureRect>();
-        capture.renderCamera = captureCam;
-        capture.captureSize = new Vector2(2, 3);
+        Clear(SpriteObj("cream", drink.m_top));
+        Clear(SpriteObj("candy", drink.m_top));
+        var capture = Capture(drink.gameObject, 0, 2, CaptureCamera(cam.gameObject), new Vector2(2, 3));
         var food = Off(Obj("food", drink.gameObject, 0, 2)).AddComponent<RenderTexturePainter>();
         food.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2, 3);
         capture.outPutPainter = food;
@@ -68,40 +62,29 @@ public static partial class Scenes
         choose.m_ok = ok;
         choose.m_scrollview = cups;
 
-        var fill = Off(Obj("FillCupLayer", gameLayer)).AddComponent<FillCupLayer>();
+        var fill = Step<FillCupLayer>(gameLayer, "FillCupLayer");
         fill.m_scrollView = juiceScroll;
         fill.m_drink = drink;
         fill.m_capture = capture;
 
-        var cream = Off(Obj("AddCreamLayer", gameLayer)).AddComponent<SundaePage.AddCreamLayer>();
+        var cream = Step<SundaePage.AddCreamLayer>(gameLayer, "AddCreamLayer");
         cream.m_scrollView = creamScroll;
         cream.m_drink = drink;
 
         // The bowl the chosen candy is poured from, over the drink's top.
-        var candy = Off(Obj("AddCottoncandyLayer", gameLayer)).AddComponent<AddCottoncandyLayer>();
+        var candy = Step<AddCottoncandyLayer>(gameLayer, "AddCottoncandyLayer");
         var sugarBox = Off(SpriteObj("SugarBox", candy.gameObject).gameObject);
         sugarBox.AddComponent<BoxCollider2D>();
         sugarBox.AddComponent<Container>();
-        sugarBox.AddComponent<PourIngredient>().target = drink.m_top;
+        Pourer(sugarBox, drink.m_top);
         candy.SugarScrollView = candies;
         candy.m_sugarBox = sugarBox;
         candy.m_drink = drink;
 
         // EatLayer: the spoon (dragged; its Triggle hovers the food), the scoop on it, the hint.
-        var eat = Off(Obj("EatLayer", gameLayer)).AddComponent<SundaePage.EatLayer>();
-        var spoon = SpriteObj("spoon", eat.gameObject, 1.26f, 1.38f).gameObject;
-        spoon.AddComponent<BoxCollider2D>();
-        spoon.AddComponent<SpriteDrag>();
-        var spoonTool = spoon.AddComponent<CollisionSpriteTool>();
-        spoonTool.isMove = true;
-        spoonTool.collidersContainer = food.transform;
-        spoon.AddComponent<UIEffect>();
-        spoon.AddComponent<SortLayerManager>();
-        Obj("Triggle", spoon, -0.3f, -0.4f);
-        eat.m_spoon = spoon;
-        eat.m_spoonIn = SpriteObj("spoonIn", spoon, -0.3f, -0.4f).gameObject;
-        eat.m_tapEat = Off(SpriteObj("tapEat", eat.gameObject, -2.5f, 0).gameObject);
-        eat.m_tapEat.AddComponent<UIEffect>();
+        var eat = Step<SundaePage.EatLayer>(gameLayer, "EatLayer");
+        eat.m_spoon = EatSpoon(eat.gameObject, food.gameObject, out eat.m_spoonIn);
+        eat.m_tapEat = TapEatHint(eat.gameObject);
         eat.m_drink = drink;
         eat.m_foodRender = food;
         eat.m_recipy = recipe;
@@ -111,22 +94,6 @@ public static partial class Scenes
         controller.m_nextStepLayer = [choose.gameObject, fill.gameObject, cream.gameObject, candy.gameObject, eat.gameObject];
         controller.m_gameUI = ui;
         controller.m_gameLayer = gameLayer;
-    }
-
-    /// <summary>
-    /// A page view under the canvas at y px (off until its layer shows it): Page1..PageN one view
-    /// width apart, on a clear image to swipe on.
-    /// </summary>
-    static GameObject Pages(string name, GameObject canvas, int count, float y)
-    {
-        var scroll = Off(UIImage(name, canvas, 0, y, 1024, 400).gameObject);
-        scroll.GetComponent<Image>().color = new Color(1, 1, 1, 0);
-        var content = UI("content", scroll);
-        for (int i = 0; i < count; i++)
-            UI("Page" + (i + 1), content, 1024 * i, 0, 1024, 400);
-        scroll.AddComponent<PageView>().content = content.GetComponent<RectTransform>();
-        scroll.AddComponent<UIEffect>();
-        return scroll;
     }
 
     /// <summary>The cotton-candy list's cell (CandyBoxScrollViewController.prefab): the box itself is dragged.</summary>

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace GameHost;
@@ -24,11 +22,7 @@ public static partial class Scenes
         var creamScroll = CreamPages(canvas, 150);
 
         // EatLayer's recipe card (full screen): its photo button saves the screen it captures, its Next closes it.
-        var recipeObj = Off(Stretch(UI("Recipe", canvas)));
-        recipeObj.AddComponent<UIEffect>();
-        var recipe = recipeObj.AddComponent<RecipeLayer>();
-        recipe.m_btnNext = UIImage("btnNext", recipeObj, 420, -290, 120, 120).gameObject;
-        recipe.m_btnPhoto = UIImage("btnPhoto", recipeObj, 280, -290, 120, 120).gameObject;
+        var recipe = DrinkRecipeCard(canvas, frame: false);
 
         var ui = GameUI(canvas, ("Btn_Next", 420, -290, 120, 120), ("Btn_Back", -420, -290, 120, 120),
             ("Btn_Reset", 280, -290, 120, 120), ("Btn_EatAgain", -280, -290, 120, 120));
@@ -42,13 +36,7 @@ public static partial class Scenes
         cup.m_cupIndex = 0;
         drink.m_cup = cup;
         drink.m_juice = Obj("juice", drink.gameObject);
-        var captureCam = Off(Obj("CaptureCamera", cam.gameObject)).AddComponent<Camera>();
-        captureCam.orthographic = true;
-        captureCam.orthographicSize = 3.84f;
-        captureCam.cullingMask = LayerMask.GetMask("ScreenShot");
-        var capture = Obj("capture", drink.gameObject, 0, 2).AddComponent<ScreenCaptureRect>();
-        capture.renderCamera = captureCam;
-        capture.captureSize = new Vector2(2, 3);
+        var capture = Capture(drink.gameObject, 0, 2, CaptureCamera(cam.gameObject), new Vector2(2, 3));
         var food = Off(Obj("food", drink.gameObject, 0, 2)).AddComponent<RenderTexturePainter>();
         food.gameObject.AddComponent<PolygonCollider2D>();
         capture.outPutPainter = food;
@@ -57,28 +45,19 @@ public static partial class Scenes
         choose.m_ok = ok;
         choose.m_scrollview = cups;
 
-        var fill = Off(Obj("FillCupLayer", gameLayer)).AddComponent<YogurtPage.FillCupLayer>();
+        var fill = Step<YogurtPage.FillCupLayer>(gameLayer, "FillCupLayer");
         fill.m_scrollView = creamScroll;
         fill.m_drink = drink;
         fill.m_capture = capture;
         fill.m_table = SpriteObj("table", fill.gameObject, 0, -3).gameObject;
         fill.m_tableBanner = SpriteObj("tableBanner", fill.gameObject, 0, -3.5f).gameObject;
 
-        var eat = Off(Obj("EatLayer", gameLayer)).AddComponent<YogurtPage.EatLayer>();
-        var spoon = SpriteObj("spoon", eat.gameObject, 1.26f, 1.38f).gameObject;
-        spoon.AddComponent<BoxCollider2D>();
-        spoon.AddComponent<SpriteDrag>();
-        spoon.AddComponent<CollisionSpriteTool>().isMove = true;
-        spoon.AddComponent<UIEffect>();
-        spoon.AddComponent<SortLayerManager>();
-        Obj("Triggle", spoon, -0.3f, -0.4f);
-        eat.m_spoon = spoon;
-        eat.m_spoonIn = SpriteObj("spoonIn", spoon, -0.3f, -0.4f).gameObject;
-        eat.m_tapEat = Off(SpriteObj("tapEat", eat.gameObject, -2.5f, 0).gameObject);
-        eat.m_tapEat.AddComponent<UIEffect>();
+        var eat = Step<YogurtPage.EatLayer>(gameLayer, "EatLayer");
+        eat.m_spoon = EatSpoon(eat.gameObject, null, out eat.m_spoonIn);
+        eat.m_tapEat = TapEatHint(eat.gameObject);
         eat.m_drink = drink;
         eat.m_foodRender = food;
-        eat.m_recipy = recipeObj;
+        eat.m_recipy = recipe;
 
         var controller = Obj("SceneController").AddComponent<YogurtMakeSceneController>();
         controller.m_nextStepLayer = [choose.gameObject, fill.gameObject, eat.gameObject];
@@ -86,47 +65,9 @@ public static partial class Scenes
         controller.m_gameLayer = gameLayer;
     }
 
-    /// <summary>
-    /// The cream machines' page view under the canvas at y px: Page1..Page10 one view width apart,
-    /// an image to swipe on, hidden until its layer shows it.
-    /// </summary>
-    static GameObject CreamPages(GameObject canvas, float y)
-    {
-        var scroll = Off(UIImage("CreamScroll", canvas, 0, y, 1024, 400).gameObject);
-        scroll.GetComponent<Image>().color = new Color(1, 1, 1, 0);
-        var content = UI("content", scroll);
-        for (int i = 0; i < 10; i++)
-            UI("Page" + (i + 1), content, 1024 * i, 0, 1024, 400);
-        scroll.AddComponent<PageView>().content = content.GetComponent<RectTransform>();
-        scroll.AddComponent<UIEffect>();
-        return scroll;
-    }
-
-    /// <summary>The cup list's cell, a prefab asset bound to CupScrollView.m_itemPrefab; a tap calls UICup.OnCupClick.</summary>
-    const string YogurtCupItemAsset = "Assets/YogurtCupItem";
-
-    [Prefab(YogurtCupItemAsset)]
-    static GameObject YogurtCupItem()
-    {
-        var item = UIImage("Cup", null, 0, 0, 140, 140).gameObject;
-        item.AddComponent<BaseObject>();
-        var cup = item.AddComponent<UICup>();
-        item.AddComponent<Calls>().onPress.AddListener(cup.OnCupClick);
-        return item;
-    }
-
     /// <summary>The chosen cup sliding in (UICup, its back and front art).</summary>
     [Prefab("Prefab/YogurtCup")]
     static GameObject YogurtCup() => CupArt("YogurtCup", null).gameObject;
-
-    /// <summary>A cup (UICup) with its back and front art.</summary>
-    static UICup CupArt(string name, GameObject parent)
-    {
-        var cup = Obj(name, parent).AddComponent<UICup>();
-        cup.m_body = SpriteObj("body", cup.gameObject).gameObject;
-        cup.m_bodyFront = SpriteObj("front", cup.gameObject).gameObject;
-        return cup;
-    }
 
     /// <summary>
     /// A cream machine: its own renderer is the locked look, the handle (pressed: a swirl) and the
@@ -154,22 +95,4 @@ public static partial class Scenes
     /// <summary>The crumbs played at the spoon's tip after each bite.</summary>
     [Prefab("Prefab/Bit")]
     static GameObject Bit() => Particles("Bit");
-}
-
-/// <summary>
-/// What a scene's inspector wires to a press (a persistent call, kept by Instantiate): a UI click on
-/// this object, or the press its SpriteTouch reports.
-/// </summary>
-public sealed class Calls : MonoBehaviour, IPointerClickHandler
-{
-    public UnityEvent onPress = new UnityEvent();
-
-    void Awake()
-    {
-        var touch = GetComponent<SpriteTouch>();
-        if (touch)
-            touch.onDownCallback = _ => onPress.Invoke();
-    }
-
-    public void OnPointerClick(PointerEventData eventData) => onPress.Invoke();
 }

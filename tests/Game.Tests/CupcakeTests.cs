@@ -14,9 +14,6 @@ public class CupcakeTests
     const string Pattern = Cupcake + "/creamPattern";
     const string Next = "tap /Canvas/GameUILayer/Btn_Next";
 
-    static string[] Times(int n, params string[] commands) =>
-        Enumerable.Repeat(commands, n).SelectMany(c => c).ToArray();
-
     // The door closes, the switch starts the freezer, and a second press inside the OK window stops it.
     static readonly string[] Freeze =
         ["tap " + Freezer + "door", "wait 1", "tap " + Freezer + "switch", "wait 8", "tap " + Freezer + "switch", "wait 4"];
@@ -26,17 +23,16 @@ public class CupcakeTests
     {
         // Home -> ChooseScene -> the cupcake; milk, salt and sugar; three spoons of flour on the sieve.
         var run = HostRun.Start([
-            "tap /Canvas/GameUILayer/Btn_Start", "wait 2", "tap /Canvas/GameUILayer/Btn_Home", "wait 1",
-            "tap /Canvas/Cupcake", "wait 2",
+            .. HostRun.ToChooseScene, "tap /Canvas/Cupcake", "wait 2",
             "drag " + Mix + "milk " + Mix + "bowl", "wait 6", "drag " + Mix + "salt " + Mix + "bowl", "wait 6",
             "drag " + Mix + "powder " + Mix + "bowl", "wait 6",
-            .. Times(3, "drag " + Mix + "flourSpoon " + Mix + "sieve", "wait 6")]);
+            .. HostRun.Times(3, "drag " + Mix + "flourSpoon " + Mix + "sieve", "wait 6")]);
         Assert.True(run.Line("[scene] loaded CupcakeMakeScene") > run.Line("[scene] loaded ChooseScene"));
         Assert.True(run.Printed("Ingredient/inbowl/sieve_flour1.png"));   // the third spoonful
 
         // One pass shaken (40 swings), two tapped; flavour 4 onto the bowl; a tilt pours its colour;
         // the electric mixer stirs 800 ticks.
-        run.Then([.. Times(20, "tilt 0.4", "tilt -0.4"), "wait 2", .. Times(2, "tap " + Mix + "sieve", "wait 2"), "wait 6",
+        run.Then([.. HostRun.Times(20, "tilt 0.4", "tilt -0.4"), "wait 2", .. HostRun.Times(2, "tap " + Mix + "sieve", "wait 2"), "wait 6",
             "drag /Canvas/FlavorScrollView/Viewport/Content/Image4 " + Mix + "bowl", "tilt -0.5", "wait 6",
             "drag " + Mix + "mixToolElectricIcon " + Mix + "mixCollider",
             "drag " + Mix + "mixToolElectric " + Mix + "mixCollider 14", "wait 2"]);
@@ -52,7 +48,7 @@ public class CupcakeTests
 
         // Five taps peel the cup. A short stroke on one corner leaves the cream short of its mark;
         // a stroke over the middle reaches it, and the bag makes way for the candies.
-        run.Then([.. Times(5, "tap " + Cupcake), "wait 1", "drag /Canvas/CreamBag -0.6,0.9 1", "wait 1"]);
+        run.Then([.. HostRun.Times(5, "tap " + Cupcake), "wait 1", "drag /Canvas/CreamBag -0.6,0.9 1", "wait 1"]);
         var checker = run.Find(Pattern).GetComponent<PaintCompleteChecker>();
         Assert.InRange(checker.Progress, 0.05f, 0.9f);
         run.Then("drag /Canvas/CreamBag " + Pattern + " 3", "wait 8");
@@ -80,8 +76,7 @@ public class CupcakeTests
     [Fact]
     public void Only_a_stop_in_the_OK_window_ends_the_freeze_else_it_spoils_and_starts_over()
     {
-        var run = HostRun.Start("tap /Canvas/GameUILayer/Btn_Start", "wait 2", "tap /Canvas/GameUILayer/Btn_Home", "wait 1",
-            "tap /Canvas/Cupcake", "wait 2");
+        var run = HostRun.Start([.. HostRun.ToChooseScene, "tap /Canvas/Cupcake", "wait 2"]);
         // On to the freezer as the layer before it does (OnNextStep), without making the ice cream.
         Object.FindObjectOfType<CupcakeMakeSceneController>().FinishByStep(0, 2);
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using GameHost;
 using UnityEngine;
 using Xunit;
@@ -69,6 +70,28 @@ public sealed class HostRun
             PlayerPrefs.SetInt(key, value);
         PlayerPrefs.Save();
     }
+
+    /// <summary>Home -> Btn_Start -> Btn_Home: ChooseScene the short way, past the story.</summary>
+    public static readonly string[] ToChooseScene =
+        ["tap /Canvas/GameUILayer/Btn_Start", "wait 2", "tap /Canvas/GameUILayer/Btn_Home", "wait 1"];
+
+    /// <summary>Home -> Btn_Start -> both story layers (Btn_Next) -> ChooseScene, as a player taps through it.</summary>
+    public static readonly string[] ThroughStory =
+        ["tap /Canvas/GameUILayer/Btn_Start", "wait 4", "tap /Canvas/GameUILayer/Btn_Next", "wait 4",
+         "tap /Canvas/GameUILayer/Btn_Next", "wait 5"];
+
+    /// <summary>MakeJuiceScene's first step: the jug poured into the mould four times.</summary>
+    public static readonly string[] PourJuiceWater =
+        Times(4, "drag /GameLayer/PourWaterLayer/water /GameLayer/PourWaterLayer/model", "wait 6");
+
+    /// <summary>MakeJuiceScene's freezer: the door closed, switched on, and off again inside the OK window.</summary>
+    public static readonly string[] FreezeJuiceWater =
+        ["tap /GameLayer/FreezeWaterLayer/freezer/door", "wait 1", "tap /GameLayer/FreezeWaterLayer/freezer/switch", "wait 7",
+         "tap /GameLayer/FreezeWaterLayer/freezer/switch", "wait 4"];
+
+    /// <summary>The commands n times over, in order.</summary>
+    public static string[] Times(int n, params string[] commands) =>
+        Enumerable.Repeat(commands, n).SelectMany(c => c).ToArray();
 
     /// <summary>The object at a hierarchy path (see Host.Find), or null.</summary>
     public GameObject Find(string path) => Host.Find(path);

@@ -16,13 +16,11 @@ public class RecipeTests
     public void The_photo_saves_a_jpg_of_the_screen_and_next_counts_the_level()
     {
         // Home -> story -> ChooseScene -> yogurt: a cup, two swirls, five bites, Next shows the card.
-        var run = HostRun.Start(
-            "tap /Canvas/GameUILayer/Btn_Start", "wait 4", "tap /Canvas/GameUILayer/Btn_Next", "wait 4",
-            "tap /Canvas/GameUILayer/Btn_Next", "wait 5", "tap /Canvas/Yogurt", "wait 3",
+        var run = HostRun.Start([.. HostRun.ThroughStory, "tap /Canvas/Yogurt", "wait 3",
             "tap /Canvas/CupScroll/content/item1/Cup(Clone)", "wait 1", "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
-            "tap " + Machine1, "wait 2", "tap " + Machine1, "wait 2", "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
-            Spoon, "wait 3", Spoon, "wait 3", Spoon, "wait 3", Spoon, "wait 3", Spoon, "wait 3",
-            "tap /Canvas/GameUILayer/Btn_Next", "wait 2", "tap /Canvas/Recipe/btnPhoto", "wait 1");
+            .. HostRun.Times(2, "tap " + Machine1, "wait 2"), "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
+            .. HostRun.Times(5, Spoon, "wait 3"),
+            "tap /Canvas/GameUILayer/Btn_Next", "wait 2", "tap /Canvas/Recipe/btnPhoto", "wait 1"]);
 
         // The share plug-in got the card's capture: a JPG (SOI) whose SOF0 frame is the whole screen.
         Assert.True(run.Line("[alert] Saved succesfully.") > run.Line("[share] image saved"));

@@ -42,8 +42,7 @@ public class RewardTests : IDisposable
     /// </summary>
     static HostRun YogurtCupsWithLocks(bool videoReady)
     {
-        var run = HostRun.Start("tap /Canvas/GameUILayer/Btn_Start", "wait 4", "tap /Canvas/GameUILayer/Btn_Next", "wait 4",
-            "tap /Canvas/GameUILayer/Btn_Next", "wait 5", "tap /Canvas/Yogurt", "wait 3");
+        var run = HostRun.Start([.. HostRun.ThroughStory, "tap /Canvas/Yogurt", "wait 3"]);
         PluginManager.testVideoReady = videoReady;
         return run;
     }

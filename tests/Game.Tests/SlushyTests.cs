@@ -7,16 +7,15 @@ namespace Game.Tests;
 public class SlushyTests
 {
     const string Next = "tap /Canvas/GameUILayer/Btn_Next";
-    const string Water = "drag /GameLayer/PourWaterLayer/water /GameLayer/PourWaterLayer/model";
     const string Door = "tap /GameLayer/FreezeWaterLayer/freezer/door";
     const string Switch = "tap /GameLayer/FreezeWaterLayer/freezer/switch";
     const string Handle = "hold /GameLayer/FillCupLayer/machine/handle ";
 
     static readonly string[] ToSlushy =
-        ["tap /Canvas/GameUILayer/Btn_Start", "wait 2", "tap /Canvas/GameUILayer/Btn_Home", "wait 1", "tap /Canvas/Slushy", "wait 2",
+        [.. HostRun.ToChooseScene, "tap /Canvas/Slushy", "wait 2",
          "tap /Canvas/CupScroll/content/item2/Cup(Clone)", "wait 1", Next, "wait 3"];
 
-    static readonly string[] ToFreezer = [.. ToSlushy, Water, "wait 6", Water, "wait 6", Water, "wait 6", Water, "wait 6"];
+    static readonly string[] ToFreezer = [.. ToSlushy, .. HostRun.PourJuiceWater];
 
     /// <summary>MakeJuiceScene after the freezer: blender b, ice and fruit in, poured into the machine on page p.</summary>
     static string[] Blend(int b, int page) =>
@@ -25,15 +24,13 @@ public class SlushyTests
          $"drag /GameLayer/AddBlenderLayer/bowl /GameLayer/AddBlenderLayer/BlenderCup{b}(Clone)", "wait 7",
          $"drag /GameLayer/PourJuiceLayer/cup/Cup /Canvas/MachinePages/content/Page{page}/Machine", "wait 6"];
 
-    static readonly string[] Freeze = [Door, "wait 1", Switch, "wait 7", Switch, "wait 4"];
-
     static string Drop(string layer, string tool) => $"drag /GameLayer/{layer}/{tool} /GameLayer/{layer}/drink";
 
     [Fact]
     public void A_slushy_is_filled_with_two_new_flavours_decorated_drunk_and_counted()
     {
-        var run = HostRun.Start([.. ToFreezer, .. Freeze, .. Blend(0, 2),
-            Water, "wait 6", Water, "wait 6", Water, "wait 6", Water, "wait 6", .. Freeze, .. Blend(1, 3)]);
+        var run = HostRun.Start([.. ToFreezer, .. HostRun.FreezeJuiceWater, .. Blend(0, 2),
+            .. HostRun.PourJuiceWater, .. HostRun.FreezeJuiceWater, .. Blend(1, 3)]);
         Assert.Equal(2, run.Output.Count(l => l == "[scene] unloaded MakeJuiceScene"));
         Assert.Equal([1, 2], GameDatas.Instance.m_juiceUnlock);
 
@@ -67,7 +64,7 @@ public class SlushyTests
         // The freezer comes back open, its door touchable, its switch reloaded.
         Assert.False(run.Printed("'freezer' is inactive"));
 
-        run.Then(Freeze);
+        run.Then(HostRun.FreezeJuiceWater);
         Assert.True(run.Printed("=============FreezeStop"));
         Assert.True(run.Find("/GameLayer/AddBlenderLayer").activeSelf);
     }

@@ -7,7 +7,6 @@ namespace Game.Tests;
 public class SundaeTests
 {
     const string Next = "tap /Canvas/GameUILayer/Btn_Next";
-    const string Water = "drag /GameLayer/PourWaterLayer/water /GameLayer/PourWaterLayer/model";
     const string Swipe = "drag /Canvas/JuiceScroll -3,2";
     const string Machine5 = "/Canvas/JuiceScroll/content/Page5/Machine";
     const string Bite = "drag /GameLayer/EatLayer/spoon /GameLayer/Drink/food";
@@ -15,19 +14,18 @@ public class SundaeTests
     [Fact]
     public void A_sundae_is_filled_with_a_new_flavour_topped_eaten_and_counted()
     {
-        var run = HostRun.Start("tap /Canvas/GameUILayer/Btn_Start", "wait 2", "tap /Canvas/GameUILayer/Btn_Home", "wait 1",
+        var run = HostRun.Start([.. HostRun.ToChooseScene,
             "tap /Canvas/Sundae", "wait 3", "tap /Canvas/CupScroll/content/item2/Cup(Clone)", "wait 1", Next, "wait 3",
-            Swipe, Swipe, Swipe, Swipe, "hold " + Machine5 + "/handle 2");
+            .. HostRun.Times(4, Swipe), "hold " + Machine5 + "/handle 2"]);
         Assert.Equal(2, GameDatas.Instance.m_cupIndex);
         // Machine 4 is locked: its handle pours nothing.
         Assert.Equal(0, run.Find("/GameLayer/Drink/juice").transform.childCount);
 
-        run.Then("tap " + Machine5 + "/new", "wait 3", Water, "wait 6", Water, "wait 6", Water, "wait 6", Water, "wait 6",
-            "tap /GameLayer/FreezeWaterLayer/freezer/door", "wait 1", "tap /GameLayer/FreezeWaterLayer/freezer/switch", "wait 7",
-            "tap /GameLayer/FreezeWaterLayer/freezer/switch", "wait 4", "tap /Canvas/ChooseBlenderLayer/blender0", "wait 1",
+        run.Then(["tap " + Machine5 + "/new", "wait 3", .. HostRun.PourJuiceWater, .. HostRun.FreezeJuiceWater,
+            "tap /Canvas/ChooseBlenderLayer/blender0", "wait 1",
             "drag /GameLayer/AddBlenderLayer/iceModel /GameLayer/AddBlenderLayer/BlenderCup0(Clone)", "wait 6",
             "drag /GameLayer/AddBlenderLayer/bowl /GameLayer/AddBlenderLayer/BlenderCup0(Clone)", "wait 7",
-            "drag /GameLayer/PourJuiceLayer/cup/Cup /Canvas/MachinePages/content/Page5/Machine", "wait 9");
+            "drag /GameLayer/PourJuiceLayer/cup/Cup /Canvas/MachinePages/content/Page5/Machine", "wait 9"]);
         Assert.True(run.Line("[scene] unloaded MakeJuiceScene") > run.Line("[scene] loaded MakeJuiceScene"));
         Assert.Equal([4], GameDatas.Instance.m_juiceUnlock);
 

@@ -1,4 +1,3 @@
-using System.Linq;
 using Xunit;
 
 namespace Game.Tests;
@@ -9,19 +8,13 @@ public class YogurtTests
     const string Mix = "/GameLayer/MixCreamLayer/";
     const string Machine4 = "/Canvas/CreamScroll/content/Page4/Machine";
 
-    static string[] Times(int n, params string[] commands) =>
-        Enumerable.Repeat(commands, n).SelectMany(c => c).ToArray();
-
     [Fact]
     public void A_swirl_with_a_new_flavour_is_made_eaten_and_counted()
     {
         // Home -> story -> ChooseScene -> the yogurt; a cup; three pages on, the locked machine's "new".
-        var run = HostRun.Start(
-            "tap /Canvas/GameUILayer/Btn_Start", "wait 4", "tap /Canvas/GameUILayer/Btn_Next", "wait 4",
-            "tap /Canvas/GameUILayer/Btn_Next", "wait 5", "tap /Canvas/Yogurt", "wait 3",
+        var run = HostRun.Start([.. HostRun.ThroughStory, "tap /Canvas/Yogurt", "wait 3",
             "tap /Canvas/CupScroll/content/item1/Cup(Clone)", "wait 1", "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
-            "drag /Canvas/CreamScroll -4,1.5", "drag /Canvas/CreamScroll -4,1.5", "drag /Canvas/CreamScroll -4,1.5",
-            "tap " + Machine4 + "/new", "wait 3");
+            .. HostRun.Times(3, "drag /Canvas/CreamScroll -4,1.5"), "tap " + Machine4 + "/new", "wait 3"]);
         Assert.True(run.Line("[scene] loaded MakeCreamScene") > run.Line("[scene] loaded YogurtMakeScene"));
         Assert.Equal(1, GameDatas.Instance.m_cupIndex);
         Assert.Equal(3, GameDatas.Instance.m_flavorIndex);
@@ -40,15 +33,15 @@ public class YogurtTests
 
         // Each press of the new machine's handle is a swirl; after five, Btn_Reset clears them.
         var juice = run.Find("/GameLayer/Drink/juice").transform;
-        run.Then(Times(5, "tap " + Machine4 + "/handle", "wait 2"));
+        run.Then(HostRun.Times(5, "tap " + Machine4 + "/handle", "wait 2"));
         Assert.Equal(5, juice.childCount);
         run.Then("tap /Canvas/GameUILayer/Btn_Reset", "wait 1");
         Assert.Equal(0, juice.childCount);
 
         // Two swirls from the first machine give 2*2+1 bites; the last one brings Btn_Next back.
-        run.Then(Times(2, "tap /Canvas/CreamScroll/content/Page1/Machine/handle", "wait 2"));
+        run.Then(HostRun.Times(2, "tap /Canvas/CreamScroll/content/Page1/Machine/handle", "wait 2"));
         run.Then("tap /Canvas/GameUILayer/Btn_Next", "wait 3");
-        run.Then(Times(4, "drag /GameLayer/EatLayer/spoon /GameLayer/Drink/food", "wait 3"));
+        run.Then(HostRun.Times(4, "drag /GameLayer/EatLayer/spoon /GameLayer/Drink/food", "wait 3"));
         Assert.False(run.Find("/Canvas/GameUILayer/Btn_EatAgain").activeSelf);
         run.Then("drag /GameLayer/EatLayer/spoon /GameLayer/Drink/food", "wait 3");
         Assert.True(run.Find("/Canvas/GameUILayer/Btn_EatAgain").activeSelf);
