@@ -99,7 +99,7 @@ namespace UnityEngine
             return buf;
         }
 
-        static int SortingRank(string layer)
+        internal static int SortingRank(string layer)
         {
             int i = Array.IndexOf(s_SortingLayers, layer);
             return i < 0 ? 1 : i * 2;

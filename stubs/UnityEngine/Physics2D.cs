@@ -70,8 +70,8 @@ namespace UnityEngine
             list.Sort((a, b) =>
             {
                 SpriteRenderer ra = a.GetComponent<SpriteRenderer>(), rb = b.GetComponent<SpriteRenderer>();
-                int la = ra != null ? Camera.SortingLayerRank(ra.sortingLayerName) : 0;
-                int lb = rb != null ? Camera.SortingLayerRank(rb.sortingLayerName) : 0;
+                int la = ra != null ? Camera.SortingRank(ra.sortingLayerName) : 0;
+                int lb = rb != null ? Camera.SortingRank(rb.sortingLayerName) : 0;
                 if (la != lb) return lb.CompareTo(la);
                 int oa = ra != null ? ra.sortingOrder : 0, ob = rb != null ? rb.sortingOrder : 0;
                 if (oa != ob) return ob.CompareTo(oa);
