@@ -66,12 +66,7 @@ namespace UnityEngine.SceneManagement
         // isDone turns true at the end of the frame the load was asked in.
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
-            Engine.SceneRequest r = new Engine.SceneRequest();
-            r.name = sceneName;
-            r.mode = mode;
-            r.op = new AsyncOperation();
-            Engine.s_sceneRequests.Add(r);
-            return r.op;
+            return Request(sceneName, mode, false);
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
@@ -81,9 +76,16 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
+            return Request(sceneName, LoadSceneMode.Single, true);
+        }
+
+        // A load or unload the engine carries out at the end of this frame.
+        static AsyncOperation Request(string sceneName, LoadSceneMode mode, bool unload)
+        {
             Engine.SceneRequest r = new Engine.SceneRequest();
             r.name = sceneName;
-            r.unload = true;
+            r.mode = mode;
+            r.unload = unload;
             r.op = new AsyncOperation();
             Engine.s_sceneRequests.Add(r);
             return r.op;
