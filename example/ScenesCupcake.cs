@@ -231,24 +231,6 @@ public static partial class Scenes
         return layer;
     }
 
-    /// <summary>
-    /// The recipe card SliceCup prepares (UpdateRecipe): active, so its loads run, but at scale 0,
-    /// hidden as its UIEffect leaves it, for a step that would show it.
-    /// </summary>
-    static GameObject RecipeCard(GameObject canvas)
-    {
-        var card = UI("RecipeCard", canvas, 0, 0, 600, 500);
-        card.transform.localScale = Vector3.zero;
-        card.AddComponent<UIEffect>().autoShow = false;
-        var recipe = card.AddComponent<RecipeLayer>();
-        recipe.m_foodFrame = UIImage("frame", card, 0, 0, 600, 500).gameObject;
-        recipe.m_mask = UI("mask", card, 0, 20, 400, 300);
-        recipe.m_food = UIImage("food", recipe.m_mask).gameObject;
-        recipe.m_btnNext = UIImage("next", card, 220, -200).gameObject;
-        recipe.m_btnPhoto = UIImage("photo", card, -220, -200).gameObject;
-        return card;
-    }
-
     /// <summary>The candy list's cell prefab: a CandyBox whose candy (UGUIDrag, DragTool) is dragged.</summary>
     static GameObject CandyBoxPrefab(GameObject prefabs)
     {

@@ -23,13 +23,10 @@ public static partial class Scenes
         var ui = GameUI(canvas, ("Btn_Next", 420, -300, 120, 120), ("Btn_Back", -420, -300, 120, 120),
             ("Btn_Reset", -420, -150, 120, 120), ("Btn_EatAgain", 420, -150, 120, 120));
         var gameLayer = Obj("GameLayer");
-        // The capture camera renders only the ScreenShot layer, onto a transparent ground.
         var shotCam = CaptureCamera(null);
         shotCam.transform.position = new Vector3(0, 0, -10);
-        shotCam.clearFlags = CameraClearFlags.SolidColor;
-        shotCam.backgroundColor = new Color(1, 1, 1, 0);
 
-        var recipe = IceRecipeCard(canvas);
+        var recipe = RecipeCard(canvas);
         var eat = IceEatStep(gameLayer, shotCam, recipe);
         var decorate = IceDecorateStep(gameLayer, canvas, shotCam, recipe, eat.m_foodRender);
 
@@ -252,22 +249,6 @@ public static partial class Scenes
         layer.m_tapEat.AddComponent<UIEffect>();
         layer.m_recipy = recipe;
         return layer;
-    }
-
-    /// <summary>
-    /// The recipe card (RecipeLayer, UI, off until the eat step switches it on and shows it): the
-    /// captured dessert in its mask, the card art, and the Next and Photo buttons.
-    /// </summary>
-    static GameObject IceRecipeCard(GameObject canvas)
-    {
-        var card = FullScreenCard(canvas, "RecipeLayer");
-        var root = card.gameObject;
-        card.m_foodFrame = UIImage("frame", root, 0, 0, 700, 600).gameObject;
-        card.m_mask = UI("mask", root, 0, 40, 500, 400);
-        card.m_food = UIImage("food", card.m_mask).gameObject;
-        card.m_btnNext = UIImage("btnNext", root, 300, -250, 120, 120).gameObject;
-        card.m_btnPhoto = UIImage("btnPhoto", root, -300, -250, 120, 120).gameObject;
-        return root;
     }
 
     /// <summary>

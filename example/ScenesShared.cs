@@ -41,26 +41,24 @@ public static partial class Scenes
 
     // ---- pieces of the drink and dessert scenes (slushy, sundae, yogurt and their sub-scenes) ----
 
-    /// <summary>A full-screen recipe card (RecipeLayer, UI) under the canvas, off until its step switches it on and shows it (UIEffect).</summary>
-    static RecipeLayer FullScreenCard(GameObject canvas, string name)
-    {
-        var card = Off(Stretch(UI(name, canvas)));
-        card.AddComponent<UIEffect>();
-        return card.AddComponent<RecipeLayer>();
-    }
-
     /// <summary>
-    /// The recipe card (RecipeLayer, full screen), off until the eat or drink step shows it: its photo
-    /// button saves the screen it captures, its Next closes it; with frame, the frame shows the recipe's art.
+    /// The recipe card (RecipeLayer, full screen): active from load, so the loads UpdateRecipe starts
+    /// run, but hidden at scale 0 as its UIEffect's disappear leaves it, until a step shows it. The
+    /// frame shows the recipe's art, the mask the captured dessert; Next closes it, Photo saves the screen.
     /// </summary>
-    static GameObject DrinkRecipeCard(GameObject canvas, bool frame = true)
+    static GameObject RecipeCard(GameObject canvas)
     {
-        var recipe = FullScreenCard(canvas, "Recipe");
-        var card = recipe.gameObject;
+        var card = Stretch(UI("Recipe", canvas));
+        var effect = card.AddComponent<UIEffect>();
+        effect.autoShow = false;
+        // Back to its state before showing: it keeps its shown scale and stands at scale 0.
+        effect.Restart();
+        var recipe = card.AddComponent<RecipeLayer>();
+        recipe.m_foodFrame = UIImage("frame", card, 0, 0, 700, 600).gameObject;
+        recipe.m_mask = UI("mask", card, 0, 40, 500, 400);
+        recipe.m_food = UIImage("food", recipe.m_mask).gameObject;
         recipe.m_btnNext = UIImage("btnNext", card, 420, -290, 120, 120).gameObject;
         recipe.m_btnPhoto = UIImage("btnPhoto", card, 280, -290, 120, 120).gameObject;
-        if (frame)
-            recipe.m_foodFrame = UIImage("foodFrame", card, 0, 0, 600, 500).gameObject;
         return card;
     }
 

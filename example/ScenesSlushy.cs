@@ -19,7 +19,7 @@ public static partial class Scenes
         var cups = CupList(canvas, 120, "slushy_cup", SlushyCupItemAsset);
         var ok = OkMark(canvas);
 
-        var recipe = DrinkRecipeCard(canvas);
+        var recipe = RecipeCard(canvas);
         var ui = GameUI(canvas, ("Btn_Next", 420, -290, 120, 120), ("Btn_Back", -420, -290, 120, 120),
             ("Btn_DrinkAgain", -280, -290, 120, 120), ("Btn_Home", -420, 290, 120, 120), ("MoreGame", 420, 290, 120, 120));
 

@@ -52,7 +52,7 @@ public static partial class Scenes
         var candies = ItemList<CandyBoxScrollViewController>("CandyScroll", canvas, drink.gameObject,
             "sundae_cotton", "sundae/cottoncandy/candy", new Vector2(120, 140), new Vector2(10, -10));
         candies.prefab = SundaeCandyCell(prefabs);
-        var recipe = DrinkRecipeCard(canvas);
+        var recipe = RecipeCard(canvas);
 
         // Made after the lists, so the buttons lie over them.
         var ui = GameUI(canvas, ("Btn_Next", 420, -290, 120, 120), ("Btn_Back", -420, -290, 120, 120),

@@ -22,7 +22,7 @@ public static partial class Scenes
         var creamScroll = CreamPages(canvas, 150);
 
         // EatLayer's recipe card (full screen): its photo button saves the screen it captures, its Next closes it.
-        var recipe = DrinkRecipeCard(canvas, frame: false);
+        var recipe = RecipeCard(canvas);
 
         var ui = GameUI(canvas, ("Btn_Next", 420, -290, 120, 120), ("Btn_Back", -420, -290, 120, 120),
             ("Btn_Reset", 280, -290, 120, 120), ("Btn_EatAgain", -280, -290, 120, 120));

@@ -66,7 +66,7 @@ public class CupcakeTests
 
         // Next captures the cupcake into the recipe card (recipe_cupcake) and the scene ends.
         run.Then("drag /Canvas/SprinkleScrollView/Viewport/Content/Image4 " + Pattern, "wait 2", Next, "wait 0.5");
-        var food = run.Find("/Canvas/RecipeCard/mask/food").GetComponent<UnityEngine.UI.Image>().sprite;
+        var food = run.Find("/Canvas/Recipe/mask/food").GetComponent<UnityEngine.UI.Image>().sprite;
         Assert.Equal(Screen.width, (int)food.rect.width);
         Assert.True(run.Line("Load Texture  recipe/recipe_cupcake.png") > run.Output.FindLastIndex(l => l.Contains("> " + Next)));
         run.Then("wait 3");

@@ -98,6 +98,10 @@ public sealed class HostRun
 
     public bool Printed(string text) => Output.Exists(l => l.Contains(text));
 
+    /// <summary>The recipe card loaded its art (recipe/NAME.png) and took the captured dessert, with no load refused.</summary>
+    public bool CardLoaded(string recipe) =>
+        Printed("Load Texture  recipe/" + recipe + ".png") && Printed("UpdateRecipe===3") && !Printed("couldn't be started");
+
     /// <summary>Index of the first line containing text, or -1.</summary>
     public int Line(string text) => Output.FindIndex(l => l.Contains(text));
 }

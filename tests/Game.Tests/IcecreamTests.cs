@@ -48,7 +48,7 @@ public class IcecreamTests
         // EatLayer: bites down the cone until Btn_Next shows, then the recipe card's Next
         "tap -0.2,-0.6", "tap 0.3,-0.6", "tap -0.2,-0.1", "tap 0.3,-0.1", "tap -0.2,0.4", "tap 0.3,0.4",
         "tap -0.2,0.9", "tap 0.3,0.9", "wait 1", "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
-        "tap /Canvas/RecipeLayer/btnNext", "wait 2",
+        "tap /Canvas/Recipe/btnNext", "wait 2",
     ];
 
     [Fact]
@@ -73,6 +73,7 @@ public class IcecreamTests
             Assert.True(at >= 0, "reached: " + step);
         }
         Assert.Contains(4, GameDatas.Instance.m_icecreamUnlock);
+        Assert.True(run.CardLoaded("recipe_icecream"));
         Assert.False(run.Printed("[exception]"));
     }
 }

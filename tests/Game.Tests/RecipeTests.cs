@@ -13,7 +13,7 @@ public class RecipeTests
     const string Spoon = "drag /GameLayer/EatLayer/spoon /GameLayer/Drink/food";
 
     [Fact]
-    public void The_photo_saves_a_jpg_of_the_screen_and_next_counts_the_level()
+    public void The_photo_saves_a_jpg_of_the_dessert_on_screen_and_next_counts_the_level()
     {
         // Home -> story -> ChooseScene -> yogurt: a cup, two swirls, five bites, Next shows the card.
         var run = HostRun.Start([.. HostRun.ThroughStory, "tap /Canvas/Yogurt", "wait 3",
@@ -22,13 +22,16 @@ public class RecipeTests
             .. HostRun.Times(5, Spoon, "wait 3"),
             "tap /Canvas/GameUILayer/Btn_Next", "wait 2", "tap /Canvas/Recipe/btnPhoto", "wait 1"]);
 
-        // The share plug-in got the card's capture: a JPG (SOI) whose SOF0 frame is the whole screen.
+        // The share plug-in got the card's capture of the screen: a JPG whose pixels show the cup
+        // where it stands, over the camera's background in a corner.
         Assert.True(run.Line("[alert] Saved succesfully.") > run.Line("[share] image saved"));
         var bytes = File.ReadAllBytes(Directory.GetFiles(Path.Combine(run.DataDir, "Pictures"), "*.jpg").Single());
         Assert.True(run.Printed($"[share] image saved {bytes.Length} bytes"));
-        Assert.Equal(new byte[] { 0xFF, 0xD8 }, bytes[..2]);
-        int sof = bytes.AsSpan().IndexOf(new byte[] { 0xFF, 0xC0 });
-        Assert.Equal((Screen.height, Screen.width), (bytes[sof + 5] << 8 | bytes[sof + 6], bytes[sof + 7] << 8 | bytes[sof + 8]));
+        var photo = StbImageSharp.ImageResult.FromMemory(bytes, StbImageSharp.ColorComponents.RedGreenBlue);
+        Assert.Equal((Screen.width, Screen.height), (photo.Width, photo.Height));
+        var cup = Camera.main.WorldToScreenPoint(run.Find("/GameLayer/Drink/cup").transform.position);
+        int at = ((photo.Height - 1 - (int)cup.y) * photo.Width + (int)cup.x) * 3;
+        Assert.True(photo.Data[at] - photo.Data[0] > 100, $"cup {photo.Data[at]}, background {photo.Data[0]}");
         Assert.True(run.Find("/Canvas/GameUILayer").activeSelf);
 
         // Next closes the card: one more level completed, then ChooseScene.

@@ -52,6 +52,7 @@ public class SlushyTests
         run.Then(Drop("AddStrawLayer", "straws/straw3"), "wait 2", Next, "wait 2", "hold /GameLayer/DrinkLayer/drink/straw 55",
             Next, "wait 1", "tap /Canvas/Recipe/btnNext", "wait 1");
         Assert.Equal(2, GameDatas.Instance.m_strawIndex);
+        Assert.True(run.CardLoaded("recipe_milkshake"));
         Assert.True(run.Output.FindLastIndex(l => l == "[scene] loaded ChooseScene") > run.Line("[prefs] lv_complete_count = 1"));
     }
 
