@@ -4,8 +4,7 @@ using UnityEngine.UI;
 namespace GameHost;
 
 // The ice-cream cupcake (CupcakeMakeSceneController): MixFlour -> SpreedIcecream -> FreezeCupcake ->
-// SliceCup, then m_nextScene. No layer in the game bakes the batter or eats the cupcake, so the scene
-// ends after SliceCup. World: x -5.12..5.12, y -3.84..3.84; the UI canvas is 1024x768 px over it.
+// SliceCup -> Eat (the cone's eat step, on SliceCup's capture), then the recipe card. World: x -5.12..5.12, y -3.84..3.84; the UI canvas is 1024x768 px over it.
 public static partial class Scenes
 {
     [Scene("CupcakeMakeScene")]
@@ -16,17 +15,21 @@ public static partial class Scenes
         var gameLayer = Obj("GameLayer");
         // Prefab assets the scene's fields point at (not loaded from Resources), kept off.
         var prefabs = Off(Obj("Prefabs"));
+        var shotCam = CaptureCamera(cam.gameObject);
+        var recipe = RecipeCard(canvas);
+        var eat = EatStep(gameLayer, shotCam, recipe, -1, 0);
 
         var layers = new[]
         {
             MixFlourLayer(gameLayer, canvas),
             Off(SpreedIcecreamLayer(gameLayer)),
             Off(FreezeCupcakeLayer(gameLayer, canvas)),
-            Off(SliceCupLayer(gameLayer, canvas, prefabs)),
+            Off(SliceCupLayer(gameLayer, canvas, prefabs, shotCam, recipe, eat.m_foodRender)),
+            eat.gameObject,
         };
         // Made after the layers' UI, so the buttons lie over the lists.
         var ui = GameUI(canvas, ("Btn_Home", -420, 290, 120, 120), ("MoreGame", 420, 290, 120, 120),
-            ("Btn_Reset", 440, 80, 120, 120), ("Btn_Next", 440, -80, 120, 120));
+            ("Btn_Reset", 440, 80, 120, 120), ("Btn_Next", 440, -80, 120, 120), ("Btn_EatAgain", -420, -290, 120, 120));
 
         var controller = Obj("SceneController");
         // Its Awake fills DecorationConfig, which the item lists read.
@@ -176,9 +179,10 @@ public static partial class Scenes
         return layer;
     }
 
-    // ---- SliceCupLayer: peel, pipe, candy, sprinkles, capture and the recipe card ----
+    // ---- SliceCupLayer: peel, pipe, candy, sprinkles, the capture for the eat step and the recipe card ----
 
-    static GameObject SliceCupLayer(GameObject gameLayer, GameObject canvas, GameObject prefabs)
+    static GameObject SliceCupLayer(GameObject gameLayer, GameObject canvas, GameObject prefabs, Camera shotCam,
+        GameObject recipe, RenderTexturePainter output)
     {
         var layer = Obj("SliceCupLayer", gameLayer);
         var slice = layer.AddComponent<SliceCupLayer>();
@@ -222,12 +226,10 @@ public static partial class Scenes
         slice.m_sprinkleScrollview = ItemList<DragItemScrollViewController>("SprinkleScrollView", canvas, pattern,
             "cupcake_sprinkle", "cupcake/sprinkle/icon/", new Vector2(100, 100), new Vector2(10, 10));
 
-        // Btn_Next's capture: a camera that renders the ScreenShot layer, over the cupcake's place.
-        var cam = CaptureCamera(layer);
-        cam.transform.position = new Vector3(0, 0, -10);
-        slice.m_capture = Capture(layer, -1, 0, cam, new Vector2(3, 4), [cupcake.transform]);
-
-        slice.m_recipy = RecipeCard(canvas);
+        // Btn_Next's capture of the cupcake's place, shown by the eat step's painter.
+        slice.m_capture = Capture(layer, -1, 0, shotCam, new Vector2(3, 4), [cupcake.transform]);
+        slice.m_capture.outPutPainter = output;
+        slice.m_recipy = recipe;
         return layer;
     }
 

@@ -27,7 +27,7 @@ public static partial class Scenes
         shotCam.transform.position = new Vector3(0, 0, -10);
 
         var recipe = RecipeCard(canvas);
-        var eat = IceEatStep(gameLayer, shotCam, recipe);
+        var eat = EatStep(gameLayer, shotCam, recipe, 0, 0.2f);
         var decorate = IceDecorateStep(gameLayer, canvas, shotCam, recipe, eat.m_foodRender);
 
         var steps = new GameObject[]
@@ -234,17 +234,17 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The eat step: the painter showing the decorated cone (erased by taps), its capture (how much
-    /// is left), the tap hint, and the recipe card.
+    /// The eat step of the cone and the cupcake (IcecreamPage.EatLayer): the painter at x,y showing the
+    /// captured dessert (erased by taps), its capture (how much is left), the tap hint, and the recipe card.
     /// </summary>
-    static IcecreamPage.EatLayer IceEatStep(GameObject gameLayer, Camera shotCam, GameObject recipe)
+    static IcecreamPage.EatLayer EatStep(GameObject gameLayer, Camera shotCam, GameObject recipe, float x, float y)
     {
         var layer = Step<IcecreamPage.EatLayer>(gameLayer, "EatLayer");
         var go = layer.gameObject;
-        var food = Obj("food", go, 0, 0.2f);
+        var food = Obj("food", go, x, y);
         food.AddComponent<SpriteRenderer>();
         layer.m_foodRender = food.AddComponent<RenderTexturePainter>();
-        layer.m_capture = Capture(go, 0, 0.2f, shotCam, new Vector2(4, 6.5f), [food.transform]);
+        layer.m_capture = Capture(go, x, y, shotCam, new Vector2(4, 6.5f), [food.transform]);
         layer.m_tapEat = SpriteObj("tapEat", go, 3.5f, -2.5f).gameObject;
         layer.m_tapEat.AddComponent<UIEffect>();
         layer.m_recipy = recipe;

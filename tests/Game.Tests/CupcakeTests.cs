@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests;
 
-/// <summary>The ice-cream cupcake from ChooseScene (CupcakeMakeScene, its four layers, back to ChooseScene).</summary>
+/// <summary>The ice-cream cupcake from ChooseScene (CupcakeMakeScene, its five layers, back to ChooseScene).</summary>
 public class CupcakeTests
 {
     const string Mix = "/GameLayer/MixFlourLayer/";
@@ -19,7 +19,7 @@ public class CupcakeTests
         ["tap " + Freezer + "door", "wait 1", "tap " + Freezer + "switch", "wait 8", "tap " + Freezer + "switch", "wait 4"];
 
     [Fact]
-    public void A_cupcake_is_made_through_every_step_and_the_scene_ends_in_ChooseScene()
+    public void A_cupcake_is_made_through_every_step_eaten_and_counted_and_the_scene_ends_in_ChooseScene()
     {
         // Home -> ChooseScene -> the cupcake; milk, salt and sugar; three spoons of flour on the sieve.
         var run = HostRun.Start([
@@ -64,13 +64,20 @@ public class CupcakeTests
         run.Then("tap /Canvas/GameUILayer/Btn_Reset");
         Assert.Equal(0, sprinkles.childCount);
 
-        // Next captures the cupcake into the recipe card (recipe_cupcake) and the scene ends.
-        run.Then("drag /Canvas/SprinkleScrollView/Viewport/Content/Image4 " + Pattern, "wait 2", Next, "wait 0.5");
-        var food = run.Find("/Canvas/Recipe/mask/food").GetComponent<UnityEngine.UI.Image>().sprite;
-        Assert.Equal(Screen.width, (int)food.rect.width);
-        Assert.True(run.Line("Load Texture  recipe/recipe_cupcake.png") > run.Output.FindLastIndex(l => l.Contains("> " + Next)));
-        run.Then("wait 3");
-        Assert.True(run.Output.FindLastIndex(l => l.Contains("[scene] loaded ChooseScene")) > run.Line("recipe/recipe_cupcake.png"));
+        // Next captures the cupcake for the eat step and the recipe card (recipe_cupcake).
+        run.Then("drag /Canvas/SprinkleScrollView/Viewport/Content/Image4 " + Pattern, "wait 2", Next, "wait 3");
+        Assert.True(run.Line("onStart==EatLayer") > run.Line("Load Texture  recipe/recipe_cupcake.png"));
+        Assert.True(run.CardLoaded("recipe_cupcake"));
+        Assert.Equal(Screen.width, (int)run.Find("/Canvas/Recipe/mask/food").GetComponent<UnityEngine.UI.Image>().sprite.rect.width);
+
+        // Taps over the captured cupcake eat it, until Btn_Next shows; its card's Next counts the level.
+        var bites = from y in new[] { -1.5, -1, -0.5, 0, 0.5, 1 } from x in new[] { -1.5, -1, -0.5 } select $"tap {x},{y}";
+        run.Then([.. bites, "wait 1"]);
+        Assert.True(float.Parse(run.Output.Last(l => l.StartsWith("========percent=====")).Substring(20)) <= 40);
+        Assert.True(run.Find("/Canvas/GameUILayer/Btn_Next").activeSelf);
+        run.Then(Next, "wait 2", "tap /Canvas/Recipe/btnNext", "wait 3");
+        Assert.True(run.Output.FindLastIndex(l => l.Contains("[scene] loaded ChooseScene")) > run.Line("[prefs] lv_complete_count = 1"));
+        Assert.False(run.Printed("[exception]"));
     }
 
     [Fact]
