@@ -4,7 +4,8 @@ using UnityEngine.UI;
 namespace GameHost;
 
 // The ice-cream cupcake (CupcakeMakeSceneController): MixFlour -> SpreedIcecream -> FreezeCupcake ->
-// SliceCup -> Eat (the cone's eat step, on SliceCup's capture), then the recipe card. World: x -5.12..5.12, y -3.84..3.84; the UI canvas is 1024x768 px over it.
+// SliceCup -> Eat (the cone's eat step, on SliceCup's capture), then the recipe card.
+// World: x -5.12..5.12, y -3.84..3.84; the UI canvas is 1024x768 px over it.
 public static partial class Scenes
 {
     [Scene("CupcakeMakeScene")]
@@ -86,27 +87,11 @@ public static partial class Scenes
         mix.m_mixToolElectricIcon.AddComponent<UIEffect>();
         mix.m_mixToolNormalIcon = Off(DragSprite("mixToolNormalIcon", layer, 4, -1, 4, mixCollider));
         mix.m_mixToolNormalIcon.AddComponent<UIEffect>();
-        mix.m_mixToolElectric = MixTool("mixToolElectric", layer, Agitator.AgitatorType.eElectric, mixCollider);
-        mix.m_mixToolNormal = MixTool("mixToolNormal", layer, Agitator.AgitatorType.eNormal, mixCollider);
+        mix.m_mixToolElectric = Off(MixTool("mixToolElectric", layer, 3, 0, 5, mixCollider, Agitator.AgitatorType.eElectric));
+        mix.m_mixToolNormal = Off(MixTool("mixToolNormal", layer, 3, 0, 4, mixCollider, Agitator.AgitatorType.eNormal));
 
         mix.m_progress = ProgressBar("MixProgress", canvas).gameObject;
         return layer;
-    }
-
-    static GameObject MixTool(string name, GameObject layer, Agitator.AgitatorType type, GameObject mixCollider)
-    {
-        var tool = Off(DragSprite(name, layer, 3, 0, 0, mixCollider, true));
-        var agitator = tool.AddComponent<Agitator>();
-        agitator.m_type = type;
-        // Left empty in the inspector: Agitator then picks its type's own resting picture.
-        agitator.m_originalPath = "";
-        agitator.m_inContainerPath = "tool/agitator/agitator1_2.png";
-        if (type == Agitator.AgitatorType.eElectric)
-        {
-            agitator.m_stick = SpriteObj("stick", tool, 0, -0.5f).gameObject;
-            agitator.m_stick.AddComponent<AnimationHelp>();
-        }
-        return tool;
     }
 
     // ---- SpreedIcecreamLayer: six scoops from the bowls onto the tray, then the stick ----
@@ -157,17 +142,8 @@ public static partial class Scenes
     {
         var layer = Obj("FreezeCupcakeLayer", gameLayer);
         var freeze = layer.AddComponent<FreezeCupcakeLayer>();
-        var freezerObj = freeze.m_freezer = Obj("freezer", layer, 0, 0.3f);
-        freezerObj.AddComponent<UIEffect>();
-        var freezer = freezerObj.AddComponent<Freezer>();
         // The layer opens the door (3 units up) at its start; a tap on it closes it.
-        freezer.m_door = Solid("door", freezerObj, 0, 0, 3, 3);
-        freezer.m_door.AddComponent<SpriteTouch>().onDownCallback = _ => freezer.OnDoorMoveEnd();
-        freezer.m_switch = Solid("switch", freezerObj, 2.3f, -1.2f, 0.6f, 0.6f);
-        freezer.m_switch.AddComponent<SpriteTouch>().onDownCallback = _ => freezer.OnSwitchClick();
-        freezer.m_glass = Clear(SpriteObj("glass", freezerObj));
-        freezer.m_glass2 = Clear(SpriteObj("glass2", freezerObj));
-        freezer.m_badIce = Clear(SpriteObj("badIce", freezerObj));
+        freeze.m_freezer = FreezerObj(layer, 0, 0.3f);
 
         var tray = TrayObj("tray", layer, 0, 0.3f);
         tray.AddComponent<Container>();

@@ -21,7 +21,8 @@ public static partial class Scenes
         var cam = MainCamera();
         var canvas = Canvas(cam);
         var ui = GameUI(canvas, ("Btn_Next", 420, -300, 120, 120), ("Btn_Back", -420, -300, 120, 120),
-            ("Btn_Reset", -420, -150, 120, 120), ("Btn_EatAgain", 420, -150, 120, 120));
+            ("Btn_Reset", -420, -150, 120, 120), ("Btn_EatAgain", 420, -150, 120, 120),
+            ("Btn_Home", -420, 290, 120, 120), ("MoreGame", 420, 290, 120, 120));
         var gameLayer = Obj("GameLayer");
         var shotCam = CaptureCamera(null);
         shotCam.transform.position = new Vector3(0, 0, -10);
@@ -190,7 +191,8 @@ public static partial class Scenes
         boxes.m_cellSize = new Vector2(150, 150);
         boxes.m_spacing = new Vector2(0, 10);
         boxes.m_autoLoadItem = true;
-        layer.m_creamScrollview = boxes;
+        // Active from load, so its boxes are made before the layer marks the flavours made earlier.
+        layer.m_creamScrollview = Hidden(boxes.gameObject).GetComponent<IcecreamScrollView>();
         return go;
     }
 

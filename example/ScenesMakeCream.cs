@@ -39,14 +39,10 @@ public static partial class Scenes
         mix.m_mixCollider.AddComponent<BoxCollider2D>().size = new Vector2(2, 1.5f);
         mix.m_mixToolNormalIcon = Off(DragSprite("mixToolNormalIcon", m, -3, 1.5f, 4, mix.m_mixCollider));
         mix.m_mixToolElectricIcon = Off(DragSprite("mixToolElectricIcon", m, 3, 1.5f, 5, mix.m_mixCollider));
-        mix.m_mixToolNormal = Off(DragSprite("mixToolNormal", m, 0, 0, 4, mix.m_mixCollider, true));
-        mix.m_mixToolElectric = Off(DragSprite("mixToolElectric", m, 0, 0, 5, mix.m_mixCollider, true));
+        mix.m_mixToolNormal = Off(MixTool("mixToolNormal", m, 0, 0, 4, mix.m_mixCollider, Agitator.AgitatorType.eNormal));
+        mix.m_mixToolElectric = Off(MixTool("mixToolElectric", m, 0, 0, 5, mix.m_mixCollider, Agitator.AgitatorType.eElectric));
         foreach (var go in new[] { mix.m_mixToolNormalIcon, mix.m_mixToolElectricIcon, mix.m_mixToolNormal, mix.m_mixToolElectric })
             go.AddComponent<UIEffect>();
-        var agitator = mix.m_mixToolElectric.AddComponent<Agitator>();
-        agitator.m_type = Agitator.AgitatorType.eElectric;
-        agitator.m_stick = SpriteObj("stick", mix.m_mixToolElectric).gameObject;
-        agitator.m_stick.AddComponent<AnimationHelp>();
         // The bar slides along its own width as the mix goes on.
         var progress = ProgressBar("progress", canvas, 300, barX: -400);
         progress.m_type = Progress.ProgressType.Manual;

@@ -100,17 +100,12 @@ public static partial class Scenes
         layer.m_mixCollider = BoxSprite("mixCollider", go, 0, -1, 2, 1);
         layer.m_mixCollider.GetComponent<SpriteRenderer>().enabled = false;
         layer.m_mixCollider.AddComponent<UIEffect>();
-        GameObject Mixer(string name, float x, float y, int tag)
-        {
-            var mixer = DragSprite(BoxSprite(name, go, x, y), layer.m_mixCollider, tag: tag, isMove: name.EndsWith("Tool"));
+        layer.m_mixToolNormalIcon = DragSprite(BoxSprite("normalIcon", go, -3, 0.5f), layer.m_mixCollider, 7);
+        layer.m_mixToolElectricIcon = DragSprite(BoxSprite("electricIcon", go, 3, 0.5f), layer.m_mixCollider, 8);
+        layer.m_mixToolNormal = MixTool("normalTool", go, 0, 0, 7, layer.m_mixCollider, Agitator.AgitatorType.eNormal);
+        layer.m_mixToolElectric = MixTool("electricTool", go, 0, 0, 8, layer.m_mixCollider, Agitator.AgitatorType.eElectric);
+        foreach (var mixer in new[] { layer.m_mixToolNormalIcon, layer.m_mixToolElectricIcon, layer.m_mixToolNormal, layer.m_mixToolElectric })
             mixer.AddComponent<UIEffect>();
-            return mixer;
-        }
-        layer.m_mixToolNormalIcon = Mixer("normalIcon", -3, 0.5f, 7);
-        layer.m_mixToolElectricIcon = Mixer("electricIcon", 3, 0.5f, 8);
-        layer.m_mixToolNormal = Mixer("normalTool", 0, 0, 7);
-        layer.m_mixToolElectric = Mixer("electricTool", 0, 0, 8);
-        layer.m_mixToolElectric.AddComponent<Agitator>().m_type = Agitator.AgitatorType.eElectric;
         layer.m_progress = IceProgressBar(canvas, 0, 300);
         return layer;
     }
@@ -203,16 +198,7 @@ public static partial class Scenes
     {
         var layer = Step<FreezeIcecreamLayer>(gameLayer, "FreezeIcecreamLayer");
         var go = layer.gameObject;
-        layer.m_freezer = Obj("freezer", go);
-        layer.m_freezer.AddComponent<UIEffect>();
-        var freezer = layer.m_freezer.AddComponent<Freezer>();
-        freezer.m_door = BoxSprite("door", layer.m_freezer, 0, 0);
-        freezer.m_door.AddComponent<SpriteTouch>().onUpCallback = _ => freezer.OnDoorMoveEnd();
-        freezer.m_switch = BoxSprite("switch", layer.m_freezer, 2.5f, -1.5f);
-        freezer.m_switch.AddComponent<SpriteTouch>().onUpCallback = _ => freezer.OnSwitchClick();
-        freezer.m_glass = Clear(SpriteObj("glass", layer.m_freezer));
-        freezer.m_glass2 = Clear(SpriteObj("glass2", layer.m_freezer));
-        freezer.m_badIce = Clear(SpriteObj("badIce", layer.m_freezer));
+        layer.m_freezer = FreezerObj(go, 0, 0);
 
         layer.m_box = BoxSprite("box", go, 0, -1, 2, 1);
         layer.m_box.AddComponent<Container>();

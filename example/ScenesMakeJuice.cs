@@ -30,14 +30,7 @@ public static partial class Scenes
         // FreezeWaterLayer: the freezer (door and switch are SpriteTouch sprites), the mould in it,
         // and the freezing bar (the ok mark at 70%, then the countdown to spoiling).
         var freeze = Step<FreezeWaterLayer>(gameLayer, "FreezeWaterLayer");
-        freeze.m_freezer = SpriteObj("freezer", freeze.gameObject, 0, 0.3f).gameObject;
-        freeze.m_freezer.AddComponent<UIEffect>();
-        var freezer = freeze.m_freezer.AddComponent<Freezer>();
-        freezer.m_glass = Clear(SpriteObj("glass", freeze.m_freezer));
-        freezer.m_glass2 = Clear(SpriteObj("glass2", freeze.m_freezer));
-        freezer.m_badIce = Clear(SpriteObj("badIce", freeze.m_freezer));
-        freezer.m_door = Touch(SpriteObj("door", freeze.m_freezer).gameObject, freezer.OnDoorMoveEnd);
-        freezer.m_switch = Touch(SpriteObj("switch", freeze.m_freezer, 2, -1.5f).gameObject, freezer.OnSwitchClick);
+        freeze.m_freezer = FreezerObj(freeze.gameObject, 0, 0.3f);
         freeze.m_model = Mould("model", freeze.gameObject, 0, 0.3f);
         freeze.m_model.AddComponent<UIEffect>();
         freeze.m_model.transform.localScale = Vector3.one * 0.8f;

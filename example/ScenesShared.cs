@@ -43,16 +43,14 @@ public static partial class Scenes
 
     /// <summary>
     /// The recipe card (RecipeLayer, full screen): active from load, so the loads UpdateRecipe starts
-    /// run, but hidden at scale 0 as its UIEffect's disappear leaves it, until a step shows it. The
-    /// frame shows the recipe's art, the mask the captured dessert; Next closes it, Photo saves the screen.
+    /// run, but hidden until a step shows it. The frame shows the recipe's art, the mask the captured
+    /// dessert; Next closes it, Photo saves the screen.
     /// </summary>
     static GameObject RecipeCard(GameObject canvas)
     {
         var card = Stretch(UI("Recipe", canvas));
-        var effect = card.AddComponent<UIEffect>();
-        effect.autoShow = false;
-        // Back to its state before showing: it keeps its shown scale and stands at scale 0.
-        effect.Restart();
+        card.AddComponent<UIEffect>().autoShow = false;
+        Hidden(card);
         var recipe = card.AddComponent<RecipeLayer>();
         recipe.m_foodFrame = UIImage("frame", card, 0, 0, 700, 600).gameObject;
         recipe.m_mask = UI("mask", card, 0, 40, 500, 400);
@@ -98,6 +96,44 @@ public static partial class Scenes
         return hint;
     }
 
+    /// <summary>
+    /// A mixing tool at x,y (tag: its IngredientTag) stirring while dragged over mixCollider: its Agitator
+    /// swaps its picture in the bowl, or, electric, turns its stick (AnimationHelp).
+    /// </summary>
+    static GameObject MixTool(string name, GameObject parent, float x, float y, int tag, GameObject mixCollider,
+        Agitator.AgitatorType type)
+    {
+        var tool = DragSprite(name, parent, x, y, tag, mixCollider, true);
+        var agitator = tool.AddComponent<Agitator>();
+        agitator.m_type = type;
+        // Left empty in the inspector: Agitator then picks its type's own resting picture.
+        agitator.m_originalPath = "";
+        agitator.m_inContainerPath = "tool/agitator/agitator1_2.png";
+        if (type == Agitator.AgitatorType.eElectric)
+        {
+            agitator.m_stick = SpriteObj("stick", tool, 0, -0.5f).gameObject;
+            agitator.m_stick.AddComponent<AnimationHelp>();
+        }
+        return tool;
+    }
+
+    /// <summary>
+    /// The freezer at x,y (Freezer, shown by its UIEffect): the frost glass and bad ice the game fades
+    /// in, and its door and switch, which fire on press (SpriteTouch).
+    /// </summary>
+    static GameObject FreezerObj(GameObject parent, float x, float y)
+    {
+        var go = SpriteObj("freezer", parent, x, y).gameObject;
+        go.AddComponent<UIEffect>();
+        var freezer = go.AddComponent<Freezer>();
+        freezer.m_glass = Clear(SpriteObj("glass", go));
+        freezer.m_glass2 = Clear(SpriteObj("glass2", go));
+        freezer.m_badIce = Clear(SpriteObj("badIce", go));
+        freezer.m_door = Touch(SpriteObj("door", go).gameObject, freezer.OnDoorMoveEnd);
+        freezer.m_switch = Touch(SpriteObj("switch", go, 2.5f, -1.5f).gameObject, freezer.OnSwitchClick);
+        return go;
+    }
+
     /// <summary>The cream machines' page view at y px (Page1..Page10), in the yogurt and MakeCreamScene.</summary>
     static GameObject CreamPages(GameObject canvas, float y) => Pages("CreamScroll", canvas, 10, y);
 
@@ -105,7 +141,9 @@ public static partial class Scenes
     static UICup CupArt(string name, GameObject parent)
     {
         var cup = Obj(name, parent).AddComponent<UICup>();
-        cup.m_body = SpriteObj("body", cup.gameObject).gameObject;
+        // No picture yet: the cup loads its back art into it.
+        cup.m_body = Obj("body", cup.gameObject);
+        cup.m_body.AddComponent<SpriteRenderer>();
         cup.m_bodyFront = SpriteObj("front", cup.gameObject).gameObject;
         return cup;
     }

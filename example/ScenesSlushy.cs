@@ -126,12 +126,21 @@ public static partial class Scenes
     [Prefab("Prefab/SlushyCup")]
     static GameObject SlushyCup() => SlushyCupArt("SlushyCup", null).gameObject;
 
-    /// <summary>A slushy cup's art (UICup): a body renderer whose picture the cup loads.</summary>
+    /// <summary>
+    /// A slushy cup's art (UICup): a body renderer whose picture the cup loads, and the lid's halves,
+    /// off until the cup is covered (CoverLid).
+    /// </summary>
     static UICup SlushyCupArt(string name, GameObject parent)
     {
         var cup = Obj(name, parent).AddComponent<UICup>();
         cup.m_body = Obj("body", cup.gameObject);
         cup.m_body.AddComponent<SpriteRenderer>();
+        cup.m_lidBack = Off(Obj("lidBack", cup.gameObject, 0, 1.5f));
+        cup.m_lidBack.AddComponent<SpriteRenderer>();
+        cup.m_lidFront = Off(Obj("lidFront", cup.gameObject, 0, 1.5f));
+        cup.m_lidFront.AddComponent<SpriteRenderer>();
+        cup.m_lidBackSuf = "_lid0";
+        cup.m_lidFrontSuf = "_lid1";
         return cup;
     }
 }

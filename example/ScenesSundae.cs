@@ -32,19 +32,21 @@ public static partial class Scenes
         cup.m_cupBackSuf = "_0";
         cup.m_cupIndex = 0;
         drink.m_cup = cup;
-        drink.m_juice = Obj("juice", drink.gameObject, 0, 2);
+        // The juice art fills the cup: 2 x 3 units, over the spots EatLayer bites.
+        drink.m_juice = Obj("juice", drink.gameObject, 0, 0.8f);
+        drink.m_juice.transform.localScale = new Vector3(2, 3, 1);
         drink.m_pathPre = "sundae/juice/";
         drink.m_minY = -1;
         drink.m_top = Obj("top", drink.gameObject, 0, 3);
         Clear(SpriteObj("cream", drink.m_top));
         Clear(SpriteObj("candy", drink.m_top));
-        var capture = Capture(drink.gameObject, 0, 2, CaptureCamera(cam.gameObject), new Vector2(2, 3));
-        var food = Off(Obj("food", drink.gameObject, 0, 2)).AddComponent<RenderTexturePainter>();
+        var capture = Capture(drink.gameObject, 0, 0.8f, CaptureCamera(cam.gameObject), new Vector2(2, 3));
+        var food = Off(Obj("food", drink.gameObject, 0, 0.8f)).AddComponent<RenderTexturePainter>();
         food.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2, 3);
         capture.outPutPainter = food;
 
         // ChooseCupLayer: the cup list (one cell per "sundae_cup" decoration) and the OK mark.
-        var cups = CupList(canvas, 250, "sundae_cup", YogurtCupItemAsset);
+        var cups = CupList(canvas, 120, "sundae_cup", YogurtCupItemAsset);
         var ok = OkMark(canvas);
 
         var juiceScroll = Pages("JuiceScroll", canvas, 12, 200);
@@ -56,7 +58,8 @@ public static partial class Scenes
 
         // Made after the lists, so the buttons lie over them.
         var ui = GameUI(canvas, ("Btn_Next", 420, -290, 120, 120), ("Btn_Back", -420, -290, 120, 120),
-            ("Btn_Reset", 280, -290, 120, 120), ("Btn_EatAgain", -280, -290, 120, 120));
+            ("Btn_Reset", 280, -290, 120, 120), ("Btn_EatAgain", -280, -290, 120, 120),
+            ("Btn_Home", -420, 290, 120, 120), ("MoreGame", 420, 290, 120, 120));
 
         var choose = Obj("ChooseCupLayer", gameLayer).AddComponent<Sundae.ChooseCupLayer>();
         choose.m_ok = ok;

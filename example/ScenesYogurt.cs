@@ -15,7 +15,7 @@ public static partial class Scenes
         var gameLayer = Obj("GameLayer");
 
         // ChooseCupLayer: the cup list (one cell per "yogurt_cup" decoration) and the OK mark.
-        var cups = CupList(canvas, 250, "yogurt_cup", YogurtCupItemAsset);
+        var cups = CupList(canvas, 120, "yogurt_cup", YogurtCupItemAsset);
         var ok = OkMark(canvas);
 
         // FillCupLayer's pages: Page1..Page10 one view width apart; the machines are put on them.
@@ -25,7 +25,8 @@ public static partial class Scenes
         var recipe = RecipeCard(canvas);
 
         var ui = GameUI(canvas, ("Btn_Next", 420, -290, 120, 120), ("Btn_Back", -420, -290, 120, 120),
-            ("Btn_Reset", 280, -290, 120, 120), ("Btn_EatAgain", -280, -290, 120, 120));
+            ("Btn_Reset", 280, -290, 120, 120), ("Btn_EatAgain", -280, -290, 120, 120),
+            ("Btn_Home", -420, 290, 120, 120), ("MoreGame", 420, 290, 120, 120));
 
         // The cup both the fill and the eat steps use: the swirls stack in "juice"; the capture of
         // them goes to "food", the picture the spoon eats (its collider is what the spoon hovers).

@@ -23,7 +23,9 @@ public class YogurtMakeSceneController : BasePageManager
 
     
 
-        // -1 resets the spoon choice before the module starts.
+        // -1 resets the spoon choice and the flavour an earlier dessert left (FillCupLayer checks
+        // it with flavor > 0) before the module starts.
+        GameDatas.Instance.m_flavorIndex = -1;
         GameDatas.Instance.m_spoonIndex = -1;
 
         ModuleManager.Instance.EnterModule("food1.0_core_yogurtswirl",false);

@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests;
@@ -8,8 +9,8 @@ namespace Game.Tests;
 /// </summary>
 public class IcecreamTests
 {
-    /// <summary>From ChooseScene, through every step, back to ChooseScene (points are world x,y).</summary>
-    public static readonly string[] Play =
+    /// <summary>From ChooseScene to AddCreamLayer (points are world x,y).</summary>
+    static readonly string[] ToAddCream =
     [
         "tap /Canvas/Icecream", "wait 2",
         // ChooseConeLayer
@@ -21,14 +22,18 @@ public class IcecreamTests
         // MixSyrupLayer
         "drag /GameLayer/MixSyrupLayer/bowl0 0,-1.5", "wait 5", "drag /GameLayer/MixSyrupLayer/bowl1 0,-1.5", "wait 5",
         "drag /GameLayer/MixSyrupLayer/bowl2 0,-1.5", "wait 5", "drag /GameLayer/MixSyrupLayer/cone 0,-1.5 3", "wait 3",
-        // AddCreamLayer: the empty box of flavour 4 pushes MakeIcecreamScene
+    ];
+
+    /// <summary>AddCreamLayer's empty box of flavour 4 pushes MakeIcecreamScene, which makes it (the electric mixer stirs).</summary>
+    static readonly string[] NewFlavour =
+    [
         "tap 2.25,-3", "wait 2",
         "drag /GameLayer/PackageMachineLayer/part0 -1.5,0.5", "wait 2", "drag /GameLayer/PackageMachineLayer/part1 0,0.5", "wait 2",
         "drag /GameLayer/PackageMachineLayer/part2 1.5,0.5", "wait 3",
         "drag /GameLayer/MixCreamLayer/milk 0,-1", "wait 5.5", "drag /GameLayer/MixCreamLayer/sugar 0,-1", "wait 5.5",
         "drag /GameLayer/MixCreamLayer/egg0 0,-1", "wait 3.5", "drag /GameLayer/MixCreamLayer/egg1 0,-1", "wait 3.5",
         "drag /GameLayer/MixCreamLayer/butter 0,-1", "wait 5.5", "drag /GameLayer/MixCreamLayer/salt 0,-1", "wait 5.5",
-        "drag /GameLayer/MixCreamLayer/normalIcon 0,-1", "wait 1", "drag /GameLayer/MixCreamLayer/normalTool 0,-1 18", "wait 3",
+        "drag /GameLayer/MixCreamLayer/electricIcon 0,-1", "wait 1", "drag /GameLayer/MixCreamLayer/electricTool 0,-1 18", "wait 3",
         "drag /GameLayer/bigBowl -3,-2", "wait 5", "drag /GameLayer/bigBowl -1,-2", "wait 5",
         "drag /GameLayer/bigBowl 1,-2", "wait 5", "drag /GameLayer/bigBowl 3,-2", "wait 5",
         "tilt -0.5", "wait 1", "tilt 0", "wait 5", "drag /GameLayer/AddFlavorLayer/spoon 0,-1 8", "wait 2",
@@ -39,7 +44,12 @@ public class IcecreamTests
         "drag /GameLayer/PourCreamLayer/bowl2 0,-1.5", "wait 5", "drag /GameLayer/PourCreamLayer/bowl3 0,-1.5", "wait 9",
         "drag /GameLayer/DecCreamLayer/sprinkle 0,-1.5", "wait 5", "drag /GameLayer/DecCreamLayer/spice 0,-1.5", "wait 7",
         "tap 0,3", "wait 1.5", "tap 2.5,-1.5", "wait 7.5", "tap 2.5,-1.5", "wait 4",
-        // back in AddCreamLayer: two scoops of the new flavour onto the cone
+    ];
+
+    /// <summary>From AddCreamLayer, with flavour 4 made, back to ChooseScene.</summary>
+    static readonly string[] Finish =
+    [
+        // AddCreamLayer: two scoops of flavour 4 onto the cone
         "drag 2.25,-1.3 -1.5,-0.3", "wait 1", "drag 2.25,-1.3 -1.5,0.3", "wait 1",
         "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
         // DecorateLayer: candy, its first item, two taps on the cone
@@ -52,19 +62,17 @@ public class IcecreamTests
     ];
 
     [Fact]
-    public void A_cone_with_a_new_flavour_is_made_eaten_and_counted_from_ChooseScene()
+    public void A_cone_with_a_new_flavour_then_one_scooped_from_it_and_a_yogurt_play_through_from_ChooseScene()
     {
-        var run = HostRun.Start();
-        MySceneManager.Instance.ReplaceScene(MySceneManager.ChooseScene);
-        run.Then(["wait 2", .. Play]);
+        var run = HostRun.Start([.. HostRun.ToChooseScene, .. ToAddCream, .. NewFlavour, .. Finish]);
 
         string[] steps =
         [
             "[scene] loaded IcecreamMakeScene", "====choose====2", "onStart==MixSyrupLayer", "onStart==AddCreamLayer",
-            "[scene] loaded MakeIcecreamScene", "onStart==MixCreamLayer", "onStart==AddFlavorLayer", "onStart==PourCreamLayer",
-            "onStart==DecCreamLayer", "onStart==FreezeIcecreamLayer", "FreezeStop", "[scene] unloaded MakeIcecreamScene",
-            "onStart==DecorateLayer", "onStart==EatLayer", "show button Btn_EatAgain====True",
-            "[prefs] lv_complete_count = 1", "[scene] loaded ChooseScene",
+            "[scene] loaded MakeIcecreamScene", "onStart==MixCreamLayer", "m_count=====1000", "onStart==AddFlavorLayer",
+            "onStart==PourCreamLayer", "onStart==DecCreamLayer", "onStart==FreezeIcecreamLayer", "FreezeStop",
+            "[scene] unloaded MakeIcecreamScene", "onStart==DecorateLayer", "onStart==EatLayer",
+            "show button Btn_EatAgain====True", "[prefs] lv_complete_count = 1", "[scene] loaded ChooseScene",
         ];
         int at = 0;
         foreach (var step in steps)
@@ -74,6 +82,15 @@ public class IcecreamTests
         }
         Assert.Contains(4, GameDatas.Instance.m_icecreamUnlock);
         Assert.True(run.CardLoaded("recipe_icecream"));
+
+        // A second cone scoops the flavour made in the first; then a yogurt, after the cone's flavour.
+        run.Then([.. ToAddCream, .. Finish]);
+        Assert.Equal(2, PlayerPrefs.GetInt("lv_complete_count"));
+        run.Then(["tap /Canvas/Yogurt", "wait 3", "tap /Canvas/CupScroll/content/item1/Cup(Clone)", "wait 1",
+            "tap /Canvas/GameUILayer/Btn_Next", "wait 3", .. HostRun.Times(2, "tap /Canvas/CreamScroll/content/Page1/Machine/handle", "wait 2"),
+            "tap /Canvas/GameUILayer/Btn_Next", "wait 3", .. HostRun.Times(5, "drag /GameLayer/EatLayer/spoon /GameLayer/Drink/food", "wait 3"),
+            "tap /Canvas/GameUILayer/Btn_Next", "wait 2", "tap /Canvas/Recipe/btnNext", "wait 3"]);
+        Assert.Equal(3, PlayerPrefs.GetInt("lv_complete_count"));
         Assert.False(run.Printed("[exception]"));
     }
 }

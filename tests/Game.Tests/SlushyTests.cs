@@ -44,7 +44,11 @@ public class SlushyTests
         run.Then(Next, "wait 2", Drop("DecorateLayer", "mixStick"), "wait 5");
         for (int i = 0; i < 6; i++)
             run.Then(Drop("DecorateLayer", "ingredient" + i), "wait 6");
+        // The last one is the lid: it closes the cup.
+        var lid = run.Find("/GameLayer/DecorateLayer/drink/cup/lidFront");
+        Assert.False(lid.activeSelf);
         run.Then(Drop("DecorateLayer", "ingredient6"), "wait 2");
+        Assert.True(lid.activeSelf);
         // The cream's drag begins once: one bottle sound.
         Assert.Single(run.Output, l => l == "[sound] play bottle_open");
         Assert.Null(run.Find("/GameLayer/DecorateLayer"));

@@ -49,6 +49,19 @@ public class StoryTests
     }
 
     [Fact]
+    public void MoreGame_and_Btn_Home_answer_in_every_make_scene()
+    {
+        var run = HostRun.Start(HostRun.ToChooseScene);
+        foreach (var dessert in new[] { "Icecream", "Slushy", "Sundae", "Yogurt", "Cupcake" })
+        {
+            int from = run.Output.Count;
+            run.Then("tap /Canvas/" + dessert, "wait 2", "tap /Canvas/GameUILayer/MoreGame", "tap /Canvas/GameUILayer/Btn_Home", "wait 1");
+            Assert.True(run.Output.FindIndex(from, l => l.StartsWith("[moregame] more games page")) > 0, dessert);
+            Assert.True(run.Output.FindIndex(from, l => l == "[scene] loaded ChooseScene") > 0, dessert);
+        }
+    }
+
+    [Fact]
     public void Back_past_Home_goes_back_to_HomeScene()
     {
         var run = HostRun.Start(Start, "wait 2", "key Escape");

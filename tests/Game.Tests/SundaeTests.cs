@@ -18,6 +18,7 @@ public class SundaeTests
             "tap /Canvas/Sundae", "wait 3", "tap /Canvas/CupScroll/content/item2/Cup(Clone)", "wait 1", Next, "wait 3",
             .. HostRun.Times(4, Swipe), "hold " + Machine5 + "/handle 2"]);
         Assert.Equal(2, GameDatas.Instance.m_cupIndex);
+        Assert.True(run.Printed("Load Texture  sundae/cup/cup3_0.png"));   // the cup's back art
         // Machine 4 is locked: its handle pours nothing.
         Assert.Equal(0, run.Find("/GameLayer/Drink/juice").transform.childCount);
 
@@ -41,8 +42,15 @@ public class SundaeTests
         Assert.True(run.Line("marshmallow1.png") > run.Line("cream_machine/cream2/1.png"));
         Assert.True(run.Find("/GameLayer/EatLayer").activeSelf);
 
+        // Every bite takes juice out of the eaten picture.
+        var food = run.Find("/GameLayer/Drink/food").GetComponent<UnityEngine.SpriteRenderer>();
+        int Left() => food.sprite.texture.GetPixels32().Count(p => p.a > 0);
         for (int i = 0; i < 7; i++)
+        {
+            int before = Left();
             run.Then(Bite, "wait 3");
+            Assert.True(Left() < before, "bite " + (i + 1));
+        }
         Assert.Equal(7, run.Output.Count(l => l == "[sound] play eat_cream"));
         run.Then(Next, "wait 2", "tap /Canvas/Recipe/btnNext", "wait 2");
         Assert.True(run.Output.FindLastIndex(l => l == "[scene] loaded ChooseScene") > run.Line("[prefs] lv_complete_count = 1"));
