@@ -50,8 +50,11 @@ public static partial class Scenes
         // (tags IngredientTag.eIce, eFruit) are dragged into its cup.
         var blender = Step<AddBlenderLayer>(gameLayer, "AddBlenderLayer");
         var choose = Off(Stretch(UI("ChooseBlenderLayer", canvas)));
-        choose.AddComponent<ChooseBlenderLayer>().m_blenders =
+        GameObject[] blenders =
             [UIImage("blender0", choose, -200, 0, 200, 300).gameObject, UIImage("blender1", choose, 200, 0, 200, 300).gameObject];
+        for (int i = 0; i < blenders.Length; i++)
+            blenders[i].AddComponent<BaseObject>().tag = i;
+        choose.AddComponent<ChooseBlenderLayer>().m_blenders = blenders;
         blender.m_chooseBlenderLayer = choose;
         blender.m_bowlFruit = Obj("bowlFruit", blender.gameObject);
         blender.m_bowlFruit.AddComponent<PolygonCollider2D>();

@@ -138,7 +138,7 @@ public class AudioManager : MonoBehaviour
 
     /// <summary>
     /// Plays music and returns its GUID. While the same path is still playing no second copy is
-    /// started and the playing one's GUID is returned, unless restart is set.
+    /// started and the playing one's GUID is returned (callers pass restart false).
     /// </summary>
     public string PlayMusic(string path, float volume = 1f, bool loop = false, bool restart = false)
     {
@@ -151,11 +151,7 @@ public class AudioManager : MonoBehaviour
         SoundItem playing = m_musics.Find(m => m.path == path && m.source.isPlaying);
         if (playing != null)
         {
-            if (!restart)
-            {
-                return playing.guid;
-            }
-            StopMusicByPath(path);
+            return playing.guid;
         }
 
         SoundItem item = new SoundItem();
@@ -251,7 +247,7 @@ public class AudioManager : MonoBehaviour
             clip = Resources.Load<AudioClip>(path);
             if (clip == null)
             {
-                Debug.LogWarning("AudioManager: no clip at " + path);
+                Debug.LogWarning("=============no clip at " + path);
                 return null;
             }
             m_clips[path] = clip;

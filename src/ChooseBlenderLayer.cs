@@ -3,8 +3,7 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// Blender picker shown by AddBlenderLayer. Tapping one of m_blenders hands it to onBlenderClick;
-/// its BaseObject tag is the blender index (the list index when it has none). The picker hides
-/// itself after the pick.
+/// its BaseObject tag is the blender index. The picker hides itself after the pick.
 /// </summary>
 public class ChooseBlenderLayer : MonoBehaviour
 {
@@ -19,10 +18,6 @@ public class ChooseBlenderLayer : MonoBehaviour
         for (int i = 0; i < m_blenders.Length; i++)
         {
             GameObject blender = m_blenders[i];
-            if (!blender.GetComponent<BaseObject>())
-            {
-                blender.AddComponent<BaseObject>().tag = i;
-            }
             EventTriggerListener.Get(blender).OnClick += OnBlenderClick;
         }
     }

@@ -26,10 +26,10 @@ public class GuideManager : MonoBehaviour
         public Direction direction;
     }
 
-    private const string HandTexturePath = "Texture/guide/hand";
-    private const string ArrowTexturePath = "Texture/guide/arrow";
-    private const string GuideSortingLayer = "UI";
-    private const int GuideSortingOrder = 100;
+    private const string m_handTexturePath = "Texture/guide/hand";
+    private const string m_arrowTexturePath = "Texture/guide/arrow";
+    private const string m_guideSortingLayer = "UI";
+    private const int m_guideSortingOrder = 100;
 
     private static GuideManager m_instance;
 
@@ -70,7 +70,7 @@ public class GuideManager : MonoBehaviour
     /// </summary>
     public void ShowGuideMove(Vector3 from, Vector3 to, bool loop = true, float delay = 0f)
     {
-        GuideItem item = CreateGuide("GuideMove", HandTexturePath, from);
+        GuideItem item = CreateGuide("GuideMove", m_handTexturePath, from);
         m_moves.Add(item);
         Play(item, loop, delay, () =>
         {
@@ -88,13 +88,13 @@ public class GuideManager : MonoBehaviour
     /// </summary>
     public void ShowGuideMove(string imagePath, Vector3 from, Vector3 to, bool loop, float delay, float imageScale, float moveTime = 1f)
     {
-        GuideItem item = CreateGuide("GuideMove", HandTexturePath, from);
+        GuideItem item = CreateGuide("GuideMove", m_handTexturePath, from);
         GameObject image = new GameObject("Image");
         image.transform.SetParent(item.obj.transform, false);
         image.transform.localScale = Vector3.one * imageScale;
         SpriteRenderer sr = image.AddComponent<SpriteRenderer>();
-        sr.sortingLayerName = GuideSortingLayer;
-        sr.sortingOrder = GuideSortingOrder - 1;
+        sr.sortingLayerName = m_guideSortingLayer;
+        sr.sortingOrder = m_guideSortingOrder - 1;
 
         Texture2D texture;
         if (m_textures.TryGetValue(imagePath, out texture) && texture != null)
@@ -103,7 +103,7 @@ public class GuideManager : MonoBehaviour
         }
         else
         {
-            Debug.LogWarning("GuideManager: " + imagePath + " is not loaded, the hint shows the hand only");
+            Debug.LogWarning("=============guide image not loaded " + imagePath);
         }
 
         m_moves.Add(item);
@@ -122,7 +122,7 @@ public class GuideManager : MonoBehaviour
     /// </summary>
     public void ShowGuideTouch(Vector3 pos, bool loop = true, float delay = 0f)
     {
-        GuideItem item = CreateGuide("GuideTouch", HandTexturePath, pos);
+        GuideItem item = CreateGuide("GuideTouch", m_handTexturePath, pos);
         m_others.Add(item);
         Play(item, loop, delay, () =>
         {
@@ -138,7 +138,7 @@ public class GuideManager : MonoBehaviour
     /// </summary>
     public void ShowGuideDisplay(string animName, Vector3 pos, bool loop, float delay = 0f)
     {
-        GuideItem item = CreateGuide("GuideDisplay_" + animName, HandTexturePath, pos);
+        GuideItem item = CreateGuide("GuideDisplay_" + animName, m_handTexturePath, pos);
         m_others.Add(item);
         Play(item, loop, delay, () =>
         {
@@ -155,7 +155,7 @@ public class GuideManager : MonoBehaviour
             }
             else
             {
-                Debug.LogWarning("GuideManager: unknown guide animation " + animName);
+                Debug.LogWarning("=============unknown guide animation " + animName);
                 seq.AppendInterval(1f);
             }
             return seq;
@@ -167,7 +167,7 @@ public class GuideManager : MonoBehaviour
     /// </summary>
     public void ShowGuideArrow(Vector3 pos, Direction dir, bool loop, float delay)
     {
-        GuideItem item = CreateGuide("GuideArrow", ArrowTexturePath, pos);
+        GuideItem item = CreateGuide("GuideArrow", m_arrowTexturePath, pos);
         item.direction = dir;
         item.obj.transform.localEulerAngles = new Vector3(0, 0, DirectionAngle(dir));
         m_arrows.Add(item);
@@ -201,20 +201,13 @@ public class GuideManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes the move hint shown index-th; -1 removes them all.
+    /// -1 removes every move hint (callers pass no other index).
     /// </summary>
     public void RemoveGuideMove(int index)
     {
         if (index < 0)
         {
             RemoveAll(m_moves);
-            return;
-        }
-
-        if (index < m_moves.Count)
-        {
-            DestroyGuide(m_moves[index]);
-            m_moves.RemoveAt(index);
         }
     }
 
@@ -261,8 +254,8 @@ public class GuideManager : MonoBehaviour
         item.obj.transform.position = pos;
 
         SpriteRenderer sr = item.obj.AddComponent<SpriteRenderer>();
-        sr.sortingLayerName = GuideSortingLayer;
-        sr.sortingOrder = GuideSortingOrder;
+        sr.sortingLayerName = m_guideSortingLayer;
+        sr.sortingOrder = m_guideSortingOrder;
         Texture2D texture = Resources.Load<Texture2D>(texturePath);
         if (texture != null)
         {

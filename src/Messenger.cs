@@ -45,7 +45,7 @@ public static class Messenger
         }
         else
         {
-            Debug.LogError("Messenger: " + eventType + " has listeners of another type " + d.GetType().Name);
+            Debug.LogError("=============" + eventType + " has listeners of another type " + d.GetType().Name);
         }
     }
 
@@ -64,7 +64,7 @@ public static class Messenger
         }
         else
         {
-            Debug.LogError("Messenger: " + eventType + " has listeners of another type " + d.GetType().Name);
+            Debug.LogError("=============" + eventType + " has listeners of another type " + d.GetType().Name);
         }
     }
 
@@ -81,7 +81,7 @@ public static class Messenger
         Delegate d;
         if (m_eventTable.TryGetValue(eventType, out d) && d != null && d.GetType() != handler.GetType())
         {
-            Debug.LogError("Messenger: " + eventType + " already has listeners of type " + d.GetType().Name);
+            Debug.LogError("=============" + eventType + " already has listeners of type " + d.GetType().Name);
             return;
         }
         m_eventTable[eventType] = Delegate.Combine(d, handler);

@@ -150,14 +150,6 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     /// </summary>
     float ScreenToContentX(Vector2 from, Vector2 to, Camera cam)
     {
-        if (cam == null)
-        {
-            cam = Camera.main;
-        }
-        if (cam == null || content.parent == null)
-        {
-            return to.x - from.x;
-        }
         Vector3 a = content.parent.InverseTransformPoint(cam.ScreenToWorldPoint(new Vector3(from.x, from.y, 0)));
         Vector3 b = content.parent.InverseTransformPoint(cam.ScreenToWorldPoint(new Vector3(to.x, to.y, 0)));
         return b.x - a.x;

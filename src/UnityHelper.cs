@@ -11,11 +11,6 @@ public static class UnityHelper
     public static Vector2 GetWorldPos(Vector2 screenPos)
     {
         Camera camera = Camera.main;
-        if (camera == null)
-        {
-            return screenPos;
-        }
-
         Vector3 worldPos = camera.ScreenToWorldPoint(new Vector3(screenPos.x, screenPos.y, -camera.transform.position.z));
         return new Vector2(worldPos.x, worldPos.y);
     }
@@ -27,11 +22,6 @@ public static class UnityHelper
     public static float GetGenScreenDis(Vector2 a, Vector2 b)
     {
         float diagonal = Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height);
-        if (diagonal <= 0)
-        {
-            return 0;
-        }
-
         return Vector2.Distance(a, b) / diagonal;
     }
 }
