@@ -1,5 +1,5 @@
 // Stand-in for the Bone2D skeletal animation runtime's Armature: it holds the animation index that
-// is set and reports whether it is playing; it draws nothing.
+// is set; it draws nothing.
 using UnityEngine;
 
 namespace Bone2D
@@ -14,12 +14,6 @@ namespace Bone2D
         {
             get { return m_animIndex; }
             set { m_animIndex = value; }
-        }
-
-        /// <summary>An animation is set and the armature is active.</summary>
-        public bool isPlaying
-        {
-            get { return m_animIndex >= 0 && enabled && gameObject.activeInHierarchy; }
         }
     }
 }

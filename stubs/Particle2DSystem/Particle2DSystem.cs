@@ -1,5 +1,5 @@
-// Stand-in for the 2D particle system component: it holds its texture, speed and sorting and
-// reports whether it is emitting; it draws nothing.
+// Stand-in for the 2D particle system component: it holds its texture, speed and sorting; it draws
+// nothing.
 using System;
 using UnityEngine;
 
@@ -17,14 +17,6 @@ public class Particle2DSystem : MonoBehaviour
     public int sortingOrder = 0;
     public bool playOnAwake = false;
 
-    private bool m_isPlaying = false;
-
-    /// <summary>Emitting, between Play and Stop.</summary>
-    public bool isPlaying
-    {
-        get { return m_isPlaying; }
-    }
-
     void Start()
     {
         if (playOnAwake)
@@ -36,12 +28,10 @@ public class Particle2DSystem : MonoBehaviour
     /// <summary>Starts (or restarts) emitting.</summary>
     public void Play()
     {
-        m_isPlaying = true;
     }
 
     /// <summary>Stops emitting.</summary>
     public void Stop(bool clear = false)
     {
-        m_isPlaying = false;
     }
 }

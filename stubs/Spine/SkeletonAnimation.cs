@@ -1,8 +1,6 @@
 // Stand-in for the Spine runtime (spine-unity): SkeletonAnimation with its Skeleton and
-// AnimationState. Nothing is drawn; the state holds the animation set on each track, so the play
-// state can be read back. src/Spine/Unity/*.cs already declares two attribute types of the same
-// namespace; this project declares none of them.
-using System.Collections.Generic;
+// AnimationState. Nothing is drawn or played. src/Spine/Unity/*.cs already declares two attribute
+// types of the same namespace; this project declares none of them.
 using UnityEngine;
 
 namespace Spine
@@ -10,56 +8,29 @@ namespace Spine
     public class Skeleton
     {
         /// <summary>
-        /// Number of times the pose was reset; there are no bones to move here.
+        /// There are no bones to move here.
         /// </summary>
-        public int setupPoseCount { get; private set; }
-
         public void SetToSetupPose()
         {
-            setupPoseCount++;
         }
     }
 
     public class TrackEntry
     {
-        public int TrackIndex { get; private set; }
-        public string AnimationName { get; private set; }
-        public bool Loop { get; private set; }
-
-        public TrackEntry(int trackIndex, string animationName, bool loop)
-        {
-            TrackIndex = trackIndex;
-            AnimationName = animationName;
-            Loop = loop;
-        }
     }
 
     public class AnimationState
     {
-        readonly Dictionary<int, TrackEntry> m_tracks = new Dictionary<int, TrackEntry>();
-
         /// <summary>
-        /// Replaces whatever plays on the track with the named animation.
+        /// Nothing plays here; the entry is a blank one.
         /// </summary>
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            TrackEntry entry = new TrackEntry(trackIndex, animationName, loop);
-            m_tracks[trackIndex] = entry;
-            return entry;
+            return new TrackEntry();
         }
 
         public void ClearTracks()
         {
-            m_tracks.Clear();
-        }
-
-        /// <summary>
-        /// The entry playing on the track, or null.
-        /// </summary>
-        public TrackEntry GetCurrent(int trackIndex)
-        {
-            TrackEntry entry;
-            return m_tracks.TryGetValue(trackIndex, out entry) ? entry : null;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the image file formats behind Texture2D (PNG write/read, baseline JPEG write).
+// Stand-in for the Unity engine: the image file formats behind Texture2D (PNG read, baseline JPEG write).
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -9,70 +9,6 @@ namespace UnityEngine
     internal static class ImageCodec
     {
         // ---- PNG ----
-
-        static uint[] s_CrcTable;
-
-        static uint Crc(byte[] data, int start, int count)
-        {
-            if (s_CrcTable == null)
-            {
-                s_CrcTable = new uint[256];
-                for (uint n = 0; n < 256; n++)
-                {
-                    uint c = n;
-                    for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
-                    s_CrcTable[n] = c;
-                }
-            }
-            uint crc = 0xFFFFFFFFu;
-            for (int i = start; i < start + count; i++) crc = s_CrcTable[(crc ^ data[i]) & 0xFF] ^ (crc >> 8);
-            return crc ^ 0xFFFFFFFFu;
-        }
-
-        static void WriteBE(Stream s, uint v)
-        {
-            s.WriteByte((byte)(v >> 24)); s.WriteByte((byte)(v >> 16)); s.WriteByte((byte)(v >> 8)); s.WriteByte((byte)v);
-        }
-
-        static void WriteChunk(Stream s, string type, byte[] data)
-        {
-            byte[] buf = new byte[4 + data.Length];
-            Encoding.ASCII.GetBytes(type, 0, 4, buf, 0);
-            Array.Copy(data, 0, buf, 4, data.Length);
-            WriteBE(s, (uint)data.Length);
-            s.Write(buf, 0, buf.Length);
-            WriteBE(s, Crc(buf, 0, buf.Length));
-        }
-
-        public static byte[] EncodePng(int w, int h, Color32[] px, bool alpha)
-        {
-            int bpp = alpha ? 4 : 3;
-            MemoryStream raw = new MemoryStream();
-            using (ZLibStream z = new ZLibStream(raw, CompressionLevel.Optimal, true))
-            {
-                byte[] row = new byte[1 + w * bpp];
-                for (int y = h - 1; y >= 0; y--)
-                {
-                    int o = 1;
-                    for (int x = 0; x < w; x++)
-                    {
-                        Color32 c = px[y * w + x];
-                        row[o++] = c.r; row[o++] = c.g; row[o++] = c.b;
-                        if (alpha) row[o++] = c.a;
-                    }
-                    z.Write(row, 0, row.Length);
-                }
-            }
-            MemoryStream ms = new MemoryStream();
-            ms.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-            MemoryStream ihdr = new MemoryStream();
-            WriteBE(ihdr, (uint)w); WriteBE(ihdr, (uint)h);
-            ihdr.WriteByte(8); ihdr.WriteByte((byte)(alpha ? 6 : 2)); ihdr.WriteByte(0); ihdr.WriteByte(0); ihdr.WriteByte(0);
-            WriteChunk(ms, "IHDR", ihdr.ToArray());
-            WriteChunk(ms, "IDAT", raw.ToArray());
-            WriteChunk(ms, "IEND", new byte[0]);
-            return ms.ToArray();
-        }
 
         static int ReadBE(byte[] d, int o) { return (d[o] << 24) | (d[o + 1] << 16) | (d[o + 2] << 8) | d[o + 3]; }
 

@@ -49,7 +49,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Set(key, "int", value.ToString(CultureInfo.InvariantCulture)); }
-        public static void SetFloat(string key, float value) { Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, "string", value); }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
@@ -77,11 +76,6 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key)) Engine.output("[prefs] " + key + " deleted");
-        }
 
         public static void DeleteAll()
         {

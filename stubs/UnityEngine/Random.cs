@@ -1,11 +1,9 @@
-// Stand-in for the Unity engine: Random, backed by a seedable System.Random.
+// Stand-in for the Unity engine: Random, backed by System.Random.
 namespace UnityEngine
 {
     public partial class Random
     {
         static System.Random s_Rng = new System.Random();
-
-        public static void InitState(int seed) { s_Rng = new System.Random(seed); }
 
         // Max is exclusive for ints (min when max <= min), inclusive for floats.
         public static int Range(int min, int max) { return max <= min ? min : s_Rng.Next(min, max); }

@@ -138,7 +138,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] EncodeToPNG() { return ImageCodec.EncodePng(m_Width, m_Height, m_Pixels, m_Format != TextureFormat.RGB24); }
         public byte[] EncodeToJPG() { return EncodeToJPG(75); }
         public byte[] EncodeToJPG(int quality) { return ImageCodec.EncodeJpg(m_Width, m_Height, m_Pixels, quality); }
 

@@ -6,14 +6,12 @@ namespace UnityEngine
         internal static double s_Time;
         static double s_UnscaledTime;
         static float s_DeltaTime;
-        static float s_UnscaledDeltaTime;
         static int s_FrameCount;
         static float s_TimeScale = 1f;
 
         public static float time { get { return (float)s_Time; } }
         public static float deltaTime { get { return s_DeltaTime; } }
         public static float unscaledTime { get { return (float)s_UnscaledTime; } }
-        public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
         public static int frameCount { get { return s_FrameCount; } }
 
         // 0 freezes scaled time: deltaTime, Time.time, WaitForSeconds and Invoke.
@@ -26,7 +24,6 @@ namespace UnityEngine
         internal static void Advance(float frame)
         {
             s_FrameCount++;
-            s_UnscaledDeltaTime = frame;
             s_DeltaTime = frame * s_TimeScale;
             s_UnscaledTime += frame;
             s_Time += s_DeltaTime;
@@ -37,7 +34,6 @@ namespace UnityEngine
             s_Time = 0;
             s_UnscaledTime = 0;
             s_DeltaTime = 0f;
-            s_UnscaledDeltaTime = 0f;
             s_FrameCount = 0;
             s_TimeScale = 1f;
         }

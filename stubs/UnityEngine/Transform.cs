@@ -69,12 +69,6 @@ namespace UnityEngine
 
         public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
 
-        // Moves along the object's own axes.
-        public void Translate(Vector3 translation)
-        {
-            position = position + rotation * translation;
-        }
-
         // Turns about the object's own axes.
         public void Rotate(Vector3 eulers)
         {
@@ -161,11 +155,6 @@ namespace UnityEngine
             return false;
         }
 
-        public int GetSiblingIndex()
-        {
-            return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) return;
@@ -174,16 +163,6 @@ namespace UnityEngine
             if (index < 0) index = 0;
             if (index > list.Count) index = list.Count;
             list.Insert(index, this);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
         }
 
         // foreach walks a snapshot of the direct children.

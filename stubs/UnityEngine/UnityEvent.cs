@@ -11,11 +11,6 @@ namespace UnityEngine.Events
     {
         internal readonly List<Delegate> m_Calls = new List<Delegate>();
 
-        public void RemoveAllListeners()
-        {
-            m_Calls.Clear();
-        }
-
         // Instantiate's copy: listeners on objects inside the cloned tree move to their clones.
         internal UnityEventBase CloneFor(Dictionary<Object, Object> map)
         {
