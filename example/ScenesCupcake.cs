@@ -32,10 +32,7 @@ public static partial class Scenes
         var ui = GameUI(canvas, ("Btn_Home", -420, 290, 120, 120), ("MoreGame", 420, 290, 120, 120),
             ("Btn_Reset", 440, 80, 120, 120), ("Btn_Next", 440, -80, 120, 120), ("Btn_EatAgain", -420, -290, 120, 120));
 
-        var controller = Obj("SceneController");
-        // Its Awake fills DecorationConfig, which the item lists read.
-        controller.AddComponent<LoadDataManager>();
-        var page = controller.AddComponent<CupcakeMakeSceneController>();
+        var page = Obj("SceneController").AddComponent<CupcakeMakeSceneController>();
         page.m_nextScene = MySceneManager.ChooseScene;
         page.m_nextStepLayer = layers;
         page.m_gameUI = ui;

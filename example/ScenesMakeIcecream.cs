@@ -128,9 +128,8 @@ public static partial class Scenes
             bowl.AddComponent<UIEffect>();
             layer.m_bowls[i] = bowl;
         }
-        // Beside the layer, off: the layer switches it on as it starts and fills it at once, which
-        // needs its Container awake already.
-        layer.m_bigBowl = Off(DragSprite(BoxSprite("bigBowl", gameLayer, 0, 1.5f), bowls, isMove: true));
+        // Off: the layer switches it on as it starts.
+        layer.m_bigBowl = Off(DragSprite(BoxSprite("bigBowl", go, 0, 1.5f), bowls, isMove: true));
         layer.m_bigBowl.AddComponent<Container>();
         layer.m_bigBowl.AddComponent<UIEffect>();
         Pourer(layer.m_bigBowl, null, keep: true);

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public partial class PlayerPrefs
     {
-        // key -> [kind ("int", "float" or "string"), value]
+        // key -> [kind ("int" or "string"), value]
         static Dictionary<string, string[]> s_Values;
 
         static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); } }
@@ -57,14 +57,6 @@ namespace UnityEngine
         {
             string v = Get(key, "int");
             return v != null ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
-        }
-
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            string v = Get(key, "float");
-            return v != null ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
         }
 
         public static string GetString(string key) { return GetString(key, ""); }

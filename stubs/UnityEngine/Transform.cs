@@ -155,16 +155,6 @@ namespace UnityEngine
             return false;
         }
 
-        public void SetSiblingIndex(int index)
-        {
-            if (m_Parent == null) return;
-            List<Transform> list = m_Parent.m_Children;
-            list.Remove(this);
-            if (index < 0) index = 0;
-            if (index > list.Count) index = list.Count;
-            list.Insert(index, this);
-        }
-
         // foreach walks a snapshot of the direct children.
         public IEnumerator GetEnumerator()
         {

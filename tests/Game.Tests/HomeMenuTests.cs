@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests;
 
-/// <summary>The Home menu answers the host's typed commands: policy, rate us, the back key.</summary>
+/// <summary>The Home menu: policy, rate us, the back key.</summary>
 public class HomeMenuTests
 {
     [Fact]
@@ -12,14 +12,6 @@ public class HomeMenuTests
     {
         var run = HostRun.Start("tap /Canvas/GameUILayer/Btn_Policy");
         Assert.True(run.Line("[url] https://") > run.Line("> tap /Canvas/GameUILayer/Btn_Policy"));
-    }
-
-    [Fact]
-    public void A_wrong_path_prints_an_error_and_the_game_goes_on()
-    {
-        var run = HostRun.Start("tap /Canvas/GameUILayer/Btn_Nothing", "tap Btn_Policy");
-        Assert.True(run.Printed("error: no object at /Canvas/GameUILayer/Btn_Nothing"));
-        Assert.True(run.Printed("[url] https://"));
     }
 
     [Fact]

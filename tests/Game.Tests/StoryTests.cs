@@ -29,8 +29,7 @@ public class StoryTests
     public void A_choice_loads_its_make_scene_and_picks_its_recipe_card()
     {
         var run = HostRun.Start([.. ToChooseScene, "tap /Canvas/Slushy"]);
-        // The make scene's builder may not exist yet: then the engine says it couldn't be loaded.
-        Assert.True(run.Output.FindIndex(l => l.Contains("SlushyMakeScene")) > run.Line("> tap /Canvas/Slushy"));
+        Assert.True(run.Line("[scene] loaded SlushyMakeScene") > run.Line("> tap /Canvas/Slushy"));
         Assert.Equal(3, GameDatas.Instance.m_packageIndex); // recipe_milkshake
     }
 
