@@ -7,8 +7,9 @@ namespace GameHost;
 public static partial class Scenes
 {
     /// <summary>
-    /// The lock RewardManager.AddLock puts on each locked item: a LockIcon (a video lock that opens
-    /// again after 24 hours; the scripts never set isLocked, so the prefab does) and its RewardLockLayer.
+    /// The lock RewardManager.AddLock puts on each locked item: a LockIcon (a tap opens the mini shop,
+    /// whose free video opens it for 24 hours; the scripts never set isLocked, so the prefab does) and
+    /// its RewardLockLayer.
     /// </summary>
     [Prefab("Prefab/RewardLock")]
     static GameObject RewardLock()
@@ -16,16 +17,12 @@ public static partial class Scenes
         var go = Obj("RewardLock");
         var icon = go.AddComponent<LockIcon>();
         icon.lockSprite = Blank();
-        icon.unlockType = UnlockManager.UnLockType.UnLockVideo;
+        icon.unlockType = UnlockManager.UnLockType.UnLockFree;
         icon.unlockTime = UnlockManager.UnLockTime.UnLockInTime;
         icon.isLocked = true;
         go.AddComponent<RewardLockLayer>();
         return go;
     }
-
-    /// <summary>The reward video view a LockIcon loads from "RewardAds" (the mini shop's, under another path).</summary>
-    [Prefab("RewardAds")]
-    static GameObject LockRewardAds() => MiniShopRewardAds();
 
     /// <summary>AlertPopUp: a message with a close button (Content/ButtonClose), shown through its ViewEffect.</summary>
     [Prefab("AlertPopUp")]

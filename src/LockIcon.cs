@@ -166,7 +166,6 @@ public class LockIcon : MonoBehaviour
 
     private void OnAdsRewardHandler(string itemName, int amount, bool isSkipped)
     {
-        AudioManager.Instance.bgMusicVolume = 1;
         if (!isSkipped)
         {
             SetUnlocked();

@@ -75,6 +75,9 @@ public sealed class HostRun
     public static readonly string[] ToChooseScene =
         ["tap /Canvas/GameUILayer/Btn_Start", "wait 2", "tap /Canvas/GameUILayer/Btn_Home", "wait 1"];
 
+    /// <summary>ChooseScene -> the yogurt's cup chooser, whose odd cups (decorations) are locked.</summary>
+    public static readonly string[] ToYogurtCups = [.. ToChooseScene, "tap /Canvas/Yogurt", "wait 3"];
+
     /// <summary>Home -> Btn_Start -> both story layers (Btn_Next) -> ChooseScene, as a player taps through it.</summary>
     public static readonly string[] ThroughStory =
         ["tap /Canvas/GameUILayer/Btn_Start", "wait 4", "tap /Canvas/GameUILayer/Btn_Next", "wait 4",

@@ -86,7 +86,7 @@ public class IcecreamTests
         // A second cone scoops the flavour made in the first; then a yogurt, after the cone's flavour.
         run.Then([.. ToAddCream, .. Finish]);
         Assert.Equal(2, PlayerPrefs.GetInt("lv_complete_count"));
-        run.Then(["tap /Canvas/Yogurt", "wait 3", "tap /Canvas/CupScroll/content/item1/Cup(Clone)", "wait 1",
+        run.Then(["tap /Canvas/Yogurt", "wait 3", "tap /Canvas/CupScroll/content/item2/Cup(Clone)", "wait 1",
             "tap /Canvas/GameUILayer/Btn_Next", "wait 3", .. HostRun.Times(2, "tap /Canvas/CreamScroll/content/Page1/Machine/handle", "wait 2"),
             "tap /Canvas/GameUILayer/Btn_Next", "wait 3", .. HostRun.Times(5, "drag /GameLayer/EatLayer/spoon /GameLayer/Drink/food", "wait 3"),
             "tap /Canvas/GameUILayer/Btn_Next", "wait 2", "tap /Canvas/Recipe/btnNext", "wait 3"]);

@@ -17,7 +17,7 @@ public class RecipeTests
     {
         // Home -> story -> ChooseScene -> yogurt: a cup, two swirls, five bites, Next shows the card.
         var run = HostRun.Start([.. HostRun.ThroughStory, "tap /Canvas/Yogurt", "wait 3",
-            "tap /Canvas/CupScroll/content/item1/Cup(Clone)", "wait 1", "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
+            "tap /Canvas/CupScroll/content/item2/Cup(Clone)", "wait 1", "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
             .. HostRun.Times(2, "tap " + Machine1, "wait 2"), "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
             .. HostRun.Times(5, Spoon, "wait 3"),
             "tap /Canvas/GameUILayer/Btn_Next", "wait 2", "tap /Canvas/Recipe/btnPhoto", "wait 1"]);

@@ -1,20 +1,18 @@
 using System;
-using System.Collections.Generic;
 using GameHost;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests;
 
-/// <summary>Reward locks: RewardManager puts them on a picker's items, a watched video or a purchase lifts them.</summary>
+/// <summary>Reward locks: RewardManager puts them on a picker's items; the mini shop's free video lifts one for 24 hours.</summary>
 public class RewardTests : IDisposable
 {
     /// <summary>The test switches are left as the game finds them.</summary>
     public void Dispose() => (PluginManager.testVideoReady, PluginManager.testPaid) = (false, false);
 
     /// <summary>A picker of six items whose RewardManager locks ids "cup_1".."cup_5" when it starts.</summary>
-    static RewardManager Picker(RewardManager.LockType type, UnlockManager.UnlockContent content = UnlockManager.UnlockContent.None,
-        params (string id, TimeSpan ago)[] unlocked)
+    static RewardManager Picker(RewardManager.LockType type, params (string id, TimeSpan ago)[] unlocked)
     {
         HostRun.UseDataDir(HostRun.NewDataDir());
         Host.Setup();
@@ -25,7 +23,7 @@ public class RewardTests : IDisposable
         picker.m_utils = [];
         for (int i = 0; i < 6; i++)
             picker.m_utils.Add(new GameObject("item" + i));
-        (picker.m_lockKey, picker.m_lockSufKey, picker.m_lockType, picker.m_lockContent) = ("cup", "_", type, content);
+        (picker.m_lockKey, picker.m_lockSufKey, picker.m_lockType) = ("cup", "_", type);
         Engine.Step();
         return picker;
     }
@@ -36,55 +34,49 @@ public class RewardTests : IDisposable
         Array.FindAll([0, 1, 2, 3, 4, 5], i => Lock(picker, i) is { } icon && icon.lockImg != null);
 
     const string Cup1 = "/Canvas/CupScroll/content/item1/Cup(Clone)";
-
-    /// <summary>
-    /// The yogurt's cup list, reached as a player does; CupScrollView.LoadItem hands its RewardManager the cups.
-    /// </summary>
-    static HostRun YogurtCupsWithLocks(bool videoReady)
-    {
-        var run = HostRun.Start([.. HostRun.ThroughStory, "tap /Canvas/Yogurt", "wait 3"]);
-        PluginManager.testVideoReady = videoReady;
-        return run;
-    }
+    const string FreeOffer = "/Canvas/MiniShopLayer(Clone)/getFreePack";
 
     [Fact]
-    public void A_tap_on_a_locked_cup_alerts_without_network_and_finds_no_video_ready_with_it()
+    public void The_free_offer_alerts_without_network_and_finds_no_video_ready_with_it()
     {
-        var run = YogurtCupsWithLocks(videoReady: false);
+        var run = HostRun.Start([.. HostRun.ToYogurtCups, "tap " + Cup1, "wait 0.5"]);
         Assert.NotNull(run.Find(Cup1 + "/rewardIcon/lockImg"));
         Assert.Null(run.Find("/Canvas/CupScroll/content/item2/Cup(Clone)/rewardIcon"));
 
         Engine.SetInternetReachability(NetworkReachability.NotReachable);
-        run.Then("tap " + Cup1);
+        run.Then("tap " + FreeOffer);
         Assert.Contains("internet", run.Find("/Canvas/AlertPopUp(Clone)").GetComponent<AlertPopUp>().txtInfo.text);
         run.Then("tap /Canvas/AlertPopUp(Clone)/Content/ButtonClose", "wait 1");
         Assert.Null(run.Find("/Canvas/AlertPopUp(Clone)"));
 
         Engine.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
-        run.Then("tap " + Cup1, "wait 2");
-        Assert.True(run.Line("[ad] reward video not ready") > run.Line("> tap " + Cup1));
+        run.Then("tap " + FreeOffer, "wait 2");
+        Assert.True(run.Line("[ad] reward video not ready") > run.Line("> tap " + FreeOffer));
         Assert.Null(run.Find("/Canvas/RewardAds(Clone)"));
         Assert.NotNull(run.Find(Cup1 + "/rewardIcon/lockImg"));
         Assert.False(PlayerPrefs.HasKey("yogurt_cup1"));
     }
 
     [Fact]
-    public void A_watched_video_unlocks_the_cup_and_saves_its_id()
+    public void A_watched_video_unlocks_the_cup_and_saves_its_id_for_the_next_launch()
     {
-        var run = YogurtCupsWithLocks(videoReady: true);
-        var unlocked = new List<string>();
-        run.Find(Cup1 + "/rewardIcon").GetComponent<LockIcon>().UnlockedAction += icon => unlocked.Add(icon.id);
-
-        run.Then("tap " + Cup1);
+        var run = HostRun.Start([.. HostRun.ToYogurtCups, "tap " + Cup1, "wait 0.5"]);
+        PluginManager.testVideoReady = true;
+        run.Then("tap " + FreeOffer);
         Assert.True(run.Printed("[ad] reward video shown"));
         Assert.Equal(0, AudioManager.Instance.bgMusicVolume);
 
         run.Then("wait 2");
-        Assert.Equal(["yogurt_cup1"], unlocked);
         Assert.Null(run.Find(Cup1 + "/rewardIcon"));
+        Assert.NotNull(run.Find("/GameLayer/Good(Clone)"));
         Assert.True(DateTime.Now.Ticks - long.Parse(PlayerPrefs.GetString("yogurt_cup1")) < TimeSpan.TicksPerMinute);
         Assert.Equal(1, AudioManager.Instance.bgMusicVolume);
-        Assert.Null(run.Find("/Canvas/RewardAds(Clone)"));
+        Assert.Null(run.Find("/Canvas/MiniShopLayer(Clone)"));
+
+        PluginManager.testVideoReady = false;
+        run = HostRun.StartIn(run.DataDir, Host.StartSeconds, HostRun.ToYogurtCups);
+        Assert.Null(run.Find(Cup1 + "/rewardIcon"));
+        Assert.NotNull(run.Find("/Canvas/CupScroll/content/item3/Cup(Clone)/rewardIcon"));
     }
 
     [Fact]
@@ -100,26 +92,7 @@ public class RewardTests : IDisposable
     [Fact]
     public void A_video_unlock_lasts_24_hours()
     {
-        var picker = Picker(RewardManager.LockType.Order, unlocked: [("cup_2", TimeSpan.FromHours(23)), ("cup_4", TimeSpan.FromHours(25))]);
+        var picker = Picker(RewardManager.LockType.Order, ("cup_2", TimeSpan.FromHours(23)), ("cup_4", TimeSpan.FromHours(25)));
         Assert.Equal([1, 3, 4, 5], Locked(picker));
-    }
-
-    [Fact]
-    public void Buying_the_content_lifts_its_locks()
-    {
-        var picker = Picker(RewardManager.LockType.Order, UnlockManager.UnlockContent.UnlockFood);
-        var shop = new GameObject("shop").AddComponent<PurchaseController>();
-        PluginManager.testPaid = true;
-        shop.BuyDecoration();
-        Engine.Run(1);
-        Assert.Equal([1, 2, 3, 4, 5], Locked(picker));
-
-        shop.BuyFoods();
-        Engine.Run(1);
-        Assert.Empty(Locked(picker));
-        Assert.Null(picker.m_utils[1].transform.Find("rewardIcon"));
-
-        picker.AddLock();
-        Assert.Empty(Locked(picker));
     }
 }

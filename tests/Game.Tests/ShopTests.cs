@@ -23,20 +23,7 @@ public class ShopTests : IDisposable
         PluginManager.testVideoReady = false;
     }
 
-    /// <summary>A locked item on /GameLayer whose lock opens the mini shop.</summary>
-    static LockIcon Lock(UnlockManager.UnlockContent content, string id)
-    {
-        var item = new GameObject(id);
-        item.transform.SetParent(Host.Find("/GameLayer").transform, false);
-        var icon = item.AddComponent<LockIcon>();
-        icon.id = id;
-        icon.unlockType = UnlockManager.UnLockType.UnLockFree;
-        icon.unlockTime = UnlockManager.UnLockTime.UnLockOnce;
-        icon.unlockContent = content;
-        icon.isLocked = true;
-        icon.lockSprite = Scenes.Blank();
-        return icon;
-    }
+    const string Cup = "/Canvas/CupScroll/content/item";
 
     static int Count(HostRun run, string text) => run.Output.Count(l => l.Contains(text));
 
@@ -60,20 +47,15 @@ public class ShopTests : IDisposable
     }
 
     [Fact]
-    public void A_paid_buy_unlocks_its_content_on_screen_and_after_a_restart()
+    public void A_paid_buy_is_saved_and_kept_after_a_restart()
     {
         var run = HostRun.Start();
-        var food = Lock(UnlockManager.UnlockContent.UnlockFood, "food_lock");
-        var dec = Lock(UnlockManager.UnlockContent.UnlockDecoration, "dec_lock");
         PluginManager.testPaid = true;
         run.Then("tap /Canvas/GameUILayer/Btn_Shop", "tap " + Shop + "foodPack", "wait 2",
             "tap /Canvas/GameUILayer/Btn_Shop", "tap " + Shop + "adsPack", "wait 2");
 
         Assert.Equal(2, Count(run, "[alert] Thank you for your purchase."));
         Assert.Null(run.Find("/Canvas/ShopLayer(Clone)"));
-        Assert.False(food.isLocked);
-        Assert.Null(food.lockImg);
-        Assert.True(dec.isLocked);
         Assert.True(PluginManager.Instance.IsAdRemovedByIAP);
 
         PluginManager.testPaid = false;
@@ -97,49 +79,41 @@ public class ShopTests : IDisposable
     }
 
     [Fact]
-    public void The_mini_shop_offers_the_locked_items_pack()
+    public void A_locked_cup_opens_the_mini_shop_with_its_pack_in_each_chooser_and_is_not_picked()
     {
-        var run = HostRun.Start();
-        var dec = Lock(UnlockManager.UnlockContent.UnlockDecoration, "dec_lock");
-        run.Then("wait 0.1");
-        Assert.True(dec.Requeset());
-        run.Then("wait 0.5");
-        Assert.True(run.Find(Mini + "decPack").activeSelf);
-        Assert.False(run.Find(Mini + "foodPack").activeSelf);
+        var run = HostRun.Start(HostRun.ToChooseScene);
+        foreach (var dessert in new[] { "Yogurt", "Slushy", "Sundae" })
+        {
+            run.Then("tap /Canvas/" + dessert, "wait 3", "tap " + Cup + "1/Cup(Clone)", "wait 0.5");
+            Assert.True(run.Find(Mini + "decPack").activeSelf, dessert);
+            Assert.False(run.Find(Mini + "foodPack").activeSelf, dessert);
+            Assert.False(run.Printed("====choose====1"), dessert);
 
-        PluginManager.testPaid = true;
-        run.Then("tap " + Mini + "decPack", "wait 2");
-        Assert.True(run.Printed("[iap] purchase " + AppConfigs.Iapid_decoration + " paid"));
-        Assert.False(dec.isLocked);
-        Assert.Null(run.Find("/Canvas/MiniShopLayer(Clone)"));
+            run.Then("tap " + Mini + "close", "wait 1", "tap " + Cup + "2/Cup(Clone)", "wait 1");
+            Assert.Null(run.Find("/Canvas/MiniShopLayer(Clone)"));
+            Assert.Equal(2, GameDatas.Instance.m_cupIndex);
+            run.Then("tap /Canvas/GameUILayer/Btn_Home", "wait 1");
+        }
+        Assert.Equal(3, Count(run, "====choose====2"));
 
-        var food = Lock(UnlockManager.UnlockContent.UnlockFood, "food_lock");
-        run.Then("wait 0.1");
-        food.Requeset();
-        run.Then("wait 0.5");
-        Assert.True(run.Find(Mini + "foodPack").activeSelf);
-        Assert.False(run.Find(Mini + "decPack").activeSelf);
-        run.Then("tap " + Mini + "shopPack", "wait 0.5");
+        // Its shop button swaps it for the full shop.
+        run.Then("tap /Canvas/Yogurt", "wait 3", "tap " + Cup + "1/Cup(Clone)", "wait 0.5", "tap " + Mini + "shopPack", "wait 0.5");
         Assert.NotNull(run.Find("/Canvas/ShopLayer(Clone)"));
         Assert.Null(run.Find("/Canvas/MiniShopLayer(Clone)"));
     }
 
     [Fact]
-    public void The_mini_shops_free_offer_unlocks_only_after_a_watched_video()
+    public void The_pack_bought_in_the_mini_shop_lifts_the_locks_of_its_content()
     {
-        var run = HostRun.Start();
-        var food = Lock(UnlockManager.UnlockContent.UnlockFood, "food_lock");
-        run.Then("wait 0.1");
-        food.Requeset();
-        run.Then("wait 0.5", "tap " + Mini + "getFreePack");
-        Assert.True(run.Printed("[ad] reward video not ready"));
-        Assert.True(food.isLocked);
-
-        PluginManager.testVideoReady = true;
-        run.Then("tap " + Mini + "getFreePack", "wait 1.5");
-        Assert.False(food.isLocked);
-        Assert.NotNull(run.Find("/GameLayer/Good(Clone)"));
-        Assert.Equal(1, PlayerPrefs.GetInt("food_lock", 0));
+        var run = HostRun.Start([.. HostRun.ToYogurtCups, "tap " + Cup + "1/Cup(Clone)", "wait 0.5"]);
+        PluginManager.testPaid = true;
+        run.Then("tap " + Mini + "decPack", "wait 2");
+        Assert.True(run.Printed("[iap] purchase " + AppConfigs.Iapid_decoration + " paid"));
         Assert.Null(run.Find("/Canvas/MiniShopLayer(Clone)"));
+        Assert.Null(run.Find(Cup + "1/Cup(Clone)/rewardIcon"));
+        Assert.Null(run.Find(Cup + "3/Cup(Clone)/rewardIcon"));
+
+        run.Then("tap " + Cup + "1/Cup(Clone)");
+        Assert.True(run.Printed("====choose====1"));
     }
 }

@@ -13,10 +13,10 @@ public class YogurtTests
     {
         // Home -> story -> ChooseScene -> the yogurt; a cup; three pages on, the locked machine's "new".
         var run = HostRun.Start([.. HostRun.ThroughStory, "tap /Canvas/Yogurt", "wait 3",
-            "tap /Canvas/CupScroll/content/item1/Cup(Clone)", "wait 1", "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
+            "tap /Canvas/CupScroll/content/item2/Cup(Clone)", "wait 1", "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
             .. HostRun.Times(3, "drag /Canvas/CreamScroll -4,1.5"), "tap " + Machine4 + "/new", "wait 3"]);
         Assert.True(run.Line("[scene] loaded MakeCreamScene") > run.Line("[scene] loaded YogurtMakeScene"));
-        Assert.Equal(1, GameDatas.Instance.m_cupIndex);
+        Assert.Equal(2, GameDatas.Instance.m_cupIndex);
         Assert.Equal(3, GameDatas.Instance.m_flavorIndex);
 
         // MakeCreamScene: cream and yogurt, two cuts, the electric mixer, pour, switch, pour the cream.
