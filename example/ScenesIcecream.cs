@@ -191,7 +191,9 @@ public static partial class Scenes
         boxes.m_cellSize = new Vector2(150, 150);
         boxes.m_spacing = new Vector2(0, 10);
         boxes.m_autoLoadItem = true;
-        // Active from load, so its boxes are made before the layer marks the flavours made earlier.
+        // Active from load, so its boxes are made before the layer marks the flavours made earlier,
+        // and hidden until AddCreamLayer shows it.
+        boxes.GetComponent<UIEffect>().autoShow = false;
         layer.m_creamScrollview = Hidden(boxes.gameObject).GetComponent<IcecreamScrollView>();
         return go;
     }

@@ -15,10 +15,11 @@ public class IcecreamTests
         "tap /Canvas/Icecream", "wait 2",
         // ChooseConeLayer
         "tap /GameLayer/ChooseConeLayer/cone2", "tap /Canvas/GameUILayer/Btn_Next", "wait 8",
-        // CookSugarLayer: three rounds of candy 0, 1, 2 (top list) onto the pot, then stirring
+        // CookSugarLayer: three rounds of candy 0, 1 and 7 (top list; candy 7 lies under the hidden box
+        // list) onto the pot, then stirring
         "drag -4.52,2.2 0,-1", "wait 6", "drag /GameLayer/CookSugarLayer/spoon 0,-1 14", "wait 3",
         "drag -3.32,2.2 0,-1", "wait 6", "drag /GameLayer/CookSugarLayer/spoon 0,-1 14", "wait 3",
-        "drag -2.12,2.2 0,-1", "wait 6", "drag /GameLayer/CookSugarLayer/spoon 0,-1 14", "wait 4",
+        "drag 2.68,2.2 0,-1", "wait 6", "drag /GameLayer/CookSugarLayer/spoon 0,-1 14", "wait 4",
         // MixSyrupLayer
         "drag /GameLayer/MixSyrupLayer/bowl0 0,-1.5", "wait 5", "drag /GameLayer/MixSyrupLayer/bowl1 0,-1.5", "wait 5",
         "drag /GameLayer/MixSyrupLayer/bowl2 0,-1.5", "wait 5", "drag /GameLayer/MixSyrupLayer/cone 0,-1.5 3", "wait 3",
@@ -27,7 +28,7 @@ public class IcecreamTests
     /// <summary>AddCreamLayer's empty box of flavour 4 pushes MakeIcecreamScene, which makes it (the electric mixer stirs).</summary>
     static readonly string[] NewFlavour =
     [
-        "tap 2.25,-3", "wait 2",
+        "tap 2.25,0.9", "wait 2",
         "drag /GameLayer/PackageMachineLayer/part0 -1.5,0.5", "wait 2", "drag /GameLayer/PackageMachineLayer/part1 0,0.5", "wait 2",
         "drag /GameLayer/PackageMachineLayer/part2 1.5,0.5", "wait 3",
         "drag /GameLayer/MixCreamLayer/milk 0,-1", "wait 5.5", "drag /GameLayer/MixCreamLayer/sugar 0,-1", "wait 5.5",
@@ -49,8 +50,8 @@ public class IcecreamTests
     /// <summary>From AddCreamLayer, with flavour 4 made, back to ChooseScene.</summary>
     static readonly string[] Finish =
     [
-        // AddCreamLayer: two scoops of flavour 4 onto the cone
-        "drag 2.25,-1.3 -1.5,-0.3", "wait 1", "drag 2.25,-1.3 -1.5,0.3", "wait 1",
+        // AddCreamLayer: two scoops of flavour 4 onto the cone (the list is scrolled to the last candy's tag, 6)
+        "drag 2.25,1.1 -1.5,-0.3", "wait 1", "drag 2.25,1.1 -1.5,0.3", "wait 1",
         "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
         // DecorateLayer: candy, its first item, two taps on the cone
         "tap /Canvas/TypeScrollView/content/0", "wait 6", "tap /Canvas/DecorationScrollView/content/0", "wait 1",
