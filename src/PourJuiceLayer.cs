@@ -212,7 +212,7 @@ public class PourJuiceLayer : BaseLayer
 
 
         Sequence seq = DOTween.Sequence();
-        seq.Append(drag.transform.DOLocalMove(m_machines[m_flavorIndex].transform.position + new Vector3(1.2f, 1.8f, 0), 0.5f, false));
+        seq.Append(drag.transform.DOMove(m_machines[m_flavorIndex].transform.position + new Vector3(1.2f, 1.8f, 0), 0.5f, false));
         seq.AppendInterval(0.3f);
         seq.AppendCallback(() =>
         {

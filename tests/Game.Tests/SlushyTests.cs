@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests;
@@ -29,8 +30,11 @@ public class SlushyTests
     [Fact]
     public void A_slushy_is_filled_with_two_new_flavours_decorated_drunk_and_counted()
     {
-        var run = HostRun.Start([.. ToFreezer, .. HostRun.FreezeJuiceWater, .. Blend(0, 2),
-            .. HostRun.PourJuiceWater, .. HostRun.FreezeJuiceWater, .. Blend(1, 3)]);
+        var run = HostRun.Start([.. ToFreezer, .. HostRun.FreezeJuiceWater, .. Blend(0, 2)[..^1], "wait 1"]);
+        // The cup pours from beside the chosen machine, wherever its holder stands.
+        var spout = run.Find("/Canvas/MachinePages/content/Page2/Machine").transform.position + new Vector3(1.2f, 1.8f, 0);
+        Assert.True((run.Find("/GameLayer/PourJuiceLayer/cup/Cup").transform.position - spout).magnitude < 0.01f);
+        run.Then(["wait 5", .. HostRun.PourJuiceWater, .. HostRun.FreezeJuiceWater, .. Blend(1, 3)]);
         Assert.Equal(2, run.Output.Count(l => l == "[scene] unloaded MakeJuiceScene"));
         Assert.Equal([1, 2], GameDatas.Instance.m_juiceUnlock);
 
