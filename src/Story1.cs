@@ -34,7 +34,7 @@ public class Story1 : BaseLayer {
             seq.Append(m_card.transform.DOMove(Vector3.zero,0.6f));
             // Runs alongside the 0.6s move but lasts 1s; -1080-5 is three full turns plus a 5
             // degree tilt, ending slightly askew.
-            seq.Join(m_card.transform.DOLocalRotate(new Vector3(0,0,-1080-5),1f));
+            seq.Join(m_card.transform.DOLocalRotate(new Vector3(0,0,-1080-5),1f,RotateMode.FastBeyond360));
             seq.Append(m_card.transform.DOScale(new Vector3(1.5f, 1.5f, 1.5f), 0.5f));
             seq.AppendCallback(()=> {
                 m_gameUI.ShowButton("Btn_Next",true);

@@ -18,7 +18,7 @@ public class Story2 : BaseLayer {
         var seq = DOTween.Sequence();
         seq.Append(m_bg.transform.DOMove(pos, 0.8f));
         // The 0.5s spin finishes before the 0.8s move and scale.
-        seq.Join(m_bg.transform.DOLocalRotate(new Vector3(0,0,-1080f),0.5f));
+        seq.Join(m_bg.transform.DOLocalRotate(new Vector3(0,0,-1080f),0.5f,RotateMode.FastBeyond360));
         seq.Join(m_bg.transform.DOScale(Vector3.one,0.8f));
         seq.AppendCallback(()=> {
             m_gameUI.ShowButton("Btn_Next",true);

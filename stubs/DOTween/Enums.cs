@@ -12,7 +12,7 @@ namespace DG.Tweening
 
     public enum LoopType { Restart, Yoyo }
 
-    public enum RotateMode { Fast, LocalAxisAdd }
+    public enum RotateMode { Fast, FastBeyond360, LocalAxisAdd }
 
     static class EaseCurve
     {

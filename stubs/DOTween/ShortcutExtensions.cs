@@ -94,7 +94,8 @@ namespace DG.Tweening
         }
 
         // ---- Transform: rotation ----
-        // Fast: each euler axis turns the shortest way to the end value. LocalAxisAdd: turns by endValue about the local axes.
+        // Fast: each euler axis turns the shortest way to the end value. FastBeyond360 (DOLocalRotate): each axis turns
+        // straight to the end value, full turns included. LocalAxisAdd: turns by endValue about the local axes.
         public static Tweener DORotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
             if (mode == RotateMode.LocalAxisAdd)
@@ -119,7 +120,7 @@ namespace DG.Tweening
             }
             Vector3 from = default(Vector3), by = default(Vector3);
             return new Tweener(t, duration,
-                () => { from = t.localEulerAngles; by = Turn(from, endValue); },
+                () => { from = t.localEulerAngles; by = mode == RotateMode.FastBeyond360 ? endValue - from : Turn(from, endValue); },
                 e => t.localEulerAngles = from + by * e);
         }
 

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using GameHost;
 using UnityEngine;
 using Xunit;
 
@@ -23,6 +25,31 @@ public class StoryTests
 
         run.Then(Next, "wait 1");
         Assert.True(run.Line("[scene] loaded ChooseScene") > run.Line("==========onStart==Story2"));
+    }
+
+    [Fact]
+    public void The_card_and_the_background_spin_in_full_turns()
+    {
+        var run = HostRun.Start(Start);
+        Assert.Equal([0, 1, 2, 3], Quarters(run.Find("/GameLayer/Story1/card").transform, 5));
+        // Btn_Next pressed and released by hand: the background's spin is over before a tap's settle ends.
+        var next = Host.ScreenPoint(run.Find("/Canvas/GameUILayer/Btn_Next"));
+        Input.SetPointer(next, true);
+        Engine.Step();
+        Input.SetPointer(next, false);
+        Assert.Equal([0, 1, 2, 3], Quarters(run.Find("/GameLayer/Story2/bg").transform, 1));
+    }
+
+    /// <summary>The quarter turns (0..3) the z angle is seen in, frame by frame for the given seconds.</summary>
+    static int[] Quarters(Transform t, float seconds)
+    {
+        var seen = new SortedSet<int>();
+        for (int i = 0; i < seconds * 60; i++)
+        {
+            Engine.Step();
+            seen.Add((int)(t.localEulerAngles.z / 90) % 4);
+        }
+        return [.. seen];
     }
 
     [Fact]
