@@ -69,10 +69,10 @@ public class ChooseCupLayer : BaseLayer{
         AudioManager.Instance.PlaySoundEffect(SoundConifgs.GreateChoice(),0.5f);
         RewardManager rewardManager = gameObject.GetComponent<RewardManager>();
         if(rewardManager != null){
-             // When the reward manager takes the request, the method returns here and canTouch
-             // stays false, so later taps are ignored.
+             // When the reward manager takes the request, no cup slides in, so taps are let in again.
              bool tag = rewardManager.Requeset(go.gameObject,go.GetComponent<BaseObject>().tag);
             if(tag){
+                canTouch = true;
                 return;
             }   
         }

@@ -70,8 +70,9 @@ namespace Sundae
 				bool ret = controller.Requeset(go.gameObject, go.GetComponent<BaseObject>().tag);
 				if(ret )
 				{
-					// When the reward manager takes the request, the pick stops here and canTouch
-					// stays false, so the pick is not applied.
+					// When the reward manager takes the request, the pick stops here and is not
+					// applied; no cup slides in, so taps are let in again.
+					canTouch = true;
 					return;
 				}
 				

@@ -79,11 +79,12 @@ namespace YogurtPage
             RewardManager reward = gameObject.GetComponent<RewardManager>();
             if (reward!=null)
             {
-                // When the reward manager takes the request, the method returns with canTouch
-                // still false, so further taps stay blocked here.
+                // When the reward manager takes the request, no cup slides in, so taps are let in
+                // again.
                 bool b = reward.Requeset(go.gameObject,go.GetComponent<BaseObject>().tag);
                 if (b)
                 {
+                    canTouch = true;
                     return;
                 }
             }
