@@ -53,8 +53,8 @@ public class RecipeLayer : MonoBehaviour
         gameObject.GetComponent<UIEffect>().OnShowEnd += () =>
         {
             m_btnEnable = true;
-            // With no callback, UploadPNG stores JPG bytes in m_bytes and reveals Next; Photo
-            // needs m_bytes set before SavePhoto runs.
+            // With no callback, UploadPNG stores JPG bytes in m_bytes (and at m_tempPath for the
+            // share buttons) and reveals Next; Photo needs m_bytes set before SavePhoto runs.
             StartCoroutine(UploadPNG());
         };
         gameObject.GetComponent<UIEffect>().OnDisAppearEnd += () =>
@@ -125,6 +125,7 @@ public class RecipeLayer : MonoBehaviour
         else
         {
             m_bytes = tex.EncodeToJPG();
+            System.IO.File.WriteAllBytes(m_tempPath, m_bytes);
             Destroy(tex);
             m_btnNext.SetActive(true);
         }
@@ -218,6 +219,7 @@ public class RecipeLayer : MonoBehaviour
                 DestroyImmediate(img.sprite, false);
             }
             img.sprite = Sprite.Create(txt, new Rect(0, 0, txt.width, txt.height), Vector2.one * 0.5f);
+            m_texture = txt;
             RectTransform trans = m_food.GetComponent<RectTransform>();
             trans.sizeDelta = img.sprite.rect.size;
 
@@ -260,8 +262,7 @@ public class RecipeLayer : MonoBehaviour
 
     public void OnClickFB()
     {
-        // m_tempPath is set in Start, so these share calls run as soon as the component is
-        // enabled, whether or not a file has been written there.
+        // m_tempPath is set in Start; the capture is written there when the show animation ends.
         if (enabled && !string.IsNullOrEmpty(m_tempPath))
         {
             PluginManager.Instance.sharePlugin.ShareToFacebook(string.Empty, m_tempPath);
@@ -297,5 +298,10 @@ public class RecipeLayer : MonoBehaviour
     void OnDestroy()
     {
         m_bytes = null;
+        // The last capture's screen-sized texture goes with the card.
+        if (m_texture)
+        {
+            Destroy(m_texture);
+        }
     }
 }

@@ -27,6 +27,8 @@ public class RecipeTests
         Assert.True(run.Line("[alert] Saved succesfully.") > run.Line("[share] image saved"));
         var bytes = File.ReadAllBytes(Directory.GetFiles(Path.Combine(run.DataDir, "Pictures"), "*.jpg").Single());
         Assert.True(run.Printed($"[share] image saved {bytes.Length} bytes"));
+        // The share buttons send the same capture, from the card's file.
+        Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(run.DataDir, "screenshot.png")));
         var photo = StbImageSharp.ImageResult.FromMemory(bytes, StbImageSharp.ColorComponents.RedGreenBlue);
         Assert.Equal((Screen.width, Screen.height), (photo.Width, photo.Height));
         var cup = Camera.main.WorldToScreenPoint(run.Find("/GameLayer/Drink/cup").transform.position);
