@@ -133,11 +133,15 @@ public class DrinkLayer : BaseLayer{
         }else if(go.name == "Btn_DrinkAgain"){
             m_drink.drinkEnable = false;
             m_gameUI.GetComponent<GameUIManager>().ShowButton("Btn_DrinkAgain",false);
-            // A new handler is added on every Drink Again click, and drinking comes back only
-            // after the button's hide effect ends.
-            m_gameUI.GetComponent<GameUIManager>().GetButton("Btn_DrinkAgain").GetComponent<UIEffect>().OnDisAppearEnd += delegate{
+            // Drinking comes back only after the button's hide effect ends; the handler removes
+            // itself, so a later hide (Next) does not turn drinking back on.
+            UIEffect effect = m_gameUI.GetComponent<GameUIManager>().GetButton("Btn_DrinkAgain").GetComponent<UIEffect>();
+            System.Action enable = null;
+            enable = delegate{
                 m_drink.drinkEnable = true;
+                effect.OnDisAppearEnd -= enable;
             };
+            effect.OnDisAppearEnd += enable;
             m_drink.StopDrink();
             m_drink.DrinkAgain();
         }
