@@ -134,6 +134,7 @@ public class BaseTool :MonoBehaviour,IPointerClickHandler,IDragHandler,IEndDragH
 
     public void SetLocked()
     {
+        m_isToolLocked = true;
         if (m_drag) m_drag.enabled = false;
     }
 

@@ -237,6 +237,7 @@ public class CollisionSpriteTool : MonoBehaviour
 
     public void SetLocked()
     {
+        m_isToolLocked = true;
         if (m_spriteDrag) m_spriteDrag.enabled = false;
     }
 

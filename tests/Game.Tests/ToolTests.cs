@@ -163,4 +163,22 @@ public class ToolTests : System.IDisposable
 
         Stage.Near(0, 0, tool.transform.localPosition);
     }
+
+    [Fact]
+    public void A_locked_tool_ignores_a_click_until_it_is_unlocked()
+    {
+        var canvas = Stage.Start();
+        var tool = Stage.UI("Tool", canvas, 0, 0, 100, 100, image: true).AddComponent<BaseTool>();
+        Engine.Step();
+        int clicks = 0;
+        tool.onToolClick.AddListener(() => clicks++);
+
+        tool.SetLocked();
+        Stage.Swipe(new(0, 0), new(0, 0), frames: 1);
+        Assert.Equal(0, clicks);
+        tool.SetUnlocked();
+        Stage.Swipe(new(0, 0), new(0, 0), frames: 1);
+        Assert.Equal(1, clicks);
+    }
+
 }
