@@ -59,12 +59,9 @@ public class CollisionTriggerTool : BaseTool
         }
 
         Collider2D[] tempHoverObjs = filterColliders(hoverObjs);
-        // The override runs even when the filtered array is empty, so subclasses must handle a
-        // zero-length array.
-        OnToolHover(tempHoverObjs);
-      
         if (tempHoverObjs.Length > 0)
         {
+            OnToolHover(tempHoverObjs);
             isHovered = true;
         }
         else

@@ -164,6 +164,33 @@ public class ToolTests : System.IDisposable
         Stage.Near(0, 0, tool.transform.localPosition);
     }
 
+    /// <summary>
+    /// CollisionTriggerTool: a collider that is not one of the tool's targets is no hover (no
+    /// hover-in call; a replace tool is not sent back), its target is.
+    /// </summary>
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void A_tool_over_a_collider_not_its_target_hovers_nothing(bool replace)
+    {
+        var canvas = Stage.Start();
+        var target = Stage.Box("Cup", 2, 0);
+        Stage.Box("Plate", 0, 0);
+        var spoon = Stage.UI("Spoon", canvas, -300, 0, 100, 100, image: true);
+        var drag = spoon.AddComponent<UGUIDrag>();
+        var tool = replace ? spoon.AddComponent<CollisionReplaceTool>() : spoon.AddComponent<CollisionTriggerTool>();
+        tool.collidersContainer = target.transform;
+        Engine.Step();
+        int hovered = 0;
+        tool.m_onHoverCollisions = go => hovered++;
+
+        Stage.Swipe(new(-3, 0), new(0, 0), hold: 3, release: false);
+        Assert.Equal((0, true), (hovered, drag.isDragging));
+        Stage.Swipe(new(0, 0), new(2, 0), release: false);
+        Assert.True(hovered > 0);
+        Assert.Equal(!replace, drag.isDragging);
+    }
+
     [Fact]
     public void A_locked_tool_ignores_a_click_until_it_is_unlocked()
     {
