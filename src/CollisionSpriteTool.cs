@@ -150,7 +150,7 @@ public class CollisionSpriteTool : MonoBehaviour
             if (col.enabled)
             {
                 // A fixed tool (isMove false) stops dragging on the first enabled target and fires
-                // DragActionTriggerEvent once for each enabled collider in the array.
+                // DragActionTriggerEvent once, for that target only.
                 if (!isMove)
                 {
                     isIn = true;
@@ -160,6 +160,7 @@ public class CollisionSpriteTool : MonoBehaviour
                     {
                         DragActionTriggerEvent(this.m_spriteDrag, this);
                     }
+                    break;
                 }
                 else
                 {

@@ -40,6 +40,7 @@ public class DragTool : CollisionTriggerTool
                         DragActionTriggerEvent(this.m_drag, this, col);
                     }
                     removeIndicators();
+                    break;
                 }
             }
 

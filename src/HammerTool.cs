@@ -32,6 +32,7 @@ public class HammerTool : CollisionTriggerTool
                 m_drag.enabled = false;
                 HitOnBox();
                 removeIndicators();
+                break;
             }
         }
     }
