@@ -290,9 +290,9 @@ public class Container : MonoBehaviour
     //隐藏阴影
     public void showShadow(bool show = true)
     {
-        // CheckExit removes any direct child of m_parent named like this container, which can run
-        // before the shadow lookup. Find returns null when no shadow was added, so SetActive then
-        // throws.
+        // CheckExit removes any other direct child of m_parent named like this container, which
+        // can run before the shadow lookup. Find returns null when no shadow was added, so
+        // SetActive then throws.
         CheckExit(this.name);
         var obj = m_allChildList.Find(obj =>
         {
@@ -314,14 +314,14 @@ public class Container : MonoBehaviour
     }
 
     /// <summary>
-    /// Keeps names unique: an existing direct child with the same name is removed from the list and
-    /// destroyed before a new one is made. Destroy is deferred, so Find inside the same frame still
-    /// sees it.
+    /// Keeps names unique: an existing direct child with the same name (other than this container
+    /// itself) is removed from the list and destroyed before a new one is made. Destroy is
+    /// deferred, so Find inside the same frame still sees it.
     /// </summary>
     private void CheckExit(string name)
     {
         var old = m_parent.transform.Find(name);
-        if (old != null)
+        if (old != null && old != transform)
         {
             var oldObj = old.gameObject;
             m_allChildList.Remove(oldObj);

@@ -208,4 +208,22 @@ public class ToolTests : System.IDisposable
         Assert.Equal(1, clicks);
     }
 
+    /// <summary>Container.showShadow on a container whose m_parent is its own parent hides the shadow and keeps the container.</summary>
+    [Fact]
+    public void Hiding_a_containers_shadow_keeps_the_container()
+    {
+        Stage.Start();
+        var table = new GameObject("Table");
+        var bowl = Stage.Box("Bowl", 0, 0);
+        bowl.transform.SetParent(table.transform);
+        var container = bowl.AddComponent<Container>();
+        container.m_parent = table;
+        container.AddShadow(new Texture2D(100, 100));
+        Engine.Step();
+
+        container.showShadow(false);
+        Engine.Step();
+        Assert.True(bowl != null);
+        Assert.False(table.transform.Find("shadow").gameObject.activeSelf);
+    }
 }
