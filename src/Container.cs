@@ -173,16 +173,15 @@ public class Container : MonoBehaviour
     }
 
     /// <summary>
-    /// UI-layer objects and everything under them keep their sorting layer. GetComponentInChildren
-    /// returns only the first renderer, so each level sets one renderer and the recursion reaches
-    /// the rest.
+    /// UI-layer objects and everything under them keep their sorting layer. Each level sets only
+    /// its own renderer and the recursion reaches the rest.
     /// </summary>
     private void setSortLayer(Transform trans, string name)
     {
         if (trans.gameObject.layer != LayerMask.NameToLayer("UI"))
         {
 
-            var sp = trans.GetComponentInChildren<SpriteRenderer>();
+            var sp = trans.GetComponent<SpriteRenderer>();
             if (sp)
             {
                 sp.sortingLayerName = name;
@@ -193,7 +192,7 @@ public class Container : MonoBehaviour
 
             if (merge.gameObject.layer != LayerMask.NameToLayer("UI"))
             {
-                var sp = merge.GetComponentInChildren<SpriteRenderer>();
+                var sp = merge.GetComponent<SpriteRenderer>();
                 if (sp)
                 {
                     sp.sortingLayerName = name;

@@ -28,14 +28,13 @@ public class SortLayerManager : MonoBehaviour
 			}
 		}
 
-		// UI-layer children and everything below them are skipped. A renderer can be set more than
-		// once, since GetComponentInChildren also searches deeper levels that are reached again by
-		// the recursion.
+		// UI-layer children and everything below them are skipped: each child sets only its own
+		// renderer, and the recursion reaches the levels below it.
 		foreach (Transform child in trans)
 		{
 			if (child.gameObject.layer != LayerMask.NameToLayer("UI"))
 			{
-				var matRender = child.GetComponentInChildren < SpriteRenderer >();
+				var matRender = child.GetComponent < SpriteRenderer >();
 				if (matRender)
 				{
 					matRender.sortingLayerName = name;
