@@ -137,7 +137,7 @@ public class MixMananger : MonoBehaviour {
 		// is every 75 calls. It divides by zero when the product is below m_scheduleSegment or
 		// m_mixNumbs is 0.
 		if (m_count % (m_mixSpeed * (m_mixNumbs)/ m_scheduleSegment) == 0 && onScheduleCallbackEvent!=null) {
-			onScheduleCallbackEvent(m_count/(m_mixSpeed*m_scheduleSegment/m_mixNumbs));
+			onScheduleCallbackEvent(m_count/(m_mixSpeed*m_mixNumbs/m_scheduleSegment));
 		}
 
 		if (m_count % m_mixSpeed == 0) {

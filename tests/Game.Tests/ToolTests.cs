@@ -208,6 +208,21 @@ public class ToolTests : System.IDisposable
         Assert.Equal(1, clicks);
     }
 
+    /// <summary>The mixer's progress callback counts the quarters of a mix: 3 steps of 100 calls report 1 to 4.</summary>
+    [Fact]
+    public void The_mixer_reports_each_quarter_of_a_mix_in_order()
+    {
+        Stage.Start();
+        var mixer = MixMananger.Instance;
+        mixer.Reset();
+        mixer.m_mixNumbs = 3;
+        var steps = new System.Collections.Generic.List<int>();
+        mixer.onScheduleCallbackEvent = steps.Add;
+        for (int i = 0; i < 300; i++)
+            mixer.DoMix(false);
+        Assert.Equal([1, 2, 3, 4], steps);
+    }
+
     /// <summary>Container.showShadow on a container whose m_parent is its own parent hides the shadow and keeps the container.</summary>
     [Fact]
     public void Hiding_a_containers_shadow_keeps_the_container()
