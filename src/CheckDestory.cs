@@ -13,11 +13,10 @@ public class CheckDestory : MonoBehaviour {
 		if (m_checkTransform.GetComponent<BoxCollider2D> ()) {
 			m_checkRect = m_checkTransform.GetComponent<BoxCollider2D> ().bounds;
 		} else {
-			// Without a collider the area starts at minus half the screen in world units at 100
-			// pixels per unit, e.g. -9.6 for 1920 wide, but its size is in raw pixels, so the area
-			// reaches far past the screen.
-			m_checkRect.min = new Vector2 (-Camera.main.pixelWidth/200, -Camera.main.pixelHeight/200);
-			m_checkRect.size = new Vector2 (Camera.main.pixelWidth, Camera.main.pixelHeight);
+			// Without a collider the area is the screen in world units at 100 pixels per unit,
+			// centred on the origin, e.g. -9.6 to 9.6 for 1920 wide.
+			m_checkRect.min = new Vector2 (-Camera.main.pixelWidth/200f, -Camera.main.pixelHeight/200f);
+			m_checkRect.max = new Vector2 (Camera.main.pixelWidth/200f, Camera.main.pixelHeight/200f);
 		}
 	}
 	
