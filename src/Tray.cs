@@ -118,7 +118,7 @@ public class Tray : MonoBehaviour {
 			Sequence seq = DOTween.Sequence();
 			seq.Append(batter.transform.DOScale(new Vector3(1,1,1),dt));
 		}
-		batter.GetComponent<BaseObject> ().flag = 1;
+		batter.GetComponent<BaseObject> ().flag = 2;
 	}
 
 	public void BakeBatter(int index,int flavor,float dt = 3)
@@ -134,10 +134,9 @@ public class Tray : MonoBehaviour {
 		StartCoroutine (SpriteLoader.LoadTexture (SpriteLoader.ResourceType.StreamingAssets, "cupcake/mod/mod_cake" + (flavor + 1) + ".png", Cake));
 		Cake.transform.localPosition = batter.transform.localPosition + new Vector3 (0, 0.047f);
 		Cake.transform.localScale = new Vector3 (1, 1, 1);
+		Cake.GetComponent<SpriteRenderer> ().color = new Color (1, 1, 1, 0);
 		Sequence seq = DOTween.Sequence ();
-		// DOFade takes alpha in 0..1, so the target of 255 makes the fade finish near the start of
-		// dt.
-		seq.Append (Cake.GetComponent<SpriteRenderer> ().DOFade (255, dt));
+		seq.Append (Cake.GetComponent<SpriteRenderer> ().DOFade (1, dt));
 		seq.AppendCallback (delegate {
 			batter.GetComponent<SpriteRenderer>().enabled = false;
 		});

@@ -89,6 +89,7 @@ public class CupcakeTests
 
         // OK 7 s after the switch; 4 s later the switch is dead, 5 s after that the freeze spoils.
         run.Then("wait 2", "tap " + Freezer + "door", "wait 1", "tap " + Freezer + "switch", "wait 12", "tap " + Freezer + "switch");
+        Assert.True(run.Find("/GameLayer/FreezeCupcakeLayer/tray").GetComponent<Tray>().getBatterBaked());   // its cups hold cakes
         Assert.False(run.Printed("[sound] play well_done"));
         run.Then("wait 6");
         Assert.True(run.Find(Freezer + "door").activeInHierarchy);
