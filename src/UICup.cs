@@ -26,7 +26,10 @@ public class UICup : MonoBehaviour
 	// Use this for initialization
 	void Start ()
     {
-        UpdateCup();
+        if (m_cupIndex >= 0)
+        {
+            UpdateCup();
+        }
 	}
 	
 	// Update is called once per frame
@@ -50,14 +53,20 @@ public class UICup : MonoBehaviour
             return;
         }
         m_cupIndex = index;
+        // The shown body art is released, so the back body and lids load again for the new cup.
+        if (m_body)
+        {
+            SpriteLoader.RemoveTextureSafely(m_body);
+        }
         // Art files are numbered from 1, so index 0 loads "<m_cupPath>1<suffix>.png".
         UpdateCup();
     }
 
     private void UpdateCup()
     {
-        // The back body and both lids load only while the body sprite is still empty, so an
-        // already-filled cup keeps its art; the front body always reloads.
+        // The back body and both lids load only while the body sprite is still empty (the lids
+        // also when there is no body), so an already-filled cup keeps its art; the front body
+        // always reloads.
         if (m_body&&m_body.GetComponent<SpriteRenderer>().sprite==null)
         {
             StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, m_cupPath + (m_cupIndex + 1) + m_cupBackSuf + ".png", m_body, () =>
@@ -78,14 +87,13 @@ public class UICup : MonoBehaviour
 
             Debug.Log("=================m_bodyFront =====" + m_cupPath + (m_cupIndex + 1) + m_cupFrontSuf + ".png");
         }
-        // The lid images are built from m_cupPath, not m_lidPath, and this check reads m_body,
-        // which must be assigned or it throws.
-        if (m_lidBack&& m_body.GetComponent<SpriteRenderer>().sprite == null)
+        // The lid images are built from m_cupPath, not m_lidPath.
+        if (m_lidBack && (!m_body || m_body.GetComponent<SpriteRenderer>().sprite == null))
         {
             StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, m_cupPath + (m_cupIndex + 1) + m_lidBackSuf + ".png", m_lidBack, null));
 
         }
-        if (m_lidFront && m_body.GetComponent<SpriteRenderer>().sprite == null)
+        if (m_lidFront && (!m_body || m_body.GetComponent<SpriteRenderer>().sprite == null))
         {
             StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, m_cupPath + (m_cupIndex + 1) + m_lidFrontSuf + ".png", m_lidFront, null));
 

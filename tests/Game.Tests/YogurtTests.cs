@@ -30,6 +30,8 @@ public class YogurtTests
         Assert.True(run.Printed("[scene] unloaded MakeCreamScene"));
         Assert.Contains(3, GameDatas.Instance.m_juiceUnlock);
         Assert.True(run.Find("/GameLayer/FillCupLayer").activeInHierarchy);
+        // The drink's cup, first shown as cup 1, has the chosen cup's back art too.
+        Assert.Equal("3", run.Find("/GameLayer/Drink/cup/body").GetComponent<UnityEngine.SpriteRenderer>().sprite.texture.name);
 
         // Each press of the new machine's handle is a swirl; after five, Btn_Reset clears them.
         var juice = run.Find("/GameLayer/Drink/juice").transform;
