@@ -102,8 +102,8 @@ public class AnimationHelp : MonoBehaviour {
 			// The wait comes before each frame, so the first image appears only after one full
 			// m_duration.
 			yield return new WaitForSeconds (m_duration);
-			// With looping on, m_count keeps growing and the modulo below wraps the index; the
-			// loop callback fires only once, when the count first equals the list length.
+			// With looping on, the count goes back to zero at the end of each cycle, so the loop
+			// callback fires once per cycle.
 			if (m_count == m_animationList.Count) {
 				if(!m_loop){
 					if (m_returnFirst) {
@@ -116,6 +116,7 @@ public class AnimationHelp : MonoBehaviour {
 					// current pass; an empty list divides by zero in the modulo below.
 					yield return false;
 				}else{
+					m_count = 0;
 					if(loopFinishCallback!=null)
 						loopFinishCallback();
 				}

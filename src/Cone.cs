@@ -50,11 +50,10 @@ public class Cone : MonoBehaviour
         GameObject syrup = m_syrups[index];
         StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, m_pathPre + (flavorIndex + 1) + ".png", syrup));
 
-        // Any positive duration triggers the fade, which always runs for 1 second whatever the
-        // value.
+        // Any positive duration triggers the fade, which runs for that many seconds.
         if (duration > 0)
         {
-            syrup.GetComponent<SpriteRenderer>().DOFade(1, 1);
+            syrup.GetComponent<SpriteRenderer>().DOFade(1, duration);
         }
     }
 }

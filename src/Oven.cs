@@ -53,7 +53,8 @@ public class Oven : MonoBehaviour {
             // Frames 1 to 4 open the door and 4 to 1 close it.
             helper.SetAnimationList("tool/oven/door", 1, 4, true);    
             helper.PlayAnimation();
-            // This callback is replaced by the one assigned after the if, so it never runs.
+            // This callback is replaced by the one assigned after the if, so it never runs; that
+            // one puts the door back to order 0 once it is open.
             helper.finishCallback = () =>
             {
                 gameObject.GetComponentInChildren<SpriteRenderer>().sortingOrder = 0;
@@ -68,6 +69,10 @@ public class Oven : MonoBehaviour {
         // Fires for both directions once the door animation ends, reporting the new state.
         helper.finishCallback = () =>
         {
+            if (open)
+            {
+                m_door.GetComponentInChildren<SpriteRenderer>().sortingOrder = 0;
+            }
             if (onDoorState != null)
             {
                 onDoorState.Invoke(open);

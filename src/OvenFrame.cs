@@ -126,7 +126,10 @@ public class OvenFrame : MonoBehaviour {
                         GuideManager.Instance.RemoveGuideArrow(1, GuideManager.Direction.right);
                         AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_ding);
                     }
-                    AudioManager.Instance.PlayMusic(SoundConifgs.Sound_clock_wind_up,1f,true);
+                    else
+                    {
+                        AudioManager.Instance.PlayMusic(SoundConifgs.Sound_clock_wind_up,1f,true);
+                    }
                     m_timePoint.transform.localRotation = Quaternion.Euler(0, 0, m_timeRotate - m_timeCount);
                     break;
                 }

@@ -67,8 +67,8 @@ public class Stove : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each loop starts a 2.3 s pulse (0.3 s lead, 1 s up to 1.1, 1 s down) but waits only 0.3 s,
-	/// so new tweens on the same transform start while earlier ones still run.
+	/// Each loop waits 0.3 s, then plays a 2.3 s pulse (0.3 s lead, 1 s up to 1.1, 1 s down) to its
+	/// end before the next one starts.
 	/// </summary>
 	IEnumerator PlayFireAnimation()
 	{
@@ -79,6 +79,7 @@ public class Stove : MonoBehaviour
 			seq.Append(m_fire.transform.DOScale(1f, 1.0f).SetEase(Ease.Linear));
 			seq.PrependInterval(0.3f);
 			seq.Play();
+			yield return seq.WaitForCompletion();
 		}
 	}
 }
