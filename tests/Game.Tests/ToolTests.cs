@@ -163,4 +163,82 @@ public class ToolTests : System.IDisposable
 
         Stage.Near(0, 0, tool.transform.localPosition);
     }
+
+    /// <summary>
+    /// CollisionTriggerTool: a collider that is not one of the tool's targets is no hover (no
+    /// hover-in call; a replace tool is not sent back), its target is.
+    /// </summary>
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void A_tool_over_a_collider_not_its_target_hovers_nothing(bool replace)
+    {
+        var canvas = Stage.Start();
+        var target = Stage.Box("Cup", 2, 0);
+        Stage.Box("Plate", 0, 0);
+        var spoon = Stage.UI("Spoon", canvas, -300, 0, 100, 100, image: true);
+        var drag = spoon.AddComponent<UGUIDrag>();
+        var tool = replace ? spoon.AddComponent<CollisionReplaceTool>() : spoon.AddComponent<CollisionTriggerTool>();
+        tool.collidersContainer = target.transform;
+        Engine.Step();
+        int hovered = 0;
+        tool.m_onHoverCollisions = go => hovered++;
+
+        Stage.Swipe(new(-3, 0), new(0, 0), hold: 3, release: false);
+        Assert.Equal((0, true), (hovered, drag.isDragging));
+        Stage.Swipe(new(0, 0), new(2, 0), release: false);
+        Assert.True(hovered > 0);
+        Assert.Equal(!replace, drag.isDragging);
+    }
+
+    [Fact]
+    public void A_locked_tool_ignores_a_click_until_it_is_unlocked()
+    {
+        var canvas = Stage.Start();
+        var tool = Stage.UI("Tool", canvas, 0, 0, 100, 100, image: true).AddComponent<BaseTool>();
+        Engine.Step();
+        int clicks = 0;
+        tool.onToolClick.AddListener(() => clicks++);
+
+        tool.SetLocked();
+        Stage.Swipe(new(0, 0), new(0, 0), frames: 1);
+        Assert.Equal(0, clicks);
+        tool.SetUnlocked();
+        Stage.Swipe(new(0, 0), new(0, 0), frames: 1);
+        Assert.Equal(1, clicks);
+    }
+
+    /// <summary>The mixer's progress callback counts the quarters of a mix: 3 steps of 100 calls report 1 to 4.</summary>
+    [Fact]
+    public void The_mixer_reports_each_quarter_of_a_mix_in_order()
+    {
+        Stage.Start();
+        var mixer = MixMananger.Instance;
+        mixer.Reset();
+        mixer.m_mixNumbs = 3;
+        var steps = new System.Collections.Generic.List<int>();
+        mixer.onScheduleCallbackEvent = steps.Add;
+        for (int i = 0; i < 300; i++)
+            mixer.DoMix(false);
+        Assert.Equal([1, 2, 3, 4], steps);
+    }
+
+    /// <summary>Container.showShadow on a container whose m_parent is its own parent hides the shadow and keeps the container.</summary>
+    [Fact]
+    public void Hiding_a_containers_shadow_keeps_the_container()
+    {
+        Stage.Start();
+        var table = new GameObject("Table");
+        var bowl = Stage.Box("Bowl", 0, 0);
+        bowl.transform.SetParent(table.transform);
+        var container = bowl.AddComponent<Container>();
+        container.m_parent = table;
+        container.AddShadow(new Texture2D(100, 100));
+        Engine.Step();
+
+        container.showShadow(false);
+        Engine.Step();
+        Assert.True(bowl != null);
+        Assert.False(table.transform.Find("shadow").gameObject.activeSelf);
+    }
 }
