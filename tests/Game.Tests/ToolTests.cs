@@ -1,4 +1,6 @@
+using GameHost;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
@@ -162,5 +164,22 @@ public class ToolTests : System.IDisposable
         Assert.InRange(content.transform.position.x, -2.01f, -1.7f); // a ScrollRect starts from the drag's begin
 
         Stage.Near(0, 0, tool.transform.localPosition);
+    }
+
+    [Fact]
+    public void A_delayed_BlockLayer_removal_takes_its_own_layer_even_twice_and_not_a_newer_one()
+    {
+        Stage.Start();
+        Host.Setup();
+        BlockLayer.Show();
+        Engine.Step();
+        BlockLayer.Remove(0.5f);
+        BlockLayer.Remove(0.5f);
+        BlockLayer.Show();
+        Engine.Run(1);
+        Assert.Single(Object.FindObjectsOfType<BlockLayer>());
+        BlockLayer.Remove();
+        Engine.Step();
+        Assert.Empty(Object.FindObjectsOfType<BlockLayer>());
     }
 }
