@@ -81,9 +81,9 @@ public class EventTriggerListener : MonoBehaviour, IPointerClickHandler, IPointe
             mySequence.Play().OnComplete(() => { if (OnDown != null) OnDown(this.gameObject, eventData); });
 
             Sequence mySequence2 = DOTween.Sequence();
-            mySequence2.Append(transform.DOScaleY(m_originalScale.x * 1.15f, 0.1f));
-            mySequence2.Append(transform.DOScaleY(m_originalScale.x * 1.10f, 0.1f));
-            mySequence2.Play();
+            mySequence2.Append(transform.DOScaleY(m_originalScale.y * 1.15f, 0.1f));
+            mySequence2.Append(transform.DOScaleY(m_originalScale.y * 1.10f, 0.1f));
+            mySequence2.SetId(this).Play();
         } else {
             if (OnDown != null) OnDown(gameObject, eventData);
         }
@@ -101,9 +101,11 @@ public class EventTriggerListener : MonoBehaviour, IPointerClickHandler, IPointe
                                                  m_clickEnable = true;
             } );
 
+            // A press still squashing is stopped, or it would end after this and leave the height.
+            DOTween.Kill(this);
             Sequence mySequence2 = DOTween.Sequence();
-            mySequence2.Append(transform.DOScaleY(m_originalScale.x * 1.10f, 0.1f));
-            mySequence2.Append(transform.DOScaleY(m_originalScale.x * 1.00f, 0.05f));
+            mySequence2.Append(transform.DOScaleY(m_originalScale.y * 1.10f, 0.1f));
+            mySequence2.Append(transform.DOScaleY(m_originalScale.y * 1.00f, 0.05f));
             mySequence2.Play();
 
         }

@@ -167,6 +167,20 @@ public class ToolTests : System.IDisposable
     }
 
     [Fact]
+    public void A_pressed_button_comes_back_to_its_own_width_and_height()
+    {
+        var button = Stage.UI("Btn", Stage.Start(), 0, 0, 100, 100, image: true);
+        button.AddComponent<EventTriggerListener>();
+        button.transform.localScale = new Vector3(1, 2, 1);
+        Engine.Step();
+        Stage.Pointer(new(0, 0), true);
+        Engine.Run(0.3f);
+        Stage.Pointer(new(0, 0), false);
+        Engine.Run(1);
+        Assert.Equal(new Vector3(1, 2, 1), button.transform.localScale);
+    }
+
+    [Fact]
     public void A_delayed_BlockLayer_removal_takes_its_own_layer_even_twice_and_not_a_newer_one()
     {
         Stage.Start();
