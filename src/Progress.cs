@@ -130,10 +130,9 @@ public class Progress : MonoBehaviour {
 		m_bar.transform.localPosition = pos;
 		
 		if (m_curSection < m_sectionPercent.Length) {
-			// Only one milestone can be passed per call, and only when percent lands in [milestone
-			// - m_delt, milestone]. A jump past a milestone never marks it, and later milestones
-			// stay blocked behind it.
-			if (m_sectionPercent [m_curSection] >= m_percent && m_sectionPercent [m_curSection] < m_percent + m_delt) {
+			// Only one milestone can be passed per call: the next one once percent has reached it,
+			// also when a jump steps over it.
+			if (m_sectionPercent [m_curSection] < m_percent + m_delt) {
 				m_curSection++;						
 				AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_magic_effect);			
 				GameObject star = new GameObject("star" + m_curSection);
@@ -199,7 +198,7 @@ public class Progress : MonoBehaviour {
 							ok.AddComponent<Image>();
 							Image image = ok.GetComponent<Image>();
 							image.sprite = Sprite.Create(okTexture, new Rect(0, 0, okTexture.width, okTexture.height), Vector2.one*0.5f, 100F);
-							image.GetComponent<RectTransform>().sizeDelta = new Vector2(m_checkTexture.width, m_checkTexture.height);
+							image.GetComponent<RectTransform>().sizeDelta = new Vector2(okTexture.width, okTexture.height);
 							ok.transform.SetParent(m_check.transform, false);
 							ok.transform.position = m_bar.transform.position;
 							

@@ -196,4 +196,38 @@ public class ToolTests : System.IDisposable
         Engine.Step();
         Assert.Empty(Object.FindObjectsOfType<BlockLayer>());
     }
+
+    static Progress Bar(GameObject canvas, Progress.ProgressType type)
+    {
+        var go = Stage.UI("Progress", canvas, 0, 0, 400, 40);
+        go.SetActive(false);
+        var progress = go.AddComponent<Progress>();
+        progress.m_bar = Stage.UI("bar", go, 0, 0, 400, 40);
+        progress.m_check = Stage.UI("check", go, 0, 0, 0, 0);
+        progress.m_type = type;
+        go.SetActive(true);
+        return progress;
+    }
+
+    [Fact]
+    public void A_progress_bar_marks_a_milestone_stepped_over_and_sizes_the_ok_mark_by_its_own_texture()
+    {
+        var canvas = Stage.Start();
+        var manual = Bar(canvas, Progress.ProgressType.Manual);
+        int section = 0;
+        manual.onProgressSectionCallback = s => section = s;
+        manual.UpdateManualPercent(20);
+        manual.UpdateManualPercent(30);
+        Assert.Equal(1, section);
+        manual.UpdateManualPercent(60);
+        Assert.Equal(2, section);
+        Assert.Equal(2, manual.m_check.transform.childCount);
+
+        var bad = Bar(canvas, Progress.ProgressType.BadTime);
+        bad.m_okPercent = 50;
+        bad.m_okTexture = new Texture2D(30, 20);
+        bad.UpdatePercent(80, 1);
+        Engine.Run(1.5f);
+        Assert.Equal(new Vector2(30, 20), ((RectTransform)bad.m_check.transform.Find("ok")).sizeDelta);
+    }
 }
