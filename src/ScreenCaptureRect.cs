@@ -35,8 +35,8 @@ public class ScreenCaptureRect : MonoBehaviour
 	/// </summary>
 	protected List < Transform > _captureList = new List < Transform > ();
 	/// <summary>
-	/// Original layer of each capture target, stored by index so it can be restored after
-	/// rendering; kept the same length and order as _captureList.
+	/// Original layer of each capture target and of each object under it, in _captureList order,
+	/// so each can be restored after rendering.
 	/// </summary>
 	protected List < int >       _captureListLayer = new List < int > ();
 	/// <summary>
@@ -69,8 +69,6 @@ public class ScreenCaptureRect : MonoBehaviour
 
 	public void ClearAllCaptureTarget()
 	{
-        // Lets the next capture scale the output renderers once more for the screen.
-        scaleOnce = false;
 		_captureList.Clear();
 	}
 
@@ -90,18 +88,20 @@ public class ScreenCaptureRect : MonoBehaviour
 		for (int i = 0; i < _captureList.Count; i++)
 		{
 			Transform targetTrans = _captureList[i];
-			_captureListLayer.Add(targetTrans.gameObject.layer);
+			foreach (Transform t in targetTrans.GetComponentsInChildren<Transform>(true))
+				_captureListLayer.Add(t.gameObject.layer);
 			// Moves each target and all its children onto the ScreenShot layer for the render; the
 			// layer name is fixed here, not read from screenShotLayer.
 			setLayer(targetTrans, LayerMask.NameToLayer("ScreenShot"));
 		}
 		Texture2D texture = Test(capture);
-		// Restores only the root's saved layer, applied to the whole subtree, so children that had
-		// different layers end up with the root's layer.
+		// Gives every object back the layer it had, in the order they were saved.
+		int n = 0;
 		for (int i = 0; i < _captureList.Count; i++)
 		{
 			Transform targetTrans = _captureList[i];
-			setLayer(targetTrans, _captureListLayer[i]);
+			foreach (Transform t in targetTrans.GetComponentsInChildren<Transform>(true))
+				t.gameObject.layer = _captureListLayer[n++];
 		}
 		return texture;
 	}
@@ -211,8 +211,8 @@ public class ScreenCaptureRect : MonoBehaviour
 				foreach (var render in outPutSprites)
 				{
 					render.sprite = mySprite;
-                    // The scale is multiplied instead of set, so it must run only once per target
-                    // set; otherwise each capture would grow the renderers again.
+                    // The scale is multiplied instead of set, so it must run only once; otherwise
+                    // each capture would grow the renderers again.
                     if(!scaleOnce)
                     {
                         var renderScale = render.transform.localScale;

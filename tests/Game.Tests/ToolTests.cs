@@ -230,4 +230,29 @@ public class ToolTests : System.IDisposable
         Engine.Run(1.5f);
         Assert.Equal(new Vector2(30, 20), ((RectTransform)bad.m_check.transform.Find("ok")).sizeDelta);
     }
+
+    [Fact]
+    public void A_capture_gives_each_object_its_layer_back_and_a_new_target_does_not_grow_the_output_again()
+    {
+        Stage.Start();
+        Camera.main.orthographicSize = 7.68f;   // twice the screen's height: the output is scaled by 2
+        var cam = new GameObject("CaptureCamera").AddComponent<Camera>();
+        cam.orthographic = true;
+        cam.cullingMask = LayerMask.GetMask("ScreenShot");
+        var target = Stage.Box("cup", 0, 0);
+        var straw = Stage.Box("straw", 0, 1);
+        straw.transform.SetParent(target.transform);
+        straw.layer = LayerMask.NameToLayer("UI");
+        var capture = new GameObject("capture").AddComponent<ScreenCaptureRect>();
+        capture.renderCamera = cam;
+        capture.outPutSprite = new GameObject("output").AddComponent<SpriteRenderer>();
+        capture.SetCaptureList([target.transform]);
+
+        capture.Capture();
+        Assert.Equal((0, LayerMask.NameToLayer("UI")), (target.layer, straw.layer));
+        capture.ClearAllCaptureTarget();
+        capture.AddCaptureTarget(straw.transform);
+        capture.Capture();
+        Stage.Near(2, 2, capture.outPutSprite.transform.localScale);
+    }
 }
