@@ -100,14 +100,16 @@ public class ToolTips : MonoBehaviour {
 		}
 		
 		//pos and direction
-		transform.Rotate (tarRota);
+		transform.rotation = Quaternion.Euler (tarRota);
 		
+		// The bounce of an earlier call is stopped so only the new one moves the hint.
+		DG.Tweening.DOTween.Kill (this);
 		Sequence seq = DG.Tweening.DOTween.Sequence ();
 		seq.Append (transform.DOMove (tarPlace, time, false));
 		seq.Append (transform.DOMove (pos, time, false));
 		// 10000 loops of 0.5 s each run for about 83 minutes, which in practice is the life of the
 		// hint.
-		seq.Play ().SetLoops (10000);
+		seq.SetId (this).Play ().SetLoops (10000);
 	}
 	
 }

@@ -255,4 +255,23 @@ public class ToolTests : System.IDisposable
         capture.Capture();
         Stage.Near(2, 2, capture.outPutSprite.transform.localScale);
     }
+
+    [Fact]
+    public void A_hint_shown_again_turns_to_its_new_direction_and_bounces_only_at_its_new_place()
+    {
+        Stage.Start();
+        var tip = new GameObject("tip").AddComponent<ToolTips>();
+        tip.showIndicator(new Vector3(2, 2, 0), ToolTips.Direction.FACE_LEFT, "a");
+        Engine.Run(0.3f);
+        tip.showIndicator(new Vector3(-2, 0, 0), ToolTips.Direction.FACE_LEFT, "b");
+        Assert.Equal(270, tip.transform.eulerAngles.z, 2);
+        for (int i = 0; i < 60; i++)
+        {
+            Engine.Step();
+            Assert.InRange(tip.transform.position.x, -2.01f, -1.89f);
+        }
+        tip.transform.rotation = Quaternion.Euler(0, 0, 90);
+        tip.showIndicator(new Vector3(-2, 0, 0), ToolTips.Direction.FACE_DEFAULT, "c");
+        Assert.Equal(90, tip.transform.eulerAngles.z, 2);
+    }
 }
