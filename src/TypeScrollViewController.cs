@@ -112,8 +112,8 @@ public class TypeScrollViewController : MonoBehaviour {
                 }));
             }
 			// The highlight sprite is loaded, and highlights toggled below, only when m_hightLight
-			// is null or empty.
-			if (string.IsNullOrEmpty (m_hightLight)) {
+			// names its suffix.
+			if (!string.IsNullOrEmpty (m_hightLight)) {
 				string imagePath_h = m_pathPre + unit.iconName + m_hightLight + ".png";
                 {
                     Image image_h = cell.m_Bg_h.GetComponent<Image>();
@@ -172,18 +172,19 @@ public class TypeScrollViewController : MonoBehaviour {
 		ItemCell cell = go.GetComponent<ItemCell> (); 
 		if (m_allowFade) {
 			// Clicking the selected item again deselects it and reports index -1 with the first
-			// entry. m_curItem is not cleared, so the next click on it deselects once more.
+			// entry; the next click on it selects it again.
 			if (go == m_curItem) {				
                 if (onItemSelected != null)
                 {
                     onItemSelected(-1, m_decList[0]);
                 }
-				if (string.IsNullOrEmpty (m_hightLight)) {
+				if (!string.IsNullOrEmpty (m_hightLight)) {
                     cell.SetItemHighlight(false);
                 }
+				m_curItem = null;
 			} else {				
 
-				if (string.IsNullOrEmpty (m_hightLight)) {
+				if (!string.IsNullOrEmpty (m_hightLight)) {
                     cell.SetItemHighlight(true);
 
 					if (m_curItem != null) {
@@ -203,7 +204,7 @@ public class TypeScrollViewController : MonoBehaviour {
 				return;
 			}			
 			
-			if (string.IsNullOrEmpty (m_hightLight)) {
+			if (!string.IsNullOrEmpty (m_hightLight)) {
                 cell.SetItemHighlight(true);
 
 				if (m_curItem != null) {

@@ -274,4 +274,38 @@ public class ToolTests : System.IDisposable
         tip.showIndicator(new Vector3(-2, 0, 0), ToolTips.Direction.FACE_DEFAULT, "c");
         Assert.Equal(90, tip.transform.eulerAngles.z, 2);
     }
+
+    [Fact]
+    public void A_fading_type_picker_with_a_highlight_suffix_lights_its_pick_and_picks_it_again_after_a_deselect()
+    {
+        var canvas = Stage.Start();
+        new GameObject("config").AddComponent<DecorationConfig>().Init();
+        var cell = Stage.UI("cell", new GameObject("prefabs"), 0, 0, 100, 100);
+        cell.transform.parent.gameObject.SetActive(false);
+        var item = cell.AddComponent<ItemCell>();
+        (item.m_Bg, item.m_Btn) = (Stage.UI("bg", cell, 0, 0, 100, 100, true), Stage.UI("btn", cell, 0, 0, 100, 100, true));
+        item.m_Bg_h = Stage.UI("bg_h", cell, 0, 0, 100, 100, true);
+        item.m_Bg_h.SetActive(false);
+        var view = Stage.UI("TypeScrollView", canvas, 0, 0, 600, 120);
+        var scroll = view.AddComponent<ScrollRect>();
+        scroll.vertical = false;
+        var content = Stage.UI("content", view, 0, 0, 600, 120);
+        content.AddComponent<GridLayoutGroup>();
+        scroll.content = (RectTransform)content.transform;
+        var picker = view.AddComponent<TypeScrollViewController>();
+        (picker.m_content, picker.m_itemPrefab, picker.m_decType) = (content, cell, DecorationConfig.m_packageIcecream);
+        (picker.m_autoLoad, picker.m_allowFade, picker.m_hightLight) = (true, true, "_h");
+        int picked = -2;
+        picker.onItemSelected = (i, unit) => picked = i;
+        Engine.Run(0.5f);
+
+        var first = content.transform.GetChild(0);
+        var highlight = first.GetComponent<ItemCell>().m_Bg_h;
+        foreach (var (index, lit) in new[] { (0, true), (-1, false), (0, true) })
+        {
+            Stage.Pointer(first.position, true);
+            Stage.Pointer(first.position, false);
+            Assert.Equal((index, lit), (picked, highlight.activeSelf));
+        }
+    }
 }
