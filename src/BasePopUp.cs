@@ -26,6 +26,11 @@ public class BasePopUp : MonoBehaviour
 	/// </summary>
 	public Dictionary<string ,Sprite> loadedSprite = new Dictionary<string, Sprite>();
 	public Dictionary<string ,Texture2D> loadedTexture2D = new Dictionary<string, Texture2D>();
+	/// <summary>
+	/// What came from Resources: project assets shared with the rest of the game, which OnDestroy
+	/// leaves alone.
+	/// </summary>
+	private List<UnityEngine.Object> m_resourcesAssets = new List<UnityEngine.Object>();
 
 	public Graphic mask;
 	public RectTransform container;
@@ -124,6 +129,7 @@ public class BasePopUp : MonoBehaviour
 					yield return rr;
 					if (rr.isDone) {
 						loadedTexture2D [asset.path] = rr.asset as Texture2D;
+						m_resourcesAssets.Add (rr.asset);
 					}
 				}
 				break;
@@ -133,6 +139,7 @@ public class BasePopUp : MonoBehaviour
 					yield return rr;
 					if (rr.isDone) {
 						loadedSprite [asset.path] = rr.asset as Sprite;
+						m_resourcesAssets.Add (rr.asset);
 					}
 				}
 				break;
@@ -143,10 +150,12 @@ public class BasePopUp : MonoBehaviour
 					Sprite[] ss = Resources.LoadAll<Sprite> (asset.path);
 					for (int i = 0; i < ss.Length; i++) {
 						loadedSprite [asset.path + "/" + ss [i].name] = ss [i];
+						m_resourcesAssets.Add (ss [i]);
 					}
 					// The sheet's texture comes from the first sprite, so the path must hold at
 					// least one sprite.
 					loadedTexture2D[asset.path] = ss[0].texture;
+					m_resourcesAssets.Add (ss[0].texture);
 				}
 				break;
 			}
@@ -172,6 +181,10 @@ public class BasePopUp : MonoBehaviour
 					case BasePageManager.AssetType.Sprite:
 						Texture2D texture = null;
 						texture = www.textureNonReadable;
+						loadedTexture2D [asset.path] = texture;
+						if (asset.type == BasePageManager.AssetType.Sprite) {
+							loadedSprite [asset.path] = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), Vector2.one * 0.5f, 100, 0, asset.meshType);
+						}
 						break;				
 					}
 				} else {
@@ -432,14 +445,14 @@ public class BasePopUp : MonoBehaviour
 	{
 		foreach (var sprite in loadedSprite.Values)
 		{
-			// Only sprites that cover their full texture are destroyed here. Sprites cut from a
-			// sheet share its texture, which the next loop destroys.
-			if (sprite!=null&&sprite.textureRect.width==sprite.texture.width&&sprite.textureRect.height==sprite.texture.height)
+			// Only sprites that cover their full texture are destroyed here (sprites cut from a
+			// sheet share its texture); what came from Resources is left alone.
+			if (sprite!=null&&!m_resourcesAssets.Contains(sprite)&&sprite.textureRect.width==sprite.texture.width&&sprite.textureRect.height==sprite.texture.height)
 				DestroyImmediate (sprite, true);
 		}
 
 		foreach (var texture in loadedTexture2D.Values)
-			if (texture!=null)
+			if (texture!=null&&!m_resourcesAssets.Contains(texture))
 				DestroyImmediate (texture, true);
 
 		loadedSprite.Clear ();

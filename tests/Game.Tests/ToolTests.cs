@@ -308,4 +308,30 @@ public class ToolTests : System.IDisposable
             Assert.Equal((index, lit), (picked, highlight.activeSelf));
         }
     }
+
+    [Fact]
+    public void A_popup_keeps_what_it_preloads_and_its_close_frees_that_but_not_the_shared_Resources_art()
+    {
+        var canvas = Stage.Start();
+        Host.Setup();
+        var shared = Resources.Load<Texture2D>("popup/bg");
+        var go = Stage.UI("PopUp", canvas, 0, 0, 400, 400);
+        var pop = go.AddComponent<BasePopUp>();
+        pop.mask = Stage.UI("mask", go, 0, 0, 400, 400, true).GetComponent<Image>();
+        pop.container = (RectTransform)Stage.UI("container", go, 0, 0, 300, 300).transform;
+        (pop.animDisables, pop.onStartEvent, pop.onShowEvent, pop.onCloseEvent) = ([], new UnityEvent(), new UnityEvent(), new UnityEvent());
+        pop.preLoadTextures =
+        [
+            new() { path = "popup/bg", folder = BasePageManager.AssetPath.Resources, type = BasePageManager.AssetType.Texture2D },
+            new() { path = "popup/photo.png", folder = BasePageManager.AssetPath.StreamingAssets, type = BasePageManager.AssetType.Sprite },
+        ];
+        Engine.Run(3);
+        var photo = pop.loadedSprite["popup/photo.png"];
+        Assert.Same(photo.texture, pop.loadedTexture2D["popup/photo.png"]);
+
+        pop.Close();
+        Engine.Run(3);
+        Assert.True(go == null && photo == null);
+        Assert.True(shared != null);
+    }
 }
