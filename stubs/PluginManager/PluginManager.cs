@@ -1,6 +1,6 @@
 // Stand-in for the native ad / billing / share plug-in bridge. Nothing native is here: a purchase
 // answers unpaid, a restore finds only what was paid in this run, a reward video is not ready.
-// Only a test may say otherwise, through testPaid and testVideoReady. Events come on later frames,
+// Only a test may say otherwise, through testPaid, testVideoReady and testVideoFails. Events come on later frames,
 // on the main thread, as the native callbacks would.
 using System;
 using System.Collections;
@@ -14,6 +14,9 @@ public class PluginManager : MonoBehaviour
 
     /// <summary>Test switch: a reward video is ready while set. Nothing in the game or host sets it.</summary>
     public static bool testVideoReady = false;
+
+    /// <summary>Test switch: a ready reward video fails to show while set. Nothing in the game or host sets it.</summary>
+    public static bool testVideoFails = false;
 
     private static PluginManager m_instance;
 
@@ -39,6 +42,7 @@ public class PluginManager : MonoBehaviour
     public event Action<string, int, bool> OnAdsRewardHandler;
     public event Action<AdType> OnAdsShowHandler;
     public event Action<AdType> OnAdsRemoveHandler;
+    public event Action<AdType> OnAdsFailedHandler;
 
     public event Action OnImageSaveSuccessed;
     public event Action OnImageSaveFailed;
@@ -90,7 +94,8 @@ public class PluginManager : MonoBehaviour
 
     /// <summary>
     /// Shows a reward video when one is ready and returns true; the show, reward and remove events
-    /// follow. Without a ready video nothing is shown and no event comes.
+    /// follow (under testVideoFails, a frame later only the failed event). Without a ready video
+    /// nothing is shown and no event comes.
     /// </summary>
     public bool ShowRewardAdOrShowCrossIfRewardNotReady()
     {
@@ -107,6 +112,16 @@ public class PluginManager : MonoBehaviour
 
     private IEnumerator RewardVideo()
     {
+        if (testVideoFails)
+        {
+            yield return null;
+            Print("[ad] reward video failed");
+            if (OnAdsFailedHandler != null)
+            {
+                OnAdsFailedHandler(AdType.Reward);
+            }
+            yield break;
+        }
         if (OnAdsShowHandler != null)
         {
             OnAdsShowHandler(AdType.Reward);

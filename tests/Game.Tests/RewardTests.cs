@@ -9,7 +9,8 @@ namespace Game.Tests;
 public class RewardTests : IDisposable
 {
     /// <summary>The test switches are left as the game finds them.</summary>
-    public void Dispose() => (PluginManager.testVideoReady, PluginManager.testPaid) = (false, false);
+    public void Dispose() =>
+        (PluginManager.testVideoReady, PluginManager.testVideoFails, PluginManager.testPaid) = (false, false, false);
 
     /// <summary>A picker of six items whose RewardManager locks ids "cup_1".."cup_5" when it starts.</summary>
     static RewardManager Picker(RewardManager.LockType type, params (string id, TimeSpan ago)[] unlocked)
@@ -37,7 +38,7 @@ public class RewardTests : IDisposable
     const string FreeOffer = "/Canvas/MiniShopLayer(Clone)/getFreePack";
 
     [Fact]
-    public void The_free_offer_alerts_without_network_and_finds_no_video_ready_with_it()
+    public void The_free_offer_alerts_without_network_and_unlocks_nothing_when_no_video_is_ready_or_it_fails()
     {
         var run = HostRun.Start([.. HostRun.ToYogurtCups, "tap " + Cup1, "wait 0.5"]);
         Assert.NotNull(run.Find(Cup1 + "/rewardIcon/lockImg"));
@@ -55,6 +56,12 @@ public class RewardTests : IDisposable
         Assert.Null(run.Find("/Canvas/RewardAds(Clone)"));
         Assert.NotNull(run.Find(Cup1 + "/rewardIcon/lockImg"));
         Assert.False(PlayerPrefs.HasKey("yogurt_cup1"));
+
+        (PluginManager.testVideoReady, PluginManager.testVideoFails) = (true, true);
+        run.Then("tap " + FreeOffer, "wait 2");
+        Assert.True(run.Line("[ad] reward video failed") > run.Line("[ad] reward video not ready"));
+        Assert.Null(run.Find("/Canvas/RewardAds(Clone)"));
+        Assert.NotNull(run.Find(Cup1 + "/rewardIcon/lockImg"));
     }
 
     [Fact]
