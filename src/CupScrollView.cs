@@ -71,7 +71,7 @@ public class CupScrollView : ScrollViewController
 			m_content.transform.localPosition = new Vector2 (m_content.transform.localPosition.x, 0);
 			// Integer ceiling of rows: for example 10 cells with m_col_row 3 gives (10+2)/3 = 4
 			// rows.
-			float height = (m_cellCount + m_col_row - 1) / m_col_row * (grid.cellSize.y + grid.spacing.y) + grid.spacing.x + grid.padding.top;
+			float height = (m_cellCount + m_col_row - 1) / m_col_row * (grid.cellSize.y + grid.spacing.y) + grid.spacing.y + grid.padding.top;
 			float width = 1.2f*(grid.cellSize.x + grid.spacing.x) * m_col_row;
 			grid.GetComponent<RectTransform> ().SetSizeWithCurrentAnchors (RectTransform.Axis.Horizontal, width);
 			grid.GetComponent<RectTransform> ().SetSizeWithCurrentAnchors (RectTransform.Axis.Vertical, height);

@@ -109,8 +109,8 @@ public class DragItemScrollViewController : MonoBehaviour
             if (gameObject.GetComponent<ScrollRect>().horizontal)
             {
                 // With a cell width of 100 and x spacing of 10, item 0 is placed at x 110 and item
-                // 1 at x 210; the spacing is added once, not per cell.
-                pos = new Vector2(this.m_spacing.x + this.m_cellSize.x * (i + 1), -this.m_spacing.y - this.m_cellSize.y / 2);
+                // 1 at x 220; the spacing is added per cell, as in the content width below.
+                pos = new Vector2((this.m_spacing.x + this.m_cellSize.x) * (i + 1), -this.m_spacing.y - this.m_cellSize.y / 2);
             }
             else
             {

@@ -85,9 +85,9 @@ public class IcecreamScrollView : MonoBehaviour
 	    ScrollRect rt = gameObject.GetComponent<ScrollRect>();
 	    if(rt.horizontal == true)
 	    {
-		    // The content length uses float division. For example, 10 cells in 2 rows with 100
-		    // cells and 10 spacing gives (10+1)*110/2 = 605.
-		    float cx = (m_cellCount + m_col_row - 1) * (m_cellSize.x + m_spacing.x) / m_col_row;
+		    // Integer ceiling of columns: for example, 10 cells in 2 rows with 100 cells and 10
+		    // spacing gives (10+1)/2*110 = 550.
+		    float cx = (m_cellCount + m_col_row - 1) / m_col_row * (m_cellSize.x + m_spacing.x);
 		    float cy = (m_cellSize.y + m_spacing.y) * m_col_row;
 		
 		    m_content.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, cx);
@@ -95,7 +95,7 @@ public class IcecreamScrollView : MonoBehaviour
 	    }
 	    else if(rt.vertical == true)
 	    {
-		    float cy = (m_cellCount + m_col_row - 1) * (m_cellSize.y + m_spacing.y) / m_col_row;
+		    float cy = (m_cellCount + m_col_row - 1) / m_col_row * (m_cellSize.y + m_spacing.y);
 		    float cx = (m_cellSize.x + m_spacing.x) * m_col_row;
 		
 		    m_content.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, cx);

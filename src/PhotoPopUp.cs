@@ -189,8 +189,9 @@ public class PhotoPopUp : MonoBehaviour
         {
             if (value)
             {
-                // m_bytes is null until Start finishes; an early tap would throw here.
-                PluginManager.Instance.sharePlugin.SaveImage("Face Paint Party2", m_bytes, m_bytes.Length);
+                // m_bytes is null until Start finishes; an early tap saves nothing.
+                if (m_bytes != null)
+                    PluginManager.Instance.sharePlugin.SaveImage("Face Paint Party2", m_bytes, m_bytes.Length);
             }
             else
             {
@@ -249,7 +250,7 @@ public class PhotoPopUp : MonoBehaviour
             {
                 // Drops the trailing "Assets" so the editor file lands beside the project folder.
                 string path = Application.dataPath.Substring(0, Application.dataPath.Length - 6);
-                string tempPath = path + "/" + "screenshot.png";
+                string tempPath = path + "/" + "screenshot.jpg";
 
                 System.IO.File.WriteAllBytes(tempPath, m_bytes);
 
@@ -257,7 +258,7 @@ public class PhotoPopUp : MonoBehaviour
             }
             else
             {
-                string tempPath = Application.persistentDataPath + "/" + "screenshot.png";
+                string tempPath = Application.persistentDataPath + "/" + "screenshot.jpg";
 
                 System.IO.File.WriteAllBytes(tempPath, m_bytes);
 

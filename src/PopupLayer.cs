@@ -66,8 +66,8 @@ public class PopupLayer : MonoBehaviour {
 
 	public void OnClickYES(GameObject go ,PointerEventData eventData)
 	{
-		// Clicks are ignored while the component is disabled.
-		if (enabled)
+		// Clicks are ignored while the component is disabled or the alert is closing.
+		if (enabled && btnClickEnable)
 		{	
 			AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_click_button,0,1);
 			if (OnCallBack != null) 
@@ -80,7 +80,7 @@ public class PopupLayer : MonoBehaviour {
 
 	public void OnClickNO(GameObject go ,PointerEventData eventData)
 	{
-		if (enabled)
+		if (enabled && btnClickEnable)
 		{	
 			AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_click_button,0,1);
 			if (OnCallBack != null) 

@@ -108,7 +108,7 @@ public class ScrollViewController : MonoBehaviour {
 			m_content.transform.localPosition = new Vector2(m_content.transform.localPosition.x, 0);
 			// Integer division rounds the row count up: 7 cells in 3 columns give (7+2)/3 = 3
 			// rows.
-			float height = (m_cellCount+m_col_row-1)/m_col_row*(gridGroup.cellSize.y + gridGroup.spacing.y) + gridGroup.spacing.x + gridGroup.padding.top;
+			float height = (m_cellCount+m_col_row-1)/m_col_row*(gridGroup.cellSize.y + gridGroup.spacing.y) + gridGroup.spacing.y + gridGroup.padding.top;
 			float width = 1.2f*(gridGroup.cellSize.x + gridGroup.spacing.x) * m_col_row;
 			gridGroup.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width);
 			gridGroup.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);			
