@@ -38,11 +38,11 @@ public class RecipeLayer : MonoBehaviour
             // Strips the trailing "Assets" (6 characters) from dataPath, so the editor writes next
             // to the project folder rather than inside Assets.
             string path = Application.dataPath.Substring(0, Application.dataPath.Length - 6);
-            m_tempPath = path + "/" + "screenshot.png";
+            m_tempPath = path + "/" + "screenshot.jpg";
         }
         else
         {
-            m_tempPath = Application.persistentDataPath + "/screenshot.png";
+            m_tempPath = Application.persistentDataPath + "/screenshot.jpg";
         }
 
         Messenger.DispatchEvent("event_popup");

@@ -1,4 +1,6 @@
+using GameHost;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
@@ -240,5 +242,174 @@ public class ToolTests : System.IDisposable
         Engine.Step();
         Assert.True(bowl != null);
         Assert.False(table.transform.Find("shadow").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void A_pressed_button_comes_back_to_its_own_width_and_height()
+    {
+        var button = Stage.UI("Btn", Stage.Start(), 0, 0, 100, 100, image: true);
+        button.AddComponent<EventTriggerListener>();
+        button.transform.localScale = new Vector3(1, 2, 1);
+        Engine.Step();
+        Stage.Pointer(new(0, 0), true);
+        Engine.Run(0.3f);
+        Stage.Pointer(new(0, 0), false);
+        Engine.Run(1);
+        Assert.Equal(new Vector3(1, 2, 1), button.transform.localScale);
+    }
+
+    [Fact]
+    public void A_delayed_BlockLayer_removal_takes_its_own_layer_even_twice_and_not_a_newer_one()
+    {
+        Stage.Start();
+        Host.Setup();
+        BlockLayer.Show();
+        Engine.Step();
+        BlockLayer.Remove(0.5f);
+        BlockLayer.Remove(0.5f);
+        BlockLayer.Show();
+        Engine.Run(1);
+        Assert.Single(Object.FindObjectsOfType<BlockLayer>());
+        BlockLayer.Remove();
+        Engine.Step();
+        Assert.Empty(Object.FindObjectsOfType<BlockLayer>());
+    }
+
+    static Progress Bar(GameObject canvas, Progress.ProgressType type)
+    {
+        var go = Stage.UI("Progress", canvas, 0, 0, 400, 40);
+        go.SetActive(false);
+        var progress = go.AddComponent<Progress>();
+        progress.m_bar = Stage.UI("bar", go, 0, 0, 400, 40);
+        progress.m_check = Stage.UI("check", go, 0, 0, 0, 0);
+        progress.m_type = type;
+        go.SetActive(true);
+        return progress;
+    }
+
+    [Fact]
+    public void A_progress_bar_marks_a_milestone_stepped_over_and_sizes_the_ok_mark_by_its_own_texture()
+    {
+        var canvas = Stage.Start();
+        var manual = Bar(canvas, Progress.ProgressType.Manual);
+        int section = 0;
+        manual.onProgressSectionCallback = s => section = s;
+        manual.UpdateManualPercent(20);
+        manual.UpdateManualPercent(30);
+        Assert.Equal(1, section);
+        manual.UpdateManualPercent(60);
+        Assert.Equal(2, section);
+        Assert.Equal(2, manual.m_check.transform.childCount);
+
+        var bad = Bar(canvas, Progress.ProgressType.BadTime);
+        bad.m_okPercent = 50;
+        bad.m_okTexture = new Texture2D(30, 20);
+        bad.UpdatePercent(80, 1);
+        Engine.Run(1.5f);
+        Assert.Equal(new Vector2(30, 20), ((RectTransform)bad.m_check.transform.Find("ok")).sizeDelta);
+    }
+
+    [Fact]
+    public void A_capture_gives_each_object_its_layer_back_and_a_new_target_does_not_grow_the_output_again()
+    {
+        Stage.Start();
+        Camera.main.orthographicSize = 7.68f;   // twice the screen's height: the output is scaled by 2
+        var cam = new GameObject("CaptureCamera").AddComponent<Camera>();
+        cam.orthographic = true;
+        cam.cullingMask = LayerMask.GetMask("ScreenShot");
+        var target = Stage.Box("cup", 0, 0);
+        var straw = Stage.Box("straw", 0, 1);
+        straw.transform.SetParent(target.transform);
+        straw.layer = LayerMask.NameToLayer("UI");
+        var capture = new GameObject("capture").AddComponent<ScreenCaptureRect>();
+        capture.renderCamera = cam;
+        capture.outPutSprite = new GameObject("output").AddComponent<SpriteRenderer>();
+        capture.SetCaptureList([target.transform]);
+
+        capture.Capture();
+        Assert.Equal((0, LayerMask.NameToLayer("UI")), (target.layer, straw.layer));
+        capture.ClearAllCaptureTarget();
+        capture.AddCaptureTarget(straw.transform);
+        capture.Capture();
+        Stage.Near(2, 2, capture.outPutSprite.transform.localScale);
+    }
+
+    [Fact]
+    public void A_hint_shown_again_turns_to_its_new_direction_and_bounces_only_at_its_new_place()
+    {
+        Stage.Start();
+        var tip = new GameObject("tip").AddComponent<ToolTips>();
+        tip.showIndicator(new Vector3(2, 2, 0), ToolTips.Direction.FACE_LEFT, "a");
+        Engine.Run(0.3f);
+        tip.showIndicator(new Vector3(-2, 0, 0), ToolTips.Direction.FACE_LEFT, "b");
+        Assert.Equal(270, tip.transform.eulerAngles.z, 2);
+        for (int i = 0; i < 60; i++)
+        {
+            Engine.Step();
+            Assert.InRange(tip.transform.position.x, -2.01f, -1.89f);
+        }
+        tip.transform.rotation = Quaternion.Euler(0, 0, 90);
+        tip.showIndicator(new Vector3(-2, 0, 0), ToolTips.Direction.FACE_DEFAULT, "c");
+        Assert.Equal(90, tip.transform.eulerAngles.z, 2);
+    }
+
+    [Fact]
+    public void A_fading_type_picker_with_a_highlight_suffix_lights_its_pick_and_picks_it_again_after_a_deselect()
+    {
+        var canvas = Stage.Start();
+        new GameObject("config").AddComponent<DecorationConfig>().Init();
+        var cell = Stage.UI("cell", new GameObject("prefabs"), 0, 0, 100, 100);
+        cell.transform.parent.gameObject.SetActive(false);
+        var item = cell.AddComponent<ItemCell>();
+        (item.m_Bg, item.m_Btn) = (Stage.UI("bg", cell, 0, 0, 100, 100, true), Stage.UI("btn", cell, 0, 0, 100, 100, true));
+        item.m_Bg_h = Stage.UI("bg_h", cell, 0, 0, 100, 100, true);
+        item.m_Bg_h.SetActive(false);
+        var view = Stage.UI("TypeScrollView", canvas, 0, 0, 600, 120);
+        var scroll = view.AddComponent<ScrollRect>();
+        scroll.vertical = false;
+        var content = Stage.UI("content", view, 0, 0, 600, 120);
+        content.AddComponent<GridLayoutGroup>();
+        scroll.content = (RectTransform)content.transform;
+        var picker = view.AddComponent<TypeScrollViewController>();
+        (picker.m_content, picker.m_itemPrefab, picker.m_decType) = (content, cell, DecorationConfig.m_packageIcecream);
+        (picker.m_autoLoad, picker.m_allowFade, picker.m_hightLight) = (true, true, "_h");
+        int picked = -2;
+        picker.onItemSelected = (i, unit) => picked = i;
+        Engine.Run(0.5f);
+
+        var first = content.transform.GetChild(0);
+        var highlight = first.GetComponent<ItemCell>().m_Bg_h;
+        foreach (var (index, lit) in new[] { (0, true), (-1, false), (0, true) })
+        {
+            Stage.Pointer(first.position, true);
+            Stage.Pointer(first.position, false);
+            Assert.Equal((index, lit), (picked, highlight.activeSelf));
+        }
+    }
+
+    [Fact]
+    public void A_popup_keeps_what_it_preloads_and_its_close_frees_that_but_not_the_shared_Resources_art()
+    {
+        var canvas = Stage.Start();
+        Host.Setup();
+        var shared = Resources.Load<Texture2D>("popup/bg");
+        var go = Stage.UI("PopUp", canvas, 0, 0, 400, 400);
+        var pop = go.AddComponent<BasePopUp>();
+        pop.mask = Stage.UI("mask", go, 0, 0, 400, 400, true).GetComponent<Image>();
+        pop.container = (RectTransform)Stage.UI("container", go, 0, 0, 300, 300).transform;
+        (pop.animDisables, pop.onStartEvent, pop.onShowEvent, pop.onCloseEvent) = ([], new UnityEvent(), new UnityEvent(), new UnityEvent());
+        pop.preLoadTextures =
+        [
+            new() { path = "popup/bg", folder = BasePageManager.AssetPath.Resources, type = BasePageManager.AssetType.Texture2D },
+            new() { path = "popup/photo.png", folder = BasePageManager.AssetPath.StreamingAssets, type = BasePageManager.AssetType.Sprite },
+        ];
+        Engine.Run(3);
+        var photo = pop.loadedSprite["popup/photo.png"];
+        Assert.Same(photo.texture, pop.loadedTexture2D["popup/photo.png"]);
+
+        pop.Close();
+        Engine.Run(3);
+        Assert.True(go == null && photo == null);
+        Assert.True(shared != null);
     }
 }
