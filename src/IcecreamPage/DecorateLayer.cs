@@ -24,7 +24,7 @@ namespace IcecreamPage
         public GameObject m_recipy;
 
         DecorationUtil m_curUtil;
-        int m_curIndex;
+        int m_curIndex = -1;
         bool m_canTouchDec;
         bool[] m_guidesShow = new bool[6];
 
@@ -121,13 +121,13 @@ namespace IcecreamPage
                         string path2 = "decoration/" + m_curUtil.typePath + "/" + (m_curUtil.beginIndex + m_curIndex) + "_" + (i + 1) + ".png";
                         GameObject go2 = new GameObject();
                         go2.AddComponent<SpriteRenderer>();
+                        go2.transform.SetParent (m_decorations.transform, false);
                         // Extra pieces are spread about 0.5 apart in x with a small random jitter,
                         // so repeated taps do not stack them exactly.
                         go2.transform.position = mousePos + new Vector3(i * 0.5f - 0.3f + UnityEngine.Random.Range(1, 10) * 0.02f, -0.3f + UnityEngine.Random.Range(1, 10) * 0.05f, 0);
                         go2.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, -20 + UnityEngine.Random.Range(1, 20) * 2));
 
                         StartCoroutine(SpriteLoader.LoadTexture (SpriteLoader.ResourceType.StreamingAssets, path2, go2));
-                        go2.transform.SetParent (m_decorations.transform, false);
 						go2.GetComponent<SpriteRenderer>().sortingOrder = 10;
 					}
                 }

@@ -47,12 +47,13 @@ public class IcecreamTests
         "tap 0,3", "wait 1.5", "tap 2.5,-1.5", "wait 7.5", "tap 2.5,-1.5", "wait 4",
     ];
 
-    /// <summary>From AddCreamLayer, with flavour 4 made, back to ChooseScene.</summary>
+    /// <summary>AddCreamLayer, with flavour 4 made: two scoops of it onto the cone (the list is scrolled to the last candy's tag, 6).</summary>
+    static readonly string[] Scoop =
+        ["drag 2.25,1.1 -1.5,-0.3", "wait 1", "drag 2.25,1.1 -1.5,0.3", "wait 1", "tap /Canvas/GameUILayer/Btn_Next", "wait 3"];
+
+    /// <summary>From DecorateLayer back to ChooseScene.</summary>
     static readonly string[] Finish =
     [
-        // AddCreamLayer: two scoops of flavour 4 onto the cone (the list is scrolled to the last candy's tag, 6)
-        "drag 2.25,1.1 -1.5,-0.3", "wait 1", "drag 2.25,1.1 -1.5,0.3", "wait 1",
-        "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
         // DecorateLayer: candy, its first item, two taps on the cone
         "tap /Canvas/TypeScrollView/content/0", "wait 6", "tap /Canvas/DecorationScrollView/content/0", "wait 1",
         "tap 0,0.5", "tap 0.3,-0.5", "tap /Canvas/GameUILayer/Btn_Next", "wait 3",
@@ -65,7 +66,7 @@ public class IcecreamTests
     [Fact]
     public void A_cone_with_a_new_flavour_then_one_scooped_from_it_and_a_yogurt_play_through_from_ChooseScene()
     {
-        var run = HostRun.Start([.. HostRun.ToChooseScene, .. ToAddCream, .. NewFlavour, .. Finish]);
+        var run = HostRun.Start([.. HostRun.ToChooseScene, .. ToAddCream, .. NewFlavour, .. Scoop, .. Finish]);
 
         string[] steps =
         [
@@ -84,9 +85,18 @@ public class IcecreamTests
         Assert.Contains(4, GameDatas.Instance.m_icecreamUnlock);
         Assert.True(run.CardLoaded("recipe_icecream"));
 
-        // A second cone scoops the flavour made in the first; then a yogurt, after the cone's flavour.
-        run.Then([.. ToAddCream, .. Finish]);
+        // A second cone scoops the flavour made in the first. A tap on it before any item places nothing;
+        // sprinkle item 5 puts its two extra pieces by each tap (0.3,0), not shifted by the cone's place.
+        run.Then([.. ToAddCream, .. Scoop, "tap 0.3,0", "tap /Canvas/TypeScrollView/content/1", "wait 6"]);
+        var decorations = run.Find("/GameLayer/DecorateLayer/food/decorations").transform;
+        Assert.Equal(0, decorations.childCount);
+        run.Then(["tap /Canvas/DecorationScrollView/content/5", "wait 1", .. HostRun.Times(10, "tap 0.3,0")]);
+        Assert.Equal(30, decorations.childCount);
+        foreach (Transform piece in decorations)
+            Assert.InRange(piece.position.y, -0.26f, 0.16f);
+        run.Then(Finish);
         Assert.Equal(2, PlayerPrefs.GetInt("lv_complete_count"));
+        // Then a yogurt, after the cone's flavour.
         run.Then(["tap /Canvas/Yogurt", "wait 3", "tap /Canvas/CupScroll/content/item2/Cup(Clone)", "wait 1",
             "tap /Canvas/GameUILayer/Btn_Next", "wait 3", .. HostRun.Times(2, "tap /Canvas/CreamScroll/content/Page1/Machine/handle", "wait 2"),
             "tap /Canvas/GameUILayer/Btn_Next", "wait 3", .. HostRun.Times(5, "drag /GameLayer/EatLayer/spoon /GameLayer/Drink/food", "wait 3"),
