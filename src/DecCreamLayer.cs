@@ -54,6 +54,11 @@ public class DecCreamLayer : BaseLayer
     {
         m_addCount = 0;
         m_box.GetComponent<Container>().PourFood(true, 0f);
+        // A tool that has poured sits hidden on the box; both come back to their places.
+        m_sprinkle.GetComponent<SpriteDrag>().BackPosition();
+        m_spice.GetComponent<SpriteDrag>().BackPosition();
+        m_sprinkle.GetComponent<UIEffect>().show();
+        m_spice.GetComponent<UIEffect>().show();
     }
 
     void OnBeginDragAction(SpriteDrag go)
