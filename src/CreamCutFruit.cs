@@ -110,12 +110,13 @@ public class CreamCutFruit : MonoBehaviour
             {
                 StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.Resources, m_pathPre + (m_cutCount - 1 + 1), m_cutTargetFruit));
                 m_cutTargetFruit.transform.localScale = new Vector3(-1, 1, 1);
-                m_cutTargetFruit.transform.position = GetNextCutWorldPos() + new Vector3(-0.6f, 0, 0);
+                Vector3 cutPos = GetNextCutWorldPos();
+                m_cutTargetFruit.transform.position = cutPos + new Vector3(-0.6f, 0, 0);
 
                 GameObject peace = new GameObject("piece0");
                 peace.AddComponent<SpriteRenderer>();
                 peace.transform.SetParent(this.transform, false);
-                peace.transform.position = GetNextCutWorldPos() + new Vector3(0.6f, 0, 0);
+                peace.transform.position = cutPos + new Vector3(0.6f, 0, 0);
                 peace.transform.localScale = new Vector3(-1, 1, 1);
                 peace.GetComponent<SpriteRenderer>().sortingOrder = 2;
                 StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.Resources, m_pathPre + (m_cutCount - 1 + 1), peace));
