@@ -39,11 +39,11 @@ public class HomeSceneController : GamePageManager
         m_envelope.GetComponent<AnimationHelp>().finishCallback = delegate {
             m_light.SetActive(true);
             Sequence seq = DOTween.Sequence();
-            // Appending a rotate to -180 twice only turns in the first pass; the loop restarts
-            // from the start value, while the light pulses between 0.7 and full alpha.
+            // Half a turn to -180, then half a turn more, so each loop spins the light once round
+            // while it pulses between 0.7 and full alpha.
             seq.Append(m_light.transform.DOLocalRotate(new Vector3(0, 0, -180), 2));
             seq.Join(m_light.GetComponent<SpriteRenderer>().DOFade(0.7F, 1));
-            seq.Append(m_light.transform.DOLocalRotate(new Vector3(0, 0, -180), 2));
+            seq.Append(m_light.transform.DOLocalRotate(new Vector3(0, 0, -180), 2, RotateMode.LocalAxisAdd));
             seq.Join(m_light.GetComponent<SpriteRenderer>().DOFade(1, 1));
             // Loops forever and is tagged "light" so it can be killed by id.
             seq.SetLoops(-1).SetId("light");
@@ -53,8 +53,9 @@ public class HomeSceneController : GamePageManager
         };
     }
 
-    void Destroy()
+    protected override void OnDestroy()
     {
         DOTween.Kill("light");
+        base.OnDestroy();
     }
 }
