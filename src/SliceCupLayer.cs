@@ -294,14 +294,16 @@ public class SliceCupLayer : BaseLayer
 			particle.GetComponent<Particle2DSystem>().Play ();
 			go.GetComponent<UGUIDrag> ().BackPosition ();
 			go.GetComponent<Image> ().enabled = false;
-			// This handler is added on every drop and never removed, so it runs again for each
-			// earlier drop when the item returns.
-			go.GetComponent<UGUIDrag> ().OnTweenOverAction += delegate(UGUIDrag drag) {
+			// This handler is added on every drop and removes itself when the item is back.
+			UGUIDrag.TweenDelegate onBack = null;
+			onBack = delegate(UGUIDrag drag) {
+				drag.OnTweenOverAction -= onBack;
 				drag.GetComponent<Image> ().enabled = true;
 				go.transform.localScale = scale;
 				go.transform.localEulerAngles = rotation;
 				m_gameUI.GetComponent<GameUIManager> ().ShowButton ("Btn_Next", true);
 			};
+			go.GetComponent<UGUIDrag> ().OnTweenOverAction += onBack;
 			// The candy returns to its saved place after the item has landed there.
 			m_candy.transform.position = pos;
 			m_candy.SetActive (true);
@@ -362,10 +364,13 @@ public class SliceCupLayer : BaseLayer
 		seq.AppendCallback (delegate {
 			go.GetComponent<UGUIDrag> ().BackPosition ();
 			go.GetComponent<Image> ().enabled = false;
-			// As with the candy, this handler is added each shake and never removed.
-			go.GetComponent<UGUIDrag> ().OnTweenOverAction += delegate(UGUIDrag drag) {
+			// As with the candy, this handler is added each shake and removes itself.
+			UGUIDrag.TweenDelegate onBack = null;
+			onBack = delegate(UGUIDrag drag) {
+				drag.OnTweenOverAction -= onBack;
 				drag.GetComponent<Image> ().enabled = true;
 			};
+			go.GetComponent<UGUIDrag> ().OnTweenOverAction += onBack;
 			isPouring = false;
 			m_gameUI.GetComponent<GameUIManager> ().ShowButton ("Btn_Next", true);
 			m_gameUI.GetComponent<GameUIManager> ().ShowButton ("Btn_Reset", true);
