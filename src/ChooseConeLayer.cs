@@ -73,16 +73,19 @@ public class ChooseConeLayer : BaseLayer
         }
 
         // The Next button is shown only on the first choice; later choices drop the previous cone
-        // back by the same 0.5 it was lifted.
+        // back by the same 0.5 it was lifted. A move still running is finished first, so each
+        // move starts from a resting height.
         if (m_curCone == null)
         {
             m_gameUI.ShowButton("Btn_Next", true);
         }
         else
         {
+            m_curCone.transform.DOKill(true);
             m_curCone.transform.DOLocalMoveY(m_curCone.transform.localPosition.y - 0.5f, 0.5f);
         }
 
+        go.transform.DOKill(true);
         go.transform.DOLocalMoveY(go.transform.localPosition.y + 0.5f, 0.5f);
 
         m_ok.SetActive(true);

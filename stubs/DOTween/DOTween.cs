@@ -26,11 +26,17 @@ namespace DG.Tweening
             return new Sequence();
         }
 
-        // Kills the root tweens whose id or target is targetOrId, without completing them.
-        public static int Kill(object targetOrId)
+        // Kills the root tweens whose id or target is targetOrId. With complete, each first jumps to
+        // its end and calls OnComplete, unless it loops forever.
+        public static int Kill(object targetOrId, bool complete = false)
         {
             int n = 0;
-            foreach (Tween t in Matching(targetOrId)) { t.Kill(); n++; }
+            foreach (Tween t in Matching(targetOrId))
+            {
+                bool done = complete && t.loops >= 0 && t.Goto(t.FullDuration);
+                t.Kill(); n++;
+                if (done) { t.completed = true; Tween.Call(t.onComplete); }
+            }
             return n;
         }
 

@@ -210,7 +210,7 @@ namespace DG.Tweening
         }
 
         // ---- By target ----
-        public static int DOKill(this Component target) { return DOTween.Kill(target); }
+        public static int DOKill(this Component target, bool complete = false) { return DOTween.Kill(target, complete); }
 
         public static int DOPause(this Component target) { return DOTween.Pause(target); }
     }
