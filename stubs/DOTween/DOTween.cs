@@ -33,11 +33,19 @@ namespace DG.Tweening
             int n = 0;
             foreach (Tween t in Matching(targetOrId))
             {
-                bool done = complete && t.loops >= 0 && t.Goto(t.FullDuration);
-                t.Kill(); n++;
-                if (done) { t.completed = true; Tween.Call(t.onComplete); }
+                if (complete && t.loops >= 0 && t.Goto(t.FullDuration)) Complete(t);
+                else t.Kill();
+                n++;
             }
             return n;
+        }
+
+        // A root tween that reached its end: killed, then its OnComplete runs.
+        static void Complete(Tween t)
+        {
+            t.completed = true;
+            t.Kill();
+            Tween.Call(t.onComplete);
         }
 
         public static int Pause(object targetOrId)
@@ -86,11 +94,7 @@ namespace DG.Tweening
                 {
                     t.elapsed += dt;
                     if (t.Goto(t.elapsed))
-                    {
-                        t.completed = true;
-                        t.Kill();
-                        Tween.Call(t.onComplete);
-                    }
+                        Complete(t);
                 }
                 catch (Exception e)
                 {
