@@ -94,7 +94,7 @@ public class AddCreamLayer : BaseLayer
 				}
 				else
 				{
-					decPartical = GameObject.Instantiate(Resources.Load("Prefab/Dec") as GameObject) as GameObject;
+					decPartical = GameObject.Instantiate(Resources.Load("Prefab/Dec") as GameObject);
 					decPartical.transform.SetParent(transform);
 				}
 				decPartical.GetComponent<Particle2DSystem>().sortingLayerName = "UI";
@@ -151,7 +151,7 @@ public class AddCreamLayer : BaseLayer
 	{
 		Debug.Log("=========OnEmptyBoxClick=");
 		AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_click_button,0f);
-		GameDatas.Instance.m_flavorIndex = (int)go.GetComponent<BaseObject>().tag;
+		GameDatas.Instance.m_flavorIndex = go.GetComponent<BaseObject>().tag;
         GameDatas.Instance.m_flavorsIndex = new int[4];
         for(int i = 0; i < 4; ++i)
         {
@@ -166,7 +166,7 @@ public class AddCreamLayer : BaseLayer
 	private void OnIcecreamDragBegin(GameObject go)
 	{
 		AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_spoon_ice_cone,0f);
-		int fIndex = (int)go.GetComponent<BaseObject>().tag;
+		int fIndex = go.GetComponent<BaseObject>().tag;
 		// Only flavours 4 and up get a sprinkle sprite while dragging; it is created once and
 		// re-enabled afterwards.
 		if(fIndex >= 4)
@@ -175,7 +175,7 @@ public class AddCreamLayer : BaseLayer
 			Transform tf = icecreamBox.m_cream.transform.Find("sprinkle");
 			if(tf == null)
 			{
-				GameObject ssprite = GameObject.Instantiate(Resources.Load("Prefab/Sprite") as GameObject) as GameObject;
+				GameObject ssprite = GameObject.Instantiate(Resources.Load("Prefab/Sprite") as GameObject);
 				ssprite.name = "sprinkle";
 				StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "icecream/dec/cream/sprinkle.png",ssprite,null));
 				ssprite.transform.SetParent(icecreamBox.m_cream.transform,false);
@@ -195,7 +195,7 @@ public class AddCreamLayer : BaseLayer
 
 	private void OnIcecreamDragEnd(GameObject go)
 	{
-		int fIndex = (int)go.GetComponent<BaseObject>().tag;
+		int fIndex = go.GetComponent<BaseObject>().tag;
 
 		Vector2 pos = go.GetComponent<IcecreamBox>().GetCreamWorldPos();
 

@@ -254,7 +254,7 @@ public class AddFlavorLayer : BaseLayer
 			AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_bottle_open, 0f);
             capTf.DOMove(new Vector3(0, 10), 0.6f);
         }
-        GameObject particle = GameObject.Instantiate(Resources.Load("Prefab/CornDrop") as GameObject) as GameObject;
+        GameObject particle = GameObject.Instantiate(Resources.Load("Prefab/CornDrop") as GameObject);
         particle.GetComponent<Particle2DSystem>().configValues.texture = Resources.Load("Texture/flavor"+(m_flavorIndex+1)) as Texture2D;
         particle.transform.SetParent(m_flavorBottle.transform.parent, false);
         particle.GetComponent<Particle2DSystem>().sortingLayerName = "MakeFront";

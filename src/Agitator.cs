@@ -20,7 +20,7 @@ public class Agitator : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		CollisionSpriteTool collition = gameObject.GetComponent<CollisionSpriteTool> () as CollisionSpriteTool;
+		CollisionSpriteTool collition = gameObject.GetComponent<CollisionSpriteTool> ();
 		collition.m_onHoverCollisions += OnHoverCollision;
 		collition.m_onHoverOutCollisions += OnHoverOutCollision;
 

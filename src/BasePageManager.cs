@@ -112,7 +112,7 @@ public class BasePageManager : MonoBehaviour
 		if(trans){
 			obj = trans.gameObject;
 		}else{
-			obj = GameObject.Instantiate(Resources.Load("Prefab/Finish") as GameObject) as GameObject;
+			obj = GameObject.Instantiate(Resources.Load("Prefab/Finish") as GameObject);
 			obj.transform.parent = m_gameLayer.transform;
 			obj.name = "FinishParticle";
 		}

@@ -179,8 +179,7 @@ public class BasePopUp : MonoBehaviour
 					switch (asset.type) {
 					case BasePageManager.AssetType.Texture2D:
 					case BasePageManager.AssetType.Sprite:
-						Texture2D texture = null;
-						texture = www.textureNonReadable;
+						Texture2D texture = www.textureNonReadable;
 						loadedTexture2D [asset.path] = texture;
 						if (asset.type == BasePageManager.AssetType.Sprite) {
 							loadedSprite [asset.path] = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), Vector2.one * 0.5f, 100, 0, asset.meshType);
@@ -467,7 +466,7 @@ public class BasePopUp : MonoBehaviour
 	/// </summary>
 	public static T Show<T> (string name,Transform scaleCenter=null)
     {
-        Transform obj = GameObject.Instantiate(Resources.Load<Transform>(name)) as Transform;
+        Transform obj = GameObject.Instantiate(Resources.Load<Transform>(name));
         GameObject gameObject = GameObject.FindGameObjectWithTag("Canvas");
         obj.SetParent(gameObject.transform);
         obj.transform.localScale = Vector3.one;

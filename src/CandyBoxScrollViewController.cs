@@ -31,7 +31,7 @@ public class CandyBoxScrollViewController : DragItemScrollViewController {
 		// Throws if m_decType has no entry in the decoration config.
 		DecorationUtil util  = decs[m_decType];
 		Debug.Log("===========x,y,z ==" + util.beginIndex + "," + util.totalCount + "," + util.freeCount);
-		m_cellCount = (int)util.totalCount;
+		m_cellCount = util.totalCount;
 
 		for(int i=0;i<m_content.transform.childCount;i++)
 		{

@@ -137,7 +137,7 @@ public class CookSugarLayer : BaseLayer
             AudioManager.Instance.PlayMusic(SoundConifgs.Sound_liquid_mix);
 
             //搅拌进度
-            float totalNumbers = (float)(MixMananger.Instance.m_mixNumbs * MixMananger.Instance.m_mixSpeed);
+            float totalNumbers = MixMananger.Instance.m_mixNumbs * MixMananger.Instance.m_mixSpeed;
             m_progress.GetComponent<Progress>().UpdateManualPercent(100 * MixMananger.Instance.mixCurrentCount / totalNumbers);
         }
     }

@@ -47,7 +47,7 @@ public class CupScrollView : ScrollViewController
 			item.transform.SetParent (m_content.transform,false);
 			item.AddComponent<RectTransform>();
 
-			GameObject go = GameObject.Instantiate(m_itemPrefab) as GameObject;
+			GameObject go = GameObject.Instantiate(m_itemPrefab);
 			// The tag is the cell index; click handlers read it back as the cup index.
 			go.GetComponent<BaseObject> ().tag = i;
 

@@ -144,7 +144,6 @@ public class Drink : MonoBehaviour
         back.AddComponent<SpriteRenderer>().material = Resources.Load("Material/JuiceCup") as Material;
         back.transform.SetParent(m_juice.transform, false);
         back.transform.localPosition = new Vector3(0, m_maxY, 0);
-        SpriteRenderer backSprite = back.GetComponent<SpriteRenderer>();
         GameObject front = new GameObject("front");
         front.AddComponent<SpriteRenderer>().material = Resources.Load("Material/JuiceCup") as Material;
         front.transform.SetParent(m_juice.transform, false);

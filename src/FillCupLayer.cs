@@ -21,7 +21,7 @@ public class FillCupLayer : BaseLayer {
 		base.Start ();
 		Debug.Log ("=====m_patternIndex==="+GameDatas.Instance.m_patternIndex);
 		m_machines = new List<GameObject>();
-		GameObject go = ((PageView)(m_scrollView.GetComponent<PageView>())).content.gameObject;
+		GameObject go = m_scrollView.GetComponent<PageView>().content.gameObject;
 
 
 		int len = GameDatas.Instance.m_juiceUnlock.Count;

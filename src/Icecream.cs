@@ -68,7 +68,7 @@ public class Icecream : MonoBehaviour {
             // Flavours 4 and up carry a sprinkle topping, on misses too.
             if (flavor >= 4)
             {
-                GameObject go = (GameObject)GameObject.Instantiate(Resources.Load("Prefab/Sprite") as GameObject);
+                GameObject go = GameObject.Instantiate(Resources.Load("Prefab/Sprite") as GameObject);
                 StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "icecream/dec/cream/sprinkle.png", go));
 
                 go.transform.SetParent(temp.transform, false);
@@ -90,7 +90,7 @@ public class Icecream : MonoBehaviour {
             path = "Prefab/CreamBottom";
         }
 
-        GameObject go2 = (GameObject)GameObject.Instantiate(Resources.Load(path) as GameObject);
+        GameObject go2 = GameObject.Instantiate(Resources.Load(path) as GameObject);
         StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "icecream/dec/cream/" + (flavor + 1) + ".png", go2));
 
         go2.transform.SetParent(m_cream.transform, false);
@@ -102,7 +102,7 @@ public class Icecream : MonoBehaviour {
 
         if (flavor >= 4)
         {
-            GameObject go = (GameObject)GameObject.Instantiate(Resources.Load("Prefab/Sprite") as GameObject);
+            GameObject go = GameObject.Instantiate(Resources.Load("Prefab/Sprite") as GameObject);
             StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "icecream/dec/cream/sprinkle.png", go));
 
             go.transform.SetParent(go2.transform, false);

@@ -141,7 +141,7 @@ public class MixFlourLayer : BaseLayer {
         if (tag == (int)IngredientTag.eMilk)
         {
            target.GetComponent<Container>().Reset();
-           GameObject particle = (GameObject)Instantiate(Resources.Load("Prefab/PourMilk") as GameObject);
+           GameObject particle = Instantiate(Resources.Load("Prefab/PourMilk") as GameObject);
            particle.transform.SetParent(target.transform.parent, false);
             particle.GetComponent<Particle2DSystem>().sortingLayerName = "MakeFront";
            
@@ -179,7 +179,7 @@ public class MixFlourLayer : BaseLayer {
         else if (tag == (int)IngredientTag.eSalt)
         {
           
-            GameObject particle = (GameObject)Instantiate(Resources.Load("Prefab/PourSugar") as GameObject);
+            GameObject particle = Instantiate(Resources.Load("Prefab/PourSugar") as GameObject);
             particle.transform.SetParent(target.transform, false);
             particle.GetComponent<Particle2DSystem>().sortingLayerName = "MakeFront";
             particle.transform.localRotation = Quaternion.Euler(new Vector3(0, 0,-target.GetComponent<PourIngredient>().rotateAngle));
@@ -207,7 +207,7 @@ public class MixFlourLayer : BaseLayer {
             }));
         }else if(tag == (int)IngredientTag.ePowder)
         {
-            GameObject particle = (GameObject)Instantiate(Resources.Load("Prefab/PourFlour") as GameObject);
+            GameObject particle = Instantiate(Resources.Load("Prefab/PourFlour") as GameObject);
             particle.transform.SetParent(target.transform.parent, false);
             particle.GetComponent<Particle2DSystem>().sortingLayerName = "MakeFront";
             target.GetComponent<PourIngredient>().onPouring = delegate()
@@ -235,7 +235,7 @@ public class MixFlourLayer : BaseLayer {
         }
         else if (tag == (int)IngredientTag.eFloorSpoon)
         {
-            GameObject particle = (GameObject)Instantiate(Resources.Load("Prefab/PourFlour") as GameObject);
+            GameObject particle = Instantiate(Resources.Load("Prefab/PourFlour") as GameObject);
             particle.transform.SetParent(target.transform.parent, false);
             particle.GetComponent<Particle2DSystem>().sortingLayerName = "MakeFront";
             target.GetComponent<PourIngredient>().onPouring = delegate()
@@ -504,7 +504,7 @@ public class MixFlourLayer : BaseLayer {
             cap.DOMove(new Vector3(0, 10), 0.6f); 
         }
        
-        GameObject particle = (GameObject)Instantiate(Resources.Load("Prefab/CornDrop") as GameObject);
+        GameObject particle = Instantiate(Resources.Load("Prefab/CornDrop") as GameObject);
         // The drop texture matches the chosen flavour, named with the 1-based index.
         particle.GetComponent<Particle2DSystem>().configValues.texture = Resources.Load("Texture/flavor"+(m_flavorIndex+1)) as Texture2D;
         particle.transform.SetParent(m_flavorBottle.transform.parent,false);

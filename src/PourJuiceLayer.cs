@@ -54,7 +54,7 @@ public class PourJuiceLayer : BaseLayer
         {
             Transform page = views.transform.Find("Page" + (i + 1));
 
-            GameObject machine = MonoBehaviour.Instantiate(Resources.Load("Prefab/JuiceMachine") as GameObject) as GameObject;
+            GameObject machine = MonoBehaviour.Instantiate(Resources.Load("Prefab/JuiceMachine") as GameObject);
             machine.transform.SetParent(page, false);
             machine.name = "Machine";
             machine.transform.localPosition = new Vector3(0, 0, 0);
@@ -131,7 +131,7 @@ public class PourJuiceLayer : BaseLayer
         }
 
         // The prefab follows the blender index, e.g. 2 loads "Prefab/BlenderCup2".
-        GameObject cup = MonoBehaviour.Instantiate(Resources.Load("Prefab/BlenderCup" + m_blenderTag) as GameObject) as GameObject;
+        GameObject cup = MonoBehaviour.Instantiate(Resources.Load("Prefab/BlenderCup" + m_blenderTag) as GameObject);
         cup.name = "Cup";
         cup.transform.SetParent(m_cup.transform, false);
         cup.transform.localPosition = new Vector3(0, 0, 0);
@@ -194,7 +194,7 @@ public class PourJuiceLayer : BaseLayer
     /// </summary>
     private void OnDragActionTriggerEvent(SpriteDrag drag, CollisionSpriteTool tool)
     {
-        var obj = MonoBehaviour.Instantiate(Resources.Load("Prefab/PourJuice") as GameObject) as GameObject;
+        var obj = MonoBehaviour.Instantiate(Resources.Load("Prefab/PourJuice") as GameObject);
         if (m_group == 0)
         {
             obj.GetComponent<Particle2DSystem>().configValues.texture = Resources.Load("Texture/milkshake" + (m_flavorIndex + 1)) as Texture;

@@ -61,7 +61,7 @@ public class PourWaterLayer : BaseLayer
         }
         else
         {
-            particleWater = MonoBehaviour.Instantiate(Resources.Load("Prefab/Water") as GameObject) as GameObject;
+            particleWater = MonoBehaviour.Instantiate(Resources.Load("Prefab/Water") as GameObject);
             particleWater.name = "waterParticle";
             particleWater.transform.SetParent(transform, false);
         }
@@ -74,7 +74,7 @@ public class PourWaterLayer : BaseLayer
         }
         else
         {
-            particleWaterDrop = MonoBehaviour.Instantiate(Resources.Load("Prefab/WaterDrop") as GameObject) as GameObject;
+            particleWaterDrop = MonoBehaviour.Instantiate(Resources.Load("Prefab/WaterDrop") as GameObject);
             particleWaterDrop.name = "dropParticle";
             particleWaterDrop.transform.SetParent(transform, false);
         }

@@ -66,7 +66,7 @@ public class ScrollViewController : MonoBehaviour {
 		}
 		m_itemsList.Clear();
 		for(int i =  0;i<m_cellCount;i++) {
-			GameObject btn = Instantiate(m_itemPrefab) as GameObject;
+			GameObject btn = Instantiate(m_itemPrefab);
 			// The index is stored both as the tag and as the name; OnClick parses the name back,
 			// so names must stay numeric.
 			btn.AddComponent<BaseObject>().tag = i;

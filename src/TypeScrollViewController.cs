@@ -93,7 +93,7 @@ public class TypeScrollViewController : MonoBehaviour {
 		m_itemsList.Clear();
 		for (int i = 0; i < m_cellCount; i++) {
 			DecorationTypeUtil unit = m_decList[i];
-			GameObject btn = Instantiate (m_itemPrefab) as GameObject;
+			GameObject btn = Instantiate (m_itemPrefab);
 			btn.AddComponent<BaseObject>().tag = i;
 			btn.name = i.ToString ();			
 			btn.transform.SetParent (m_content.transform, false);
