@@ -38,7 +38,7 @@ namespace UnityEngine
             {
                 GameObject prefab = Prefab(path);
                 if (prefab == null) return null;
-                return systemTypeInstance == typeof(GameObject) ? prefab : (Object)prefab.GetComponent(systemTypeInstance);
+                return systemTypeInstance == typeof(GameObject) ? prefab : prefab.GetComponent(systemTypeInstance);
             }
             return Placeholder(path, systemTypeInstance);
         }
