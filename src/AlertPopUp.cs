@@ -46,8 +46,8 @@ public class AlertPopUp: SoundView
 	/// <returns>The alert.</returns>
 	public static AlertPopUp CreateAlert()
 	{
-		RectTransform p = Resources.Load<RectTransform>("AlertPopUp");
-		if(p)
+		RectTransform prefab = Resources.Load<RectTransform>("AlertPopUp");
+		if(prefab)
 		{
 			int n = SceneManager.sceneCount;
 			//只需要处理最后一个Scene UnityScene or UnitySubScene
@@ -68,14 +68,14 @@ public class AlertPopUp: SoundView
 			if(canvas == null)
 				canvas = GameObject.Find("Canvas");
 
-			RectTransform r = Instantiate(p);
-			r.SetParent(canvas.transform);
+			RectTransform alert = Instantiate(prefab);
+			alert.SetParent(canvas.transform);
 			// SetParent keeps the world transform, so scale and position are reset to sit centred
 			// under the canvas.
-			r.localScale = Vector3.one;
-			r.localPosition = Vector3.zero;
+			alert.localScale = Vector3.one;
+			alert.localPosition = Vector3.zero;
 
-			return r.GetComponent<AlertPopUp>();
+			return alert.GetComponent<AlertPopUp>();
 		}
 		// Null when no AlertPopUp prefab is found in Resources.
 		return null;
