@@ -27,12 +27,12 @@ public class Cone : MonoBehaviour
         // With index 0 this builds prefix + "cone1_1.png" for the body and "cone1_0.png" for the
         // front; the index is zero-based, the file numbers start at 1.
         string path = m_pathPre + "cone" + (index + 1) + "_1" + ".png";
-        string path2 = m_pathPre + "cone" + (index + 1) + "_0" + ".png";
+        string frontPath = m_pathPre + "cone" + (index + 1) + "_0" + ".png";
         StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, path, m_cone));
 
         if (m_coneFront != null)
         {
-            StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, path2, m_coneFront));
+            StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, frontPath, m_coneFront));
         }
     }
 
