@@ -177,7 +177,6 @@ public class Drink : MonoBehaviour
                 back.AddComponent<SpriteRenderer>().material = m_cupMat;
                 back.transform.SetParent(m_juice.transform, false);
                 back.transform.localPosition = new Vector3(0, m_minY, 0);
-                SpriteRenderer backSprite = back.GetComponent<SpriteRenderer>();
                 StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, m_pathPre + "juice" + (flavorIndex + 1) + ".png", back, () =>
                   {
                       StartCoroutine("UpdateJuice");
