@@ -272,20 +272,20 @@ public class Drink : MonoBehaviour
         {
             return;
         }
-        GameObject objTemp = new GameObject("temp");
-        objTemp.AddComponent<SpriteRenderer>();
-        objTemp.transform.SetParent(transform, false);
-        objTemp.transform.localPosition = m_stickPosition;
-        objTemp.GetComponent<SpriteRenderer>().sortingOrder = m_straw.GetComponent<SpriteRenderer>().sortingOrder;
-        StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, m_pathStrawPre + "straw" + (m_strawIndex + 1) + ".png", objTemp));
+        GameObject oldStraw = new GameObject("temp");
+        oldStraw.AddComponent<SpriteRenderer>();
+        oldStraw.transform.SetParent(transform, false);
+        oldStraw.transform.localPosition = m_stickPosition;
+        oldStraw.GetComponent<SpriteRenderer>().sortingOrder = m_straw.GetComponent<SpriteRenderer>().sortingOrder;
+        StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, m_pathStrawPre + "straw" + (m_strawIndex + 1) + ".png", oldStraw));
         Sequence sequnce = DOTween.Sequence();
-        objTemp.transform.DOLocalRotate(new Vector3(0, 0, -20), 1);
-        sequnce.Append(objTemp.transform.DOLocalMoveY(5, 0.3f));
-        sequnce.Append(objTemp.transform.DOLocalMoveX(10, 1f));
+        oldStraw.transform.DOLocalRotate(new Vector3(0, 0, -20), 1);
+        sequnce.Append(oldStraw.transform.DOLocalMoveY(5, 0.3f));
+        sequnce.Append(oldStraw.transform.DOLocalMoveX(10, 1f));
         sequnce.AppendCallback(() =>
         {
             // The temporary straw is destroyed once the fly-off sequence ends.
-            Destroy(objTemp);
+            Destroy(oldStraw);
         });
     }
 
