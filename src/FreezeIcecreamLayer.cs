@@ -74,10 +74,10 @@ public class FreezeIcecreamLayer : BaseLayer {
                 GuideManager.Instance.RemoveAllGuides();
 
                 m_progress.GetComponent<UIEffect>().show ();
-                Progress progress1 = m_progress.GetComponent<Progress>();
+                Progress progress = m_progress.GetComponent<Progress>();
                 // The bar reaches 70% over the freeze duration; the OK and bad windows take it to
                 // 100%.
-                progress1.UpdatePercent(70, freezer.m_freezeDuration);
+                progress.UpdatePercent(70, freezer.m_freezeDuration);
 
                 Container c = m_box.GetComponent<Container>();
                 c.PourFood(true, 5);
@@ -86,8 +86,8 @@ public class FreezeIcecreamLayer : BaseLayer {
             }
             else if (state == Freezer.FreezeState.FreezeOk)
             {
-                Progress progress1 = m_progress.GetComponent<Progress>();
-                progress1.UpdatePercent(100, freezer.m_freezeBadDuration + freezer.m_freezeOKDuration);
+                Progress progress = m_progress.GetComponent<Progress>();
+                progress.UpdatePercent(100, freezer.m_freezeBadDuration + freezer.m_freezeOKDuration);
 
                 // The bad timer starts at once; the switch stays enabled only for
                 // m_freezeOKDuration, then guide and switch are turned off.
@@ -108,8 +108,8 @@ public class FreezeIcecreamLayer : BaseLayer {
                 Debug.Log("=============FreezeStop======");
                 GuideManager.Instance.RemoveAllGuides();
                 AudioManager.Instance.PlaySoundEffect(SoundConifgs.Vo_well_done);
-                Progress progress1 = m_progress.GetComponent<Progress>();
-                progress1.StopUpdate();
+                Progress progress = m_progress.GetComponent<Progress>();
+                progress.StopUpdate();
                 freezer.StopFreeze();
                 Sequence seq = DOTween.Sequence();
                 seq.PrependInterval(0.5f);
