@@ -46,8 +46,7 @@ public class FreezeIcecreamLayer : BaseLayer {
         // After a failed freeze the box and freezer are rebuilt so the player can try again.
         m_freezer.GetComponent<UIEffect>().OnDisAppearEnd += delegate ()
         {
-            Container c = m_box.GetComponent<Container>();
-            c.ResetFood();
+            m_box.GetComponent<Container>().ResetFood();
 
             m_box.GetComponent<Container>().AddFood("icecream/box/" + (m_flavorIndex + 1) + ".png", null, false, 0, new Vector3(0, -0.12f, 0));
             m_box.GetComponent<Container>().AddFood("icecream/dec/sprinkle2.png", null, false, 3);
@@ -79,8 +78,7 @@ public class FreezeIcecreamLayer : BaseLayer {
                 // 100%.
                 progress.UpdatePercent(70, freezer.m_freezeDuration);
 
-                Container c = m_box.GetComponent<Container>();
-                c.PourFood(true, 5);
+                m_box.GetComponent<Container>().PourFood(true, 5);
                 m_box.GetComponent<Container>().AddFood("icecream/box/freezed/" + (m_flavorIndex + 1) + ".png", null, true, 4, new Vector3(0, -0.12f, 0));
                 m_box.GetComponent<Container>().AddFood("icecream/dec/sprinkle2.png", null, true, 2);
             }
