@@ -21,19 +21,19 @@ public class Indicators : MonoBehaviour {
 	/// A prefab argument wins over tipsPrefab; with neither set nothing is shown.
 	/// </summary>
 	public void showIndicator(Vector3 pos, string name, ToolTips.Direction dire = ToolTips.Direction.FACE_DEFAULT, ToolTips prefab = null){
-		ToolTips tip = null;
+		ToolTips chosenPrefab = null;
 
 		//make sure to use prefab parameters first
 		if (prefab != null) {
-			tip = prefab;
+			chosenPrefab = prefab;
 		} else if(tipsPrefab != null){
-			tip = tipsPrefab;
+			chosenPrefab = tipsPrefab;
 		}
 
-		if (tip == null) {
+		if (chosenPrefab == null) {
 			return ;
 		}
-		ToolTips tips = Instantiate (tip);
+		ToolTips tips = Instantiate (chosenPrefab);
 		tips.transform.SetParent (transform, false);
 		if (dire == ToolTips.Direction.FACE_DEFAULT) {
 			tips.showIndicator (pos,name);
