@@ -63,10 +63,10 @@ public class Loading : MonoBehaviour
 		current = this;   
 		// Flags input as over UI for the whole loading lifetime; cleared in RemoveAnim.
 		InputUtil.isOnUI = true;
-		Vector3 tmp = transform.position;    
+		Vector3 pos = transform.position;    
 		// Placed behind the near plane until Start repositions it in front of the camera.
-		tmp.z = Camera.main.transform.position.z + Camera.main.nearClipPlane - 100;
-		transform.position = tmp;
+		pos.z = Camera.main.transform.position.z + Camera.main.nearClipPlane - 100;
+		transform.position = pos;
 		// Survives scene changes so the overlay covers both the LoadingPage hop and the target
 		// load.
 		DontDestroyOnLoad (gameObject);
@@ -191,15 +191,15 @@ public class Loading : MonoBehaviour
 	private void AddCanvasBlock ()
 	{            
 		Debug.Log ("=============AddCanvasBlock========0");
-		GameObject tmp = new GameObject ("___block");
-		m_canvasBlock = tmp.AddComponent<Image> ();             
+		GameObject blockObj = new GameObject ("___block");
+		m_canvasBlock = blockObj.AddComponent<Image> ();             
 		m_canvasBlock.color = new Color (0, 0, 0, 0);                                    
 		// 2048 square transparent image parented to the "Canvas"-tagged object to swallow touches;
 		// fails if no object has that tag.
 		m_canvasBlock.rectTransform.sizeDelta = new Vector2(2048,2048);                                     
-		tmp.transform.SetParent (GameObject.FindGameObjectWithTag("Canvas").transform, false);
-		tmp.transform.localScale = Vector3.one;
-		tmp.transform.localPosition = Vector3.zero;                                     
+		blockObj.transform.SetParent (GameObject.FindGameObjectWithTag("Canvas").transform, false);
+		blockObj.transform.localScale = Vector3.one;
+		blockObj.transform.localPosition = Vector3.zero;                                     
 	}
 
 	public static Loading Create (string nextScene, float delay = 0) {                    
