@@ -123,9 +123,9 @@ public class MixCreamLayer : BaseLayer {
 	{
 		//buff 移到最上层
 		go.GetComponent<SpriteRenderer>().sortingLayerName = "Tool";
-		var sortLayer = go.GetComponent<Container> ();
-		if (sortLayer != null) {
-			sortLayer.SetSortLayer("Tool");
+		var container = go.GetComponent<Container> ();
+		if (container != null) {
+			container.SetSortLayer("Tool");
 		}
 
 		//判断是不是打蛋盆等放上去高度不同的
@@ -157,9 +157,9 @@ public class MixCreamLayer : BaseLayer {
 			{
 				 go.GetComponent<SpriteRenderer>().sortingLayerName = "Default";
 
-				var sortLayer = go.GetComponent<Container> ();
-				if (sortLayer != null) {
-					sortLayer.SetSortLayer("Default");
+				var container = go.GetComponent<Container> ();
+				if (container != null) {
+					container.SetSortLayer("Default");
 				}
 			}
 		)
@@ -186,9 +186,9 @@ public class MixCreamLayer : BaseLayer {
 		go.GetComponent<SpriteRenderer>().sortingLayerName = "Make";
 
 		//判断是哪个原料
-		var sortLayer = go.GetComponent<Container> ();
-		if (sortLayer != null) {
-			sortLayer.SetSortLayer("Make");
+		var container = go.GetComponent<Container> ();
+		if (container != null) {
+			container.SetSortLayer("Make");
 		}
 		//牛奶
 		if (tag == (int)IngredientTag.eMilk)
@@ -291,9 +291,9 @@ public class MixCreamLayer : BaseLayer {
 					FinishAddIngredient(2);
 				}
 			};
-			// sortLayer is this butter object's own Container; the null check above does not cover
+			// container is this butter object's own Container; the null check above does not cover
 			// this line, so butter must have one.
-			sortLayer.PourFood(true,2.5f);
+			container.PourFood(true,2.5f);
 			PourIngredient pour = go.GetComponent<PourIngredient>();
 			pour.DoPourIngredient();
 		}
