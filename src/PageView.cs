@@ -126,8 +126,8 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         m_moveTime += Time.deltaTime;
         float t = m_snapTime > 0 ? Mathf.Clamp01(m_moveTime / m_snapTime) : 1;
         // Out-quad: fast start, gentle landing.
-        float k = 1 - (1 - t) * (1 - t);
-        SetContentX(Mathf.Lerp(m_moveFromX, m_moveToX, k));
+        float eased = 1 - (1 - t) * (1 - t);
+        SetContentX(Mathf.Lerp(m_moveFromX, m_moveToX, eased));
         if (t >= 1)
         {
             m_moving = false;
@@ -150,9 +150,9 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     /// </summary>
     float ScreenToContentX(Vector2 from, Vector2 to, Camera cam)
     {
-        Vector3 a = content.parent.InverseTransformPoint(cam.ScreenToWorldPoint(new Vector3(from.x, from.y, 0)));
-        Vector3 b = content.parent.InverseTransformPoint(cam.ScreenToWorldPoint(new Vector3(to.x, to.y, 0)));
-        return b.x - a.x;
+        Vector3 fromPos = content.parent.InverseTransformPoint(cam.ScreenToWorldPoint(new Vector3(from.x, from.y, 0)));
+        Vector3 toPos = content.parent.InverseTransformPoint(cam.ScreenToWorldPoint(new Vector3(to.x, to.y, 0)));
+        return toPos.x - fromPos.x;
     }
 
     public void OnBeginDrag(PointerEventData eventData)
