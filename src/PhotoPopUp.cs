@@ -88,13 +88,13 @@ public class PhotoPopUp : MonoBehaviour
         GameObject go = new GameObject("__temp");
         // Full-screen flash: a 2048x2048 image that fades out over 0.75s after 0.25s, then
         // destroys itself.
-        Image mask = go.AddComponent<Image>();
-        mask.rectTransform.sizeDelta = new Vector2(2048, 2048);
+        Image flash = go.AddComponent<Image>();
+        flash.rectTransform.sizeDelta = new Vector2(2048, 2048);
         go.transform.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform, false);
         go.transform.localScale = Vector3.one;
         go.transform.localPosition = Vector3.zero;
 
-        mask.DOFade(0, 0.75f).SetDelay(0.25f).OnComplete(() =>
+        flash.DOFade(0, 0.75f).SetDelay(0.25f).OnComplete(() =>
         {
             Destroy(go);
         });
