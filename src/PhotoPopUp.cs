@@ -36,16 +36,16 @@ public class PhotoPopUp : MonoBehaviour
         {
             // Child 0 and child 1 act as opposite corners; in screen space child 0 must be left of
             // and above child 1, or width or height goes negative.
-            Vector3 v1 = m_camereZone.transform.GetChild(0).position;
-            Vector3 v2 = m_camereZone.transform.GetChild(1).position;
+            Vector3 topLeft = m_camereZone.transform.GetChild(0).position;
+            Vector3 bottomRight = m_camereZone.transform.GetChild(1).position;
 
-            v1 = Camera.main.WorldToScreenPoint(v1);
-            v2 = Camera.main.WorldToScreenPoint(v2);
+            topLeft = Camera.main.WorldToScreenPoint(topLeft);
+            bottomRight = Camera.main.WorldToScreenPoint(bottomRight);
 
-            m_rect.x = v1.x;
-            m_rect.y = v2.y;
-            m_rect.width = v2.x - v1.x;
-            m_rect.height = v1.y - v2.y;
+            m_rect.x = topLeft.x;
+            m_rect.y = bottomRight.y;
+            m_rect.width = bottomRight.x - topLeft.x;
+            m_rect.height = topLeft.y - bottomRight.y;
         }
         // Zero height yields an infinite or NaN aspect ratio.
         pic.GetComponent<AspectRatioFitter>().aspectRatio = m_rect.width / m_rect.height;
