@@ -44,11 +44,11 @@ public class PourWaterLayer : BaseLayer
 
     private void OnDragActionTriggle(SpriteDrag go, CollisionSpriteTool tool)
     {
-        var pourM = m_water.GetComponent<PourIngredient>();
+        var pour = m_water.GetComponent<PourIngredient>();
 
         // The pour target walks a 2x2 grid, column from count % 2 and row from count / 2. Counts 0
         // to 3 give (0.8, 3.5), (2.37, 3.5), (0.8, 2.7), (2.37, 2.7).
-        pourM.targetOffset = new Vector3(0.8f + m_addCount % 2 * 1.57f, 3.5f - m_addCount / 2 * 0.8f, 0f);
+        pour.targetOffset = new Vector3(0.8f + m_addCount % 2 * 1.57f, 3.5f - m_addCount / 2 * 0.8f, 0f);
 
         GameObject particleWater;
         GameObject particleWaterDrop;
@@ -82,7 +82,7 @@ public class PourWaterLayer : BaseLayer
         particleWaterDrop.GetComponent<Particle2DSystem>().sortingLayerName = "UI";
 
         // The callbacks are replaced on every pour.
-        pourM.onPouring = () =>
+        pour.onPouring = () =>
         {
             AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_pouring_juice);
 
@@ -91,13 +91,13 @@ public class PourWaterLayer : BaseLayer
             m_model.GetComponent<Container>().AddFood("tool/module/water" + (m_modelIndex + 1) + "_" + (m_addCount + 1) + ".png", null, true, 2f, default(Vector2));
 
             particleWater.GetComponent<Particle2DSystem>().Play(); 
-            particleWater.transform.position = pourM.triggle.transform.position;
+            particleWater.transform.position = pour.triggle.transform.position;
 
             particleWaterDrop.GetComponent<Particle2DSystem>().Play(); 
-            particleWaterDrop.transform.position = pourM.triggle.transform.position;
+            particleWaterDrop.transform.position = pour.triggle.transform.position;
 
         };
-        pourM.onPourFinish = () =>
+        pour.onPourFinish = () =>
         {
             m_addCount++;
             Debug.Log("===========" + m_addCount);
@@ -128,6 +128,6 @@ public class PourWaterLayer : BaseLayer
             }
         };
 
-        pourM.DoPourIngredient();
+        pour.DoPourIngredient();
     }
 }
