@@ -57,10 +57,10 @@ public class RateUsPopUp : MonoBehaviour {
 		PopupLayer popup = PopupLayer.CreateAlert();
 		popup.UpdateTexte("Your suggestion and comments will be taken into consideration for our next app.");
 		popup.UpdateSize(new Vector2(500,500));
-		popup.OnCallBack +=  x=>
+		popup.OnCallBack +=  confirmed=>
 		{
 			Debug.Log("====================confirm=========");
-			if(x)
+			if(confirmed)
 			{
 				UnlockManager.instance.SaveRateused();
 				PluginManager.Instance.internalSDk.rateUs();
