@@ -37,11 +37,11 @@ namespace SlushyPage{
 
             // Every ingredient shares the same drag handlers; the tag decides cream, sprinkle or
             // lid behaviour.
-            foreach(GameObject fri in m_ingredients){
-                fri.GetComponent<CollisionSpriteTool>().DragActionTriggerEvent += OnDragActionTriggerEvent;
+            foreach(GameObject ingredient in m_ingredients){
+                ingredient.GetComponent<CollisionSpriteTool>().DragActionTriggerEvent += OnDragActionTriggerEvent;
 
-                fri.GetComponent<SpriteDrag>().OnBeginDragAction += OnBeginDragAction;
-                fri.GetComponent<SpriteDrag>().OnEndDragAction += OnEndDragAction;
+                ingredient.GetComponent<SpriteDrag>().OnBeginDragAction += OnBeginDragAction;
+                ingredient.GetComponent<SpriteDrag>().OnEndDragAction += OnEndDragAction;
             }
 
             AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_tool_slide,0.3f);
@@ -193,15 +193,15 @@ namespace SlushyPage{
                 AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_tool_slide,0f);
 
                 for(int i = 0;i < 3;i++){
-                    GameObject fri = m_ingredients[i+1];
-                    fri.SetActive(true);
+                    GameObject ingredient = m_ingredients[i+1];
+                    ingredient.SetActive(true);
                 }
             }else if(step == 1){
                 AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_tool_slide,0f);
 
                 for(int i = 4;i < 6;i++){
-                    GameObject fri = m_ingredients[i];
-                    fri.SetActive(true);
+                    GameObject ingredient = m_ingredients[i];
+                    ingredient.SetActive(true);
                 }
             }else if(step == 2){
                 // Captured before the drink moves aside, so the image holds the finished topping
@@ -210,8 +210,8 @@ namespace SlushyPage{
                 AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_tool_slide,0f);
                 AudioManager.Instance.PlaySoundEffect(SoundConifgs.Vo_dont_forget_lid_on,0.6f);
                 m_drink.transform.DOMoveX(-1.45f,0.5f).OnComplete(()=>{
-                    GameObject fri = m_ingredients[6];
-                    fri.SetActive(true);
+                    GameObject ingredient = m_ingredients[6];
+                    ingredient.SetActive(true);
                 }).SetDelay(0.3f);
             }else if(step ==3){
                 OnNextStep(1.0f,-1);
