@@ -89,11 +89,11 @@ namespace Sundae
 			m_cupIndex = index;
 			
 			if(m_cup){
-				// The lambda captures temp, not the field, because m_cup is replaced below before
+				// The lambda captures oldCup, not the field, because m_cup is replaced below before
 				// the tween completes.
-				GameObject temp = m_cup;
+				GameObject oldCup = m_cup;
 				m_cup.transform.DOMoveX (m_cup.transform.position.x + 15,0.5f).OnComplete (
-					()=>{Destroy(temp);}
+					()=>{Destroy(oldCup);}
 				);
 				
 			}
