@@ -207,9 +207,9 @@ namespace SundaePage{
 				
 				// The particle object is created once and reused for later bites, found by its
 				// name.
-				Transform parent = transform.Find("eat_particle");
-				if(parent != null){
-					particle = parent.gameObject;
+				Transform particleTf = transform.Find("eat_particle");
+				if(particleTf != null){
+					particle = particleTf.gameObject;
 				}else{
 					particle = GameObject.Instantiate(Resources.Load("Prefab/Bit") as GameObject);
 					particle.name = "eat_particle";
