@@ -33,8 +33,8 @@ public class TouchManager : MonoBehaviour
         {
             if (m_instance == null)
             {
-                GameObject singlet_ton = new GameObject("[TouchManager]");
-                return singlet_ton.AddComponent<TouchManager>();
+                GameObject singleton = new GameObject("[TouchManager]");
+                return singleton.AddComponent<TouchManager>();
             }
 
             return m_instance;
