@@ -19,7 +19,7 @@ public class TouchManager : MonoBehaviour
     }
 
     //time of the last mouse release.
-    private float lastCaculatePercentTime;
+    private float lastReleaseTime;
 
     private static TouchManager m_instance;
 
@@ -243,8 +243,8 @@ public class TouchManager : MonoBehaviour
             {
                 // touhTime is the gap between the last two releases; the first release measures
                 // from time 0.
-                this.touhTime = Time.time - lastCaculatePercentTime;
-                lastCaculatePercentTime = Time.time;
+                this.touhTime = Time.time - lastReleaseTime;
+                lastReleaseTime = Time.time;
             }
             touchStartPos = Input.mousePosition;
 
