@@ -144,8 +144,6 @@ public class TouchManager : MonoBehaviour
                     return;
                 }
 
-                Vector2 offset = touch.position - touchStartPos;
-
                // Listeners receive the previous position; it is then moved to the current one, so
                // each Moved event reports where the last step started.
                onFirstTouchMoved(new TouchEventArgs(touchStartPos, 0));
