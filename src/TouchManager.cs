@@ -262,9 +262,9 @@ public class TouchManager : MonoBehaviour
                 return;
             }
 
-            Vector2 offset1 = (Vector2)Input.mousePosition - touchStartPos;
+            Vector2 offset = (Vector2)Input.mousePosition - touchStartPos;
             // No move event is raised while the pointer stays still.
-            if (offset1 == Vector2.zero)
+            if (offset == Vector2.zero)
             {
                 return;
             }
