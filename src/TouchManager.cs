@@ -19,7 +19,7 @@ public class TouchManager : MonoBehaviour
     }
 
     //time of the last mouse release.
-    private float lastCaculatePercentTime;
+    private float lastReleaseTime;
 
     private static TouchManager m_instance;
 
@@ -33,8 +33,8 @@ public class TouchManager : MonoBehaviour
         {
             if (m_instance == null)
             {
-                GameObject singlet_ton = new GameObject("[TouchManager]");
-                return singlet_ton.AddComponent<TouchManager>();
+                GameObject singleton = new GameObject("[TouchManager]");
+                return singleton.AddComponent<TouchManager>();
             }
 
             return m_instance;
@@ -144,8 +144,6 @@ public class TouchManager : MonoBehaviour
                     return;
                 }
 
-                Vector2 offset = touch.position - touchStartPos;
-
                // Listeners receive the previous position; it is then moved to the current one, so
                // each Moved event reports where the last step started.
                onFirstTouchMoved(new TouchEventArgs(touchStartPos, 0));
@@ -243,8 +241,8 @@ public class TouchManager : MonoBehaviour
             {
                 // touhTime is the gap between the last two releases; the first release measures
                 // from time 0.
-                this.touhTime = Time.time - lastCaculatePercentTime;
-                lastCaculatePercentTime = Time.time;
+                this.touhTime = Time.time - lastReleaseTime;
+                lastReleaseTime = Time.time;
             }
             touchStartPos = Input.mousePosition;
 
@@ -264,9 +262,9 @@ public class TouchManager : MonoBehaviour
                 return;
             }
 
-            Vector2 offset1 = (Vector2)Input.mousePosition - touchStartPos;
+            Vector2 offset = (Vector2)Input.mousePosition - touchStartPos;
             // No move event is raised while the pointer stays still.
-            if (offset1 == Vector2.zero)
+            if (offset == Vector2.zero)
             {
                 return;
             }
