@@ -119,8 +119,8 @@ public class AddBlenderLayer : BaseLayer{
 		tool.DragActionTriggerEvent = OnDragActionTriggerEvent;
 		m_bowl.GetComponent<SpriteDrag>().OnBeginDragAction += OnDragBegin;
 		m_bowl.GetComponent<SpriteDrag>().OnEndDragAction += OnDragEnd;
-		PourIngredient bIp = m_bowl.GetComponent<PourIngredient>();
-		bIp.target = m_cup;
+		PourIngredient bowlIp = m_bowl.GetComponent<PourIngredient>();
+		bowlIp.target = m_cup;
 		AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_tool_slide,0.5f);
 	}
 
@@ -194,18 +194,18 @@ public class AddBlenderLayer : BaseLayer{
 				// The mould's four pieces are replaced by four ice pieces in a 2x2 grid in the
 				// cup: x offsets -0.35 and 0.65, y offsets 0.4 and 0.
 				for(int i = 0; i < 4; i++) {
-					GameObject ice1 = GameObject.Instantiate(Resources.Load("Prefab/ice")as GameObject);
-					StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets,"tool/module/ice"+(m_modelIndex+1)+".png",ice1,()=> {
-						Vector2 size = ice1.GetComponent<SpriteRenderer>().bounds.size;
+					GameObject icePiece = GameObject.Instantiate(Resources.Load("Prefab/ice")as GameObject);
+					StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets,"tool/module/ice"+(m_modelIndex+1)+".png",icePiece,()=> {
+						Vector2 size = icePiece.GetComponent<SpriteRenderer>().bounds.size;
 						// The collider is added only after the texture loads, so its radius comes
 						// from the real sprite size, 30% of its smaller side.
-						ice1.AddComponent<CircleCollider2D>().radius = Mathf.Min(size.x,size.y)*0.3f;
+						icePiece.AddComponent<CircleCollider2D>().radius = Mathf.Min(size.x,size.y)*0.3f;
 					}));
-					ice1.transform.SetParent(m_cup.transform,false);
-					ice1.transform.position = m_iceModel.transform.position + new Vector3(-0.35f+(i%2),0.4f-(i/2)*0.4f,0f);
-					ice1.transform.localScale = Vector3.one*1.2f;
-					ice1.GetComponent<SpriteRenderer>().sortingOrder = 2;
-					ice1.GetComponent<SpriteRenderer>().sortingLayerName = "Default";
+					icePiece.transform.SetParent(m_cup.transform,false);
+					icePiece.transform.position = m_iceModel.transform.position + new Vector3(-0.35f+(i%2),0.4f-(i/2)*0.4f,0f);
+					icePiece.transform.localScale = Vector3.one*1.2f;
+					icePiece.GetComponent<SpriteRenderer>().sortingOrder = 2;
+					icePiece.GetComponent<SpriteRenderer>().sortingLayerName = "Default";
 				}
 			};
 			pourIngredient.onPourFinish = ()=>{
