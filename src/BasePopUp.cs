@@ -147,31 +147,31 @@ public class BasePopUp : MonoBehaviour
 				// The sheet is keyed by path in loadedTexture2D, which is also what marks it as
 				// already loaded.
 				if (!loadedTexture2D.ContainsKey(asset.path)) {
-					Sprite[] ss = Resources.LoadAll<Sprite> (asset.path);
-					for (int i = 0; i < ss.Length; i++) {
-						loadedSprite [asset.path + "/" + ss [i].name] = ss [i];
-						m_resourcesAssets.Add (ss [i]);
+					Sprite[] sprites = Resources.LoadAll<Sprite> (asset.path);
+					for (int i = 0; i < sprites.Length; i++) {
+						loadedSprite [asset.path + "/" + sprites [i].name] = sprites [i];
+						m_resourcesAssets.Add (sprites [i]);
 					}
 					// The sheet's texture comes from the first sprite, so the path must hold at
 					// least one sprite.
-					loadedTexture2D[asset.path] = ss[0].texture;
-					m_resourcesAssets.Add (ss[0].texture);
+					loadedTexture2D[asset.path] = sprites[0].texture;
+					m_resourcesAssets.Add (sprites[0].texture);
 				}
 				break;
 			}
 			m_loadIndex++;
 		}else {
-			bool check = true;
+			bool needsLoad = true;
 			if (asset.type == BasePageManager.AssetType.Texture2D) {
 				if (loadedTexture2D.ContainsKey (asset.path)) {
-					check = false;
+					needsLoad = false;
 				}
 			} else if (asset.type == BasePageManager.AssetType.Sprite) {
 				if (loadedSprite.ContainsKey (asset.path)) {
-					check = false;
+					needsLoad = false;
 				}
 			}
-			if (check) {
+			if (needsLoad) {
 				WWW www = new WWW (FileUtil.streamingAssetPath + asset.path);
 				yield return www;
 				if (www.error == null || www.error.Length == 0) {
@@ -289,33 +289,33 @@ public class BasePopUp : MonoBehaviour
     /// Same as the SpriteRenderer overload, plus SetNativeSize so the Image takes the texture's
     /// pixel size.
     /// </summary>
-    protected IEnumerator LoadSpriteAndReplace(string url, Image sr, Action<Texture2D> callBack = null)
+    protected IEnumerator LoadSpriteAndReplace(string url, Image image, Action<Texture2D> callBack = null)
     {
         WWW www = new WWW(FileUtil.streamingAssetPath + url);
         yield return www;
 
         if (www.isDone)
         {
-            if (sr)
+            if (image)
             {
-                if (sr.sprite && !sr.sprite.packed && sr.sprite.texture)
+                if (image.sprite && !image.sprite.packed && image.sprite.texture)
                 {
-                    DestroyImmediate(sr.sprite.texture, false);
-                    DestroyImmediate(sr.sprite, false);
+                    DestroyImmediate(image.sprite.texture, false);
+                    DestroyImmediate(image.sprite, false);
                 }
                 else
                 {
-                    sr.sprite = null;
+                    image.sprite = null;
                 }
             }
             if (www.error == null || www.error.Length == 0)
             {
                 Texture2D t = www.textureNonReadable;
                 t.wrapMode = TextureWrapMode.Clamp;
-                if (sr)
+                if (image)
                 {
-					sr.sprite = Sprite.Create(t, new Rect(0, 0, t.width, t.height), Vector2.one * 0.5f);
-                    sr.SetNativeSize();
+					image.sprite = Sprite.Create(t, new Rect(0, 0, t.width, t.height), Vector2.one * 0.5f);
+                    image.SetNativeSize();
                 }
                 t.name = url;
                 if (callBack != null)
@@ -337,19 +337,19 @@ public class BasePopUp : MonoBehaviour
     /// <summary>
     /// The old texture is destroyed before the new one is assigned.
     /// </summary>
-    protected IEnumerator LoadSpriteAndReplace(string url, RawImage sr, Action<Texture2D> callBack = null)
+    protected IEnumerator LoadSpriteAndReplace(string url, RawImage rawImage, Action<Texture2D> callBack = null)
 	{
 		WWW www = new WWW (FileUtil.streamingAssetPath + url);
 		yield return www;
 
 		if (www.isDone) {
-			if (sr && sr.texture) {
-				DestroyImmediate (sr.texture, false);
+			if (rawImage && rawImage.texture) {
+				DestroyImmediate (rawImage.texture, false);
 			}
 			if (www.error == null || www.error.Length == 0) {
 				Texture2D t = www.textureNonReadable;
 				t.wrapMode = TextureWrapMode.Clamp;
-				sr.texture = t;
+				rawImage.texture = t;
 				t.name = url;
 				if (callBack != null) {
 					callBack (t);
@@ -467,8 +467,8 @@ public class BasePopUp : MonoBehaviour
 	public static T Show<T> (string name,Transform scaleCenter=null)
     {
         Transform obj = GameObject.Instantiate(Resources.Load<Transform>(name));
-        GameObject gameObject = GameObject.FindGameObjectWithTag("Canvas");
-        obj.SetParent(gameObject.transform);
+        GameObject canvas = GameObject.FindGameObjectWithTag("Canvas");
+        obj.SetParent(canvas.transform);
         obj.transform.localScale = Vector3.one;
         obj.transform.localPosition = Vector3.zero;
         BasePopUp pop = obj.GetComponent<BasePopUp>();
