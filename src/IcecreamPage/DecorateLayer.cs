@@ -90,7 +90,7 @@ namespace IcecreamPage
 
             // The sprite is created before the hit test and ends up either on the food or falling
             // away.
-            Vector3 mousePos = (Vector3)args.touchedPos;
+            Vector3 mousePos = args.touchedPos;
 
             if (!m_canTouchDec)
                 return;

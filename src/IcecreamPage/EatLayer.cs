@@ -57,7 +57,7 @@ namespace IcecreamPage
 
         void OnFirtTouchBegin(TouchEventArgs args)
         {
-            Vector3 pos = (Vector3)args.touchedPos;
+            Vector3 pos = args.touchedPos;
 			Debug.Log ("======DoEat====");
 			AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_Eat_cream);
 			// On the first tap of a round the tap hint slides off and a first transparency reading
