@@ -99,16 +99,16 @@ public class CollisionSpriteTool : MonoBehaviour
             return;
         }
 
-        Collider2D[] tempHoverObjs = filterColliders(hoverObjs);
+        Collider2D[] targetHoverObjs = filterColliders(hoverObjs);
 
 
 
         // Only colliders listed in colliders count; a hover with none of them ends any current
         // hover state.
-        if (tempHoverObjs.Length > 0)
+        if (targetHoverObjs.Length > 0)
         {
             isHovered = true;
-            OnToolHover(tempHoverObjs);
+            OnToolHover(targetHoverObjs);
         }
         else
         {
@@ -119,8 +119,8 @@ public class CollisionSpriteTool : MonoBehaviour
         // also part of colliders; hover-in fires only while it is enabled.
         if (specialColliderOut != null)
         {
-            Collider2D[] tempHoverObjs2 = filterSpecialColliders(hoverObjs);
-            if (tempHoverObjs2.Length > 0)
+            Collider2D[] specialHoverObjs = filterSpecialColliders(hoverObjs);
+            if (specialHoverObjs.Length > 0)
             {
                 if (specialColliderOut.enabled)
                 {

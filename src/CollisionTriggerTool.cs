@@ -58,10 +58,10 @@ public class CollisionTriggerTool : BaseTool
             return;
         }
 
-        Collider2D[] tempHoverObjs = filterColliders(hoverObjs);
-        if (tempHoverObjs.Length > 0)
+        Collider2D[] targetHoverObjs = filterColliders(hoverObjs);
+        if (targetHoverObjs.Length > 0)
         {
-            OnToolHover(tempHoverObjs);
+            OnToolHover(targetHoverObjs);
             isHovered = true;
         }
         else
