@@ -187,18 +187,18 @@ public class Container : MonoBehaviour
                 sp.sortingLayerName = name;
             }
         }
-        foreach (Transform merge in trans)
+        foreach (Transform child in trans)
         {
 
-            if (merge.gameObject.layer != LayerMask.NameToLayer("UI"))
+            if (child.gameObject.layer != LayerMask.NameToLayer("UI"))
             {
-                var sp = merge.GetComponent<SpriteRenderer>();
+                var sp = child.GetComponent<SpriteRenderer>();
                 if (sp)
                 {
                     sp.sortingLayerName = name;
                 }
 
-                setSortLayer(merge, name);
+                setSortLayer(child, name);
             }
         }
     }
@@ -293,9 +293,9 @@ public class Container : MonoBehaviour
         // can run before the shadow lookup. Find returns null when no shadow was added, so
         // SetActive then throws.
         CheckExit(this.name);
-        var obj = m_allChildList.Find(obj =>
+        var obj = m_allChildList.Find(child =>
         {
-            return obj.name.Equals("shadow");
+            return child.name.Equals("shadow");
         });
         obj.SetActive(show);
     }
