@@ -52,14 +52,14 @@ public class CupScrollView : ScrollViewController
 			go.GetComponent<BaseObject> ().tag = i;
 
 			go.transform.SetParent (item.transform,false);
-			var t = go.GetComponent<UICup>();
-			t.transform.localScale = new Vector3 (m_scale,m_scale,m_scale);
+			var cup = go.GetComponent<UICup>();
+			cup.transform.localScale = new Vector3 (m_scale,m_scale,m_scale);
 			m_itemsList.Add(go);
 
 
-			t.m_cupIndex = i;
+			cup.m_cupIndex = i;
 
-			t.onCupClick += OnClick;
+			cup.onCupClick += OnClick;
 			
 			
 		}
