@@ -26,8 +26,7 @@ public class CupScrollView : ScrollViewController
 	public override void LoadItem()
 	{
 		Debug.Log ("========loadItem==="+m_decType);
-		var dins = DecorationConfig.Instance.Decorations;
-		var info = dins[m_decType];
+		var info = DecorationConfig.Instance.Decorations[m_decType];
 		m_decUtil = info;
 		Debug.Log ("===========x,y,z ==" + info.beginIndex + "," + info.totalCount + "," + info.freeCount);
 		
@@ -101,7 +100,6 @@ public class CupScrollView : ScrollViewController
 	void OnClick(GameObject go)
 	{
 
-		ScrollRect scrollRect =this.gameObject.GetComponent<ScrollRect>();
 		
 		Debug.Log("======OnClickCallback====m_bItemEnable=="+m_bItemEnable);
 		
