@@ -118,17 +118,17 @@ namespace IcecreamPage
                         count = 2;
                     for (int i = 0; i < count; i++)
                     {
-                        string path2 = "decoration/" + m_curUtil.typePath + "/" + (m_curUtil.beginIndex + m_curIndex) + "_" + (i + 1) + ".png";
-                        GameObject go2 = new GameObject();
-                        go2.AddComponent<SpriteRenderer>();
-                        go2.transform.SetParent (m_decorations.transform, false);
+                        string piecePath = "decoration/" + m_curUtil.typePath + "/" + (m_curUtil.beginIndex + m_curIndex) + "_" + (i + 1) + ".png";
+                        GameObject piece = new GameObject();
+                        piece.AddComponent<SpriteRenderer>();
+                        piece.transform.SetParent (m_decorations.transform, false);
                         // Extra pieces are spread about 0.5 apart in x with a small random jitter,
                         // so repeated taps do not stack them exactly.
-                        go2.transform.position = mousePos + new Vector3(i * 0.5f - 0.3f + UnityEngine.Random.Range(1, 10) * 0.02f, -0.3f + UnityEngine.Random.Range(1, 10) * 0.05f, 0);
-                        go2.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, -20 + UnityEngine.Random.Range(1, 20) * 2));
+                        piece.transform.position = mousePos + new Vector3(i * 0.5f - 0.3f + UnityEngine.Random.Range(1, 10) * 0.02f, -0.3f + UnityEngine.Random.Range(1, 10) * 0.05f, 0);
+                        piece.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, -20 + UnityEngine.Random.Range(1, 20) * 2));
 
-                        StartCoroutine(SpriteLoader.LoadTexture (SpriteLoader.ResourceType.StreamingAssets, path2, go2));
-						go2.GetComponent<SpriteRenderer>().sortingOrder = 10;
+                        StartCoroutine(SpriteLoader.LoadTexture (SpriteLoader.ResourceType.StreamingAssets, piecePath, piece));
+						piece.GetComponent<SpriteRenderer>().sortingOrder = 10;
 					}
                 }
                 else
