@@ -75,8 +75,7 @@ namespace IcecreamPage
 
             // Draws once with the world point and once with its screen point.
             m_foodRender.ClickDraw(pos, null, null, 1, null, null);
-            Camera cam = Camera.main;
-            Vector3 screenPos = cam.WorldToScreenPoint(pos);
+            Vector3 screenPos = Camera.main.WorldToScreenPoint(pos);
             m_foodRender.ClickDraw(screenPos, null, null, 1, null, null);
 
             GameObject particle;
