@@ -110,8 +110,7 @@ public class MixSyrupLayer : BaseLayer {
 				ShowCone();
 			}
 		};
-		PourIngredient pour = go.GetComponent<PourIngredient> ();
-		pour.DoPourIngredient ();
+		go.GetComponent<PourIngredient> ().DoPourIngredient ();
 	}
 
 	private void OnDragEnd(SpriteDrag go)

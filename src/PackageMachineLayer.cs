@@ -70,8 +70,7 @@ public class PackageMachineLayer : BaseLayer
     {
         // Kills every tween with id "tip", so only one guide loop should run at a time.
         DOTween.Kill("tip");
-        GameObject go = m_utilsPos[index];
-        go.SetActive(false);
+        m_utilsPos[index].SetActive(false);
    
     }
    
@@ -173,8 +172,7 @@ public class PackageMachineLayer : BaseLayer
 
                        for (int i = 3; i < 6; i++)
                        {
-                           GameObject obj = m_utils[i];
-                           obj.GetComponent<UIEffect>().disAppear(true);
+                           m_utils[i].GetComponent<UIEffect>().disAppear(true);
                        }
 
                        AudioManager.Instance.PlaySoundEffect(SoundConifgs.Vo_icecream_maker_ready, 0, 1);

@@ -49,8 +49,7 @@ public class Stove : MonoBehaviour
 			m_fire.SetActive(true);
 			StartCoroutine("PlayFireAnimation");
 
-			SpriteRenderer color = m_fire.GetComponent<SpriteRenderer>();
-			color.color = Color.gray;
+			m_fire.GetComponent<SpriteRenderer>().color = Color.gray;
 		} else {
 			// Restores scale 1 because stopping the coroutine leaves any running scale tween
 			// mid-pulse.
@@ -58,8 +57,7 @@ public class Stove : MonoBehaviour
 			m_fire.transform.localScale = new Vector3(1,1,1);
 			m_fire.SetActive(false);
 
-			SpriteRenderer color = m_fire.GetComponent<SpriteRenderer>();
-			color.color = Color.white;
+			m_fire.GetComponent<SpriteRenderer>().color = Color.white;
 		}
 		if (onSwitchCallback != null) {
 			onSwitchCallback.Invoke (m_isOn);
