@@ -56,13 +56,13 @@ public class FlourFall : MonoBehaviour
                 obj.GetComponent<SpriteRenderer>().sortingLayerName = sortingLayerName;
                 obj.GetComponent<SpriteRenderer>().sortingOrder = 5;
                 //要在Y方向移动到的位置：粉末区域高度取负，加上粉内容prefab的高度和随机出来的0.1f-0.3f
-                float dis =-powderRect.size.y + obj.GetComponent<SpriteRenderer>().bounds.size.y + Random.Range(0.1f, 0.3f);
+                float targetY =-powderRect.size.y + obj.GetComponent<SpriteRenderer>().bounds.size.y + Random.Range(0.1f, 0.3f);
 
                 // Target Y example: rect height 2, sprite height 0.3 and random 0.2 give -2 + 0.3
                 // + 0.2 = -1.5. The 0.01 to 0.09 s delay prepended below staggers each batch.
                 Sequence seq = DOTween.Sequence();
-                //下落的效果，针对生成出来的游戏物体的Y方向，移动到dis，0.6f为动画的时间
-                seq.Append(obj.transform.DOLocalMoveY(dis, 0.6f))
+                //下落的效果，针对生成出来的游戏物体的Y方向，移动到targetY，0.6f为动画的时间
+                seq.Append(obj.transform.DOLocalMoveY(targetY, 0.6f))
                     //添加一个同步的动画效果，针对的是生成游戏物体的SpriteRenderer         0.5f 为动画时间
                     .Join(obj.GetComponent<SpriteRenderer>().DOFade(1,0.5f))
                     //动画完成之后添加的回调函数在里面做一些事
