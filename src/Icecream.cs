@@ -46,21 +46,21 @@ public class Icecream : MonoBehaviour {
         Debug.Log ("====Camera.main.orthographicSize===" + Camera.main.orthographicSize);
         if (pos.x < creamPos.x - 1.3f || pos.x > creamPos.x + 1.3f || pos.y < minTop || (count > 0 && pos.y < minTop + 0.2f) || pos.y > Camera.main.orthographicSize - 1)
         {
-            GameObject temp = new GameObject("temp");
-            temp.AddComponent<SpriteRenderer>();
+            GameObject missedScoop = new GameObject("temp");
+            missedScoop.AddComponent<SpriteRenderer>();
 
-            StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "icecream/dec/cream/" + (flavor + 1) + ".png", temp));
+            StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "icecream/dec/cream/" + (flavor + 1) + ".png", missedScoop));
 
-            temp.transform.SetParent(transform.parent, false);
-            temp.transform.position = pos;
-            temp.GetComponent<SpriteRenderer>().sortingLayerName = "Tool";
+            missedScoop.transform.SetParent(transform.parent, false);
+            missedScoop.transform.position = pos;
+            missedScoop.GetComponent<SpriteRenderer>().sortingLayerName = "Tool";
 
 
             Sequence seq = DOTween.Sequence();
-            seq.Append(temp.transform.DOMove(new Vector3(0, -15, 0)+ pos, 1));
+            seq.Append(missedScoop.transform.DOMove(new Vector3(0, -15, 0)+ pos, 1));
             seq.AppendCallback(delegate ()
             {
-                Destroy(temp);
+                Destroy(missedScoop);
             });
 
 
@@ -71,7 +71,7 @@ public class Icecream : MonoBehaviour {
                 GameObject go = GameObject.Instantiate(Resources.Load("Prefab/Sprite") as GameObject);
                 StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "icecream/dec/cream/sprinkle.png", go));
 
-                go.transform.SetParent(temp.transform, false);
+                go.transform.SetParent(missedScoop.transform, false);
 
                 go.GetComponent<SpriteRenderer>().sortingLayerName = "Tool";
                 go.GetComponent<SpriteRenderer>().sortingOrder = 2;
@@ -90,22 +90,22 @@ public class Icecream : MonoBehaviour {
             path = "Prefab/CreamBottom";
         }
 
-        GameObject go2 = GameObject.Instantiate(Resources.Load(path) as GameObject);
-        StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "icecream/dec/cream/" + (flavor + 1) + ".png", go2));
+        GameObject scoop = GameObject.Instantiate(Resources.Load(path) as GameObject);
+        StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "icecream/dec/cream/" + (flavor + 1) + ".png", scoop));
 
-        go2.transform.SetParent(m_cream.transform, false);
-        go2.transform.position = pos;
-        go2.GetComponent<SpriteRenderer>().sortingLayerName = "TransparentFX";
+        scoop.transform.SetParent(m_cream.transform, false);
+        scoop.transform.position = pos;
+        scoop.GetComponent<SpriteRenderer>().sortingLayerName = "TransparentFX";
         // Each scoop takes an even order, 2, 4, 6..., leaving the odd order above it for its
         // sprinkle so later scoops cover earlier ones.
-        go2.GetComponent<SpriteRenderer>().sortingOrder = (++m_count) * 2;
+        scoop.GetComponent<SpriteRenderer>().sortingOrder = (++m_count) * 2;
 
         if (flavor >= 4)
         {
             GameObject go = GameObject.Instantiate(Resources.Load("Prefab/Sprite") as GameObject);
             StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "icecream/dec/cream/sprinkle.png", go));
 
-            go.transform.SetParent(go2.transform, false);
+            go.transform.SetParent(scoop.transform, false);
 
             go.GetComponent<SpriteRenderer>().sortingLayerName = "TransparentFX";
             go.GetComponent<SpriteRenderer>().sortingOrder = m_count * 2 + 1;
