@@ -47,7 +47,7 @@ public class IcecreamBox : MonoBehaviour
         }
     }
 
-    void OnCreamDragBegin(UGUIDrag go, UnityEngine.EventSystems.PointerEventData dta)
+    void OnCreamDragBegin(UGUIDrag go, UnityEngine.EventSystems.PointerEventData eventData)
     {
         if (onIcecreamDragBegin != null)
         {
@@ -59,7 +59,7 @@ public class IcecreamBox : MonoBehaviour
     /// Makes the cream visible on the first drag frame. The colour check skips reassigning it on
     /// every later frame.
     /// </summary>
-    void OnCreamDrag(UGUIDrag go, UnityEngine.EventSystems.PointerEventData dta)
+    void OnCreamDrag(UGUIDrag go, UnityEngine.EventSystems.PointerEventData eventData)
     {
         if (m_cream.GetComponent<Image>().color != Color.white)
             m_cream.GetComponent<Image>().color = Color.white;
@@ -68,7 +68,7 @@ public class IcecreamBox : MonoBehaviour
     /// <summary>
     /// Hides the cream again before notifying listeners, so it is never left visible after a drag.
     /// </summary>
-    void OnCreamDragEnd(UGUIDrag go, UnityEngine.EventSystems.PointerEventData dta)
+    void OnCreamDragEnd(UGUIDrag go, UnityEngine.EventSystems.PointerEventData eventData)
     {
         m_cream.GetComponent<Image>().color = Color.clear;
         if (onIcecreamDragEnd != null)
