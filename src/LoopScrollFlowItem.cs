@@ -9,8 +9,8 @@ public class LoopScrollFlowItem:MonoBehaviour
 	public Image img;
 	public float v;
 
-	private Vector3 p;
-	private Vector3 s;
+	private Vector3 pos;
+	private Vector3 scale;
 
 	public float sv;
 
@@ -32,17 +32,17 @@ public class LoopScrollFlowItem:MonoBehaviour
 		v += value;
 
 
-		p = rect.localPosition;
-		p.x = parent.GetPosition (v);
-		rect.localPosition = p;
+		pos = rect.localPosition;
+		pos.x = parent.GetPosition (v);
+		rect.localPosition = pos;
 
 		color.a = parent.GetApa (v);
 		img.color = color;
 
 		sv = parent.GetScale (v);
-		s.x = sv;
-		s.y = sv;
-		s.z = 1;
-		rect.localScale = s;
+		scale.x = sv;
+		scale.y = sv;
+		scale.z = 1;
+		rect.localScale = scale;
 	}
 }
