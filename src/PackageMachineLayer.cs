@@ -107,7 +107,7 @@ public class PackageMachineLayer : BaseLayer
     void OnEndTouch(SpriteDrag go)
     {
     // Stays false unless the part is accepted, so every other drop plays the hit sound.
-    bool _add = false;
+    bool accepted = false;
       
         if (m_hover)
         {
@@ -118,7 +118,7 @@ public class PackageMachineLayer : BaseLayer
             if (m_addCount == tag)
             {
                 Debug.LogWarning("==============2");
-                _add = true;
+                accepted = true;
                 AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_magic_effect,0, 1);
                 // Drag and collision are turned off so a placed part cannot be picked up or
                 // trigger hover again.
@@ -194,7 +194,7 @@ public class PackageMachineLayer : BaseLayer
 
             }
         }
-        if (!_add)
+        if (!accepted)
         {
             Debug.LogWarning("==============3");
             AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_hit, 0, 1);
