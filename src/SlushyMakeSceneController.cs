@@ -25,9 +25,9 @@ public class SlushyMakeSceneController : BasePageManager{
     }
 
     void OnGameUIClick(GameObject go){
-        string nn = go.name;
+        string btnName = go.name;
         Debug.Log("=====IcecreamMakeSceneController===="+"OnGameUIClick=");
-        if(nn == "Btn_Next"){
+        if(btnName == "Btn_Next"){
             // Hides Next as soon as it is pressed; each step layer handles the same click itself.
             m_gameUI.GetComponent<GameUIManager>().ShowButton("Btn_Next",false);
         }
