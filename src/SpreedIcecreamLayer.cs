@@ -29,18 +29,18 @@ public class SpreedIcecreamLayer : BaseLayer
 	{
 		base.Start();
 		int flavorIndex = GameDatas.Instance.m_flavorIndex;
-		int biter = 0;
+		int bowlIndex = 0;
 		// Bowls sit 1.8 apart from -1.8, so bowl 0 is at -1.8, bowl 1 at 0, bowl 2 at 1.8; the tag
 		// keeps the bowl's order for its cream sprite.
-		foreach (Transform value in m_bowls.transform) {
-			GameObject bowl = value.gameObject;
-			bowl.GetComponent<BaseObject>().tag = biter;
-			bowl.transform.localPosition = new Vector3(-1.8f + 1.8f * biter, 0, 0);
+		foreach (Transform child in m_bowls.transform) {
+			GameObject bowl = child.gameObject;
+			bowl.GetComponent<BaseObject>().tag = bowlIndex;
+			bowl.transform.localPosition = new Vector3(-1.8f + 1.8f * bowlIndex, 0, 0);
 			Container container = bowl.GetComponent<Container>();
-			container.AddFood ("cupcake/icecream/cream" + (biter + 1) + ".png", null, false, 0, new Vector3(0, 0.13f, 0));
+			container.AddFood ("cupcake/icecream/cream" + (bowlIndex + 1) + ".png", null, false, 0, new Vector3(0, 0.13f, 0));
 
 			m_bowlList.Add(bowl);
-			biter++;
+			bowlIndex++;
 		}
 	
 		
@@ -89,10 +89,10 @@ public class SpreedIcecreamLayer : BaseLayer
 		GuideManager.Instance.RemoveAllGuides ();
 		// Rises once per hover call, so stirring time decides progress rather than distance moved.
 		m_alpha++;
-		int directly = 5;
+		int callsPerStep = 5;
 		// Ends at 900 calls (180 * 5); at that point the layer alpha is about 180/255 before the
 		// final fade to 1.
-		if (m_alpha >= 180 * directly) {
+		if (m_alpha >= 180 * callsPerStep) {
 			// Unhooked first so later hover calls cannot start the finishing fade again.
 			m_stick.GetComponent<CollisionSpriteTool> ().m_onHoverCollisions -= OnStickHoverCollision;
 			m_cream.GetComponent<SpriteRenderer>().DOFade(1,0.5f).OnComplete(()=>{
@@ -107,19 +107,19 @@ public class SpreedIcecreamLayer : BaseLayer
 			}
 
 		} else {
-			Color temcolor = m_cream.GetComponent<SpriteRenderer> ().color;
+			Color layerColor = m_cream.GetComponent<SpriteRenderer> ().color;
 			// Example: after 450 calls, 450/5 = 90, alpha = 90/255, about 0.35.
-			temcolor.a = (1f * m_alpha / directly) / 255f;
-			m_cream.GetComponent<SpriteRenderer> ().color = temcolor;
+			layerColor.a = (1f * m_alpha / callsPerStep) / 255f;
+			m_cream.GetComponent<SpriteRenderer> ().color = layerColor;
 
 
 					foreach (Transform cream in m_cream.transform) {
-						Debug.Log ("=++++++++++++++++++++++++++++++" + (m_alpha / directly));
+						Debug.Log ("=++++++++++++++++++++++++++++++" + (m_alpha / callsPerStep));
 						Color color = cream.GetComponent<SpriteRenderer> ().color;
 						Debug.Log ("=++++======================" + color.a);
 						// Integer division: the scoops fade in steps of one per 5 calls, reaching
 						// (255-179)/255 just before the end.
-						color.a = (1f * (255 - (m_alpha / directly))) / 255f;
+						color.a = (1f * (255 - (m_alpha / callsPerStep))) / 255f;
 						cream.GetComponent<SpriteRenderer> ().color = color;
 
 					}
@@ -151,24 +151,24 @@ public class SpreedIcecreamLayer : BaseLayer
             seq.Append(m_spoon.transform.DORotate(new Vector3(0, 0, 10), 0.5f));
             seq.Append(m_spoon.transform.DORotate(new Vector3(0, 0, -5), 0.5f));
 			seq.AppendCallback (delegate {
-				GameObject Xspoon;
+				GameObject spoonScoop;
 				// The scoop sprite child is made once and reused on each later scoop.
 				if(m_spoon.transform.Find("spoonin") == null){
-					 Xspoon = new GameObject("spoonin");
-					Xspoon.AddComponent<SpriteRenderer>();
-					Xspoon.transform.SetParent(m_spoon.transform,false);
+					 spoonScoop = new GameObject("spoonin");
+					spoonScoop.AddComponent<SpriteRenderer>();
+					spoonScoop.transform.SetParent(m_spoon.transform,false);
 				}else{
-					Xspoon = m_spoon.transform.Find("spoonin").gameObject;
+					spoonScoop = m_spoon.transform.Find("spoonin").gameObject;
 				}
-				StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "cupcake/icecream/small/cream"+(m_curBowl.GetComponent<BaseObject>().tag+1)+".png", Xspoon));
-				Xspoon.transform.localScale = new Vector3(1,1,1);
-				Xspoon.transform.localPosition = m_spoon.transform.Find("Triggle").localPosition;
-				Xspoon.GetComponent<SpriteRenderer>().sortingLayerName = m_spoon.GetComponent<SpriteRenderer>().sortingLayerName;
-				Xspoon.GetComponent<SpriteRenderer>().sortingOrder = 20;
-				Color temcolor = Xspoon.GetComponent<SpriteRenderer>().color;
-				temcolor.a = 0;
-				Xspoon.GetComponent<SpriteRenderer>().color = temcolor;
-				Xspoon.GetComponent<SpriteRenderer>().DOFade(1,0.5f);
+				StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "cupcake/icecream/small/cream"+(m_curBowl.GetComponent<BaseObject>().tag+1)+".png", spoonScoop));
+				spoonScoop.transform.localScale = new Vector3(1,1,1);
+				spoonScoop.transform.localPosition = m_spoon.transform.Find("Triggle").localPosition;
+				spoonScoop.GetComponent<SpriteRenderer>().sortingLayerName = m_spoon.GetComponent<SpriteRenderer>().sortingLayerName;
+				spoonScoop.GetComponent<SpriteRenderer>().sortingOrder = 20;
+				Color scoopColor = spoonScoop.GetComponent<SpriteRenderer>().color;
+				scoopColor.a = 0;
+				spoonScoop.GetComponent<SpriteRenderer>().color = scoopColor;
+				spoonScoop.GetComponent<SpriteRenderer>().DOFade(1,0.5f);
 
 			});
 			seq.Append (m_spoon.transform.DORotate (new Vector3 (0, 0, 0), 0.2f));
@@ -200,8 +200,8 @@ public class SpreedIcecreamLayer : BaseLayer
 			seq.Append (m_spoon.transform.DOMove (m_tray.transform.position + new Vector3(0.5f,1.4f) + offset*1.5f, 0.5f));
 			seq.Append (m_spoon.transform.DORotate (new Vector3 (0, 0, 10), 0.5f));
 			seq.AppendCallback (delegate {
-			GameObject Xspoon = m_spoon.transform.Find("spoonin").gameObject;
-			Xspoon.GetComponent<SpriteRenderer>().DOFade(0,3);
+			GameObject spoonScoop = m_spoon.transform.Find("spoonin").gameObject;
+			spoonScoop.GetComponent<SpriteRenderer>().DOFade(0,3);
 			});
 
 			seq.AppendInterval(2f);
