@@ -87,9 +87,9 @@ public class Tray : MonoBehaviour {
 	}
 	public void UpdateCup(int index,int cupIndex)
 	{
-		GameObject CUPCAKE = m_cups [index];
-		CUPCAKE.SetActive (true);
-		StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "cupcake/cup/cup_up/"+(cupIndex+1)+".png", CUPCAKE));
+		GameObject cup = m_cups [index];
+		cup.SetActive (true);
+		StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "cupcake/cup/cup_up/"+(cupIndex+1)+".png", cup));
 	}
 	public void AddBatter(int index,int flavor, float dt = 3)
 	{
