@@ -26,8 +26,7 @@ public class CupScrollView : ScrollViewController
 	public override void LoadItem()
 	{
 		Debug.Log ("========loadItem==="+m_decType);
-		var dins = DecorationConfig.Instance.Decorations;
-		var info = dins[m_decType];
+		var info = DecorationConfig.Instance.Decorations[m_decType];
 		m_decUtil = info;
 		Debug.Log ("===========x,y,z ==" + info.beginIndex + "," + info.totalCount + "," + info.freeCount);
 		
@@ -52,14 +51,14 @@ public class CupScrollView : ScrollViewController
 			go.GetComponent<BaseObject> ().tag = i;
 
 			go.transform.SetParent (item.transform,false);
-			var t = go.GetComponent<UICup>();
-			t.transform.localScale = new Vector3 (m_scale,m_scale,m_scale);
+			var cup = go.GetComponent<UICup>();
+			cup.transform.localScale = new Vector3 (m_scale,m_scale,m_scale);
 			m_itemsList.Add(go);
 
 
-			t.m_cupIndex = i;
+			cup.m_cupIndex = i;
 
-			t.onCupClick += OnClick;
+			cup.onCupClick += OnClick;
 			
 			
 		}
@@ -101,7 +100,6 @@ public class CupScrollView : ScrollViewController
 	void OnClick(GameObject go)
 	{
 
-		ScrollRect scrollRect =this.gameObject.GetComponent<ScrollRect>();
 		
 		Debug.Log("======OnClickCallback====m_bItemEnable=="+m_bItemEnable);
 		

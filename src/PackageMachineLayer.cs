@@ -70,8 +70,7 @@ public class PackageMachineLayer : BaseLayer
     {
         // Kills every tween with id "tip", so only one guide loop should run at a time.
         DOTween.Kill("tip");
-        GameObject go = m_utilsPos[index];
-        go.SetActive(false);
+        m_utilsPos[index].SetActive(false);
    
     }
    
@@ -108,7 +107,7 @@ public class PackageMachineLayer : BaseLayer
     void OnEndTouch(SpriteDrag go)
     {
     // Stays false unless the part is accepted, so every other drop plays the hit sound.
-    bool _add = false;
+    bool accepted = false;
       
         if (m_hover)
         {
@@ -119,7 +118,7 @@ public class PackageMachineLayer : BaseLayer
             if (m_addCount == tag)
             {
                 Debug.LogWarning("==============2");
-                _add = true;
+                accepted = true;
                 AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_magic_effect,0, 1);
                 // Drag and collision are turned off so a placed part cannot be picked up or
                 // trigger hover again.
@@ -173,8 +172,7 @@ public class PackageMachineLayer : BaseLayer
 
                        for (int i = 3; i < 6; i++)
                        {
-                           GameObject obj = m_utils[i];
-                           obj.GetComponent<UIEffect>().disAppear(true);
+                           m_utils[i].GetComponent<UIEffect>().disAppear(true);
                        }
 
                        AudioManager.Instance.PlaySoundEffect(SoundConifgs.Vo_icecream_maker_ready, 0, 1);
@@ -196,7 +194,7 @@ public class PackageMachineLayer : BaseLayer
 
             }
         }
-        if (!_add)
+        if (!accepted)
         {
             Debug.LogWarning("==============3");
             AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_hit, 0, 1);
