@@ -29,8 +29,8 @@ public class AnimationTool : StayTool
 		showAnimation(colliderPos);
 		// Moves the tool so its trigger point sits on the collider, changing only x and y so the
 		// depth stays the same.
-		Vector3 temp = colliderPos - m_drag.triggerPos.position;
-		this.transform.position = new Vector3(this.transform.position.x + temp.x, this.transform.position.y + temp.y, this.transform.position.z);
+		Vector3 offset = colliderPos - m_drag.triggerPos.position;
+		this.transform.position = new Vector3(this.transform.position.x + offset.x, this.transform.position.y + offset.y, this.transform.position.z);
 		// Records the rest position after the move, so that snapping in OnDragTool goes back to
 		// the aligned spot.
 		toolStayPos = m_drag.dragTarget.position;
@@ -54,8 +54,8 @@ public class AnimationTool : StayTool
 		animCtrl.state.SetAnimation(0, animationName, loop);
 
 		// Places the animation so animFixPosition lands on the collider, keeping its depth.
-		Vector3 temp = colliderPos - animFixPosition.position;
-		animationTrans.position = new Vector3(animationTrans.position.x + temp.x, animationTrans.position.y + temp.y, animationTrans.position.z);
+		Vector3 offset = colliderPos - animFixPosition.position;
+		animationTrans.position = new Vector3(animationTrans.position.x + offset.x, animationTrans.position.y + offset.y, animationTrans.position.z);
 	}
 
 	void hideAnimation()
