@@ -117,9 +117,9 @@ public class AddStrawLayer : BaseLayer
 
     private void OnDragBegin(SpriteDrag go)
     {
-        BaseObject tag = go.GetComponent<BaseObject>();
+        BaseObject baseObj = go.GetComponent<BaseObject>();
 
-        if (tag.flag == 0)
+        if (baseObj.flag == 0)
         {
             AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_drag_corn, 0);
         }
