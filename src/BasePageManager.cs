@@ -24,8 +24,8 @@ public class BasePageManager : MonoBehaviour
 
 	protected virtual void Start(){
 		if (m_gameUI == null) {
-			Transform tranForm = GameObject.Find ("/Canvas").transform;
-			m_gameUI = tranForm.Find ("GameUILayer").gameObject;
+			Transform canvas = GameObject.Find ("/Canvas").transform;
+			m_gameUI = canvas.Find ("GameUILayer").gameObject;
 		}
 		if (m_gameLayer == null) {
 			m_gameLayer = GameObject.Find ("/GameLayer");	
@@ -104,7 +104,7 @@ public class BasePageManager : MonoBehaviour
 	/// Reuses the FinishParticle child under the game layer if present, otherwise creates it once
 	/// from the Finish prefab.
 	/// </summary>
-	IEnumerator NextPage(float dt)
+	IEnumerator NextPage(float delay)
 	{
 		AudioManager.Instance.PlaySoundEffect (SoundConifgs.Sound_magic_effect, 0, 1.0f);
 		Transform trans = m_gameLayer.transform.Find ("FinishParticle");
@@ -118,7 +118,7 @@ public class BasePageManager : MonoBehaviour
 		}
 		obj.GetComponent <Particle2DSystem>().sortingLayerName = "UI";
 		obj.GetComponent <Particle2DSystem>().Play();
-		yield return new WaitForSeconds (dt);
+		yield return new WaitForSeconds (delay);
 		m_stepIndex++;
 		Debug.LogWarning ("==============m_stepIndex=== " +m_stepIndex);
 		// Past the last step the page loads m_nextScene instead of showing another layer.
@@ -277,8 +277,8 @@ public class BasePageManager : MonoBehaviour
 						PopupLayer alert = ConfirmPopUpController.Instance.CreateAlert ();
 						alert.UpdateTexte ("Are you sure you want to quit this game?");
 						alert.UpdateSize (new Vector2 (500, 500));
-						alert.OnCallBack += delegate(bool obj) {
-							if (obj) {
+						alert.OnCallBack += delegate(bool yes) {
+							if (yes) {
 								PluginManager.Instance.QuitGame ();
 							} else {
 							}
