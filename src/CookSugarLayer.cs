@@ -92,12 +92,12 @@ public class CookSugarLayer : BaseLayer
         cst.m_onHoverCollisions = OnMix;
         cst.m_onHoverOutCollisions = OutMix;
 
-        m_spoon.GetComponent<SpriteDrag>().OnBeginDragAction += (SpriteDrag SpriteDrag) =>
+        m_spoon.GetComponent<SpriteDrag>().OnBeginDragAction += (SpriteDrag drag) =>
         {
 
         };
 
-        m_spoon.GetComponent<SpriteDrag>().OnEndDragAction += (SpriteDrag SpriteDrag) =>
+        m_spoon.GetComponent<SpriteDrag>().OnEndDragAction += (SpriteDrag drag) =>
         {
             AudioManager.Instance.StopMusicByPath(SoundConifgs.Sound_liquid_mix);
         };
@@ -209,25 +209,25 @@ public class CookSugarLayer : BaseLayer
         {
             for (int i = 0; i < 20; i++)
             {
-                GameObject go2 = c.AddFood(sugarPath, null, false, 0f);
+                GameObject sugar = c.AddFood(sugarPath, null, false, 0f);
                 // Random.Range with ints excludes the upper bound, so scale is 0.25 to 0.45 and
                 // rotation -28 to -12 degrees.
-                go2.transform.localScale = new Vector3(Random.Range(5, 10) * 0.05f, Random.Range(5, 10) * 0.05f);
-                go2.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, Random.Range(1, 10) * 2 - 30));
-                CircleCollider2D coll = go2.AddComponent<CircleCollider2D>();
-                coll.radius = go2.GetComponent<SpriteRenderer>().size.y * 0.3f;
-                go2.AddComponent<Rigidbody2D>();
-                m_sugars.Add(go2);
+                sugar.transform.localScale = new Vector3(Random.Range(5, 10) * 0.05f, Random.Range(5, 10) * 0.05f);
+                sugar.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, Random.Range(1, 10) * 2 - 30));
+                CircleCollider2D coll = sugar.AddComponent<CircleCollider2D>();
+                coll.radius = sugar.GetComponent<SpriteRenderer>().size.y * 0.3f;
+                sugar.AddComponent<Rigidbody2D>();
+                m_sugars.Add(sugar);
             }
         }
         else
         {
-            foreach (var s in m_sugars)
+            foreach (var sugar in m_sugars)
             {
-                StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, sugarPath, s));
-                s.transform.SetParent(m_sugarBox.GetComponent<Container>().foodRoot.transform);
-                s.GetComponent<SpriteRenderer>().DOFade(1, 0.1f);
-                s.transform.localPosition = Vector3.zero;
+                StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, sugarPath, sugar));
+                sugar.transform.SetParent(m_sugarBox.GetComponent<Container>().foodRoot.transform);
+                sugar.GetComponent<SpriteRenderer>().DOFade(1, 0.1f);
+                sugar.transform.localPosition = Vector3.zero;
             }
 
             c.SetSortLayer("Make");
@@ -241,15 +241,15 @@ public class CookSugarLayer : BaseLayer
             // Walked backwards because reparenting removes each child from foodRoot while looping.
             for (int i = c.foodRoot.transform.childCount - 1; i >= 0; i--)
             {
-                Transform s = c.foodRoot.transform.GetChild(i);
-                s.SetParent(m_pot.GetComponent<Container>().foodRoot.transform);
+                Transform sugar = c.foodRoot.transform.GetChild(i);
+                sugar.SetParent(m_pot.GetComponent<Container>().foodRoot.transform);
             }
 
-            Sequence s2 = DOTween.Sequence();
-            s2.AppendInterval(0.6f);
+            Sequence seq = DOTween.Sequence();
+            seq.AppendInterval(0.6f);
             // The pot switches layer 0.6s later, giving the falling candy time to land before the
             // layers change.
-            s2.AppendCallback(() =>
+            seq.AppendCallback(() =>
             {
                 m_pot.GetComponent<Container>().SetSortLayer("MakeBack");
             });
