@@ -123,15 +123,15 @@ public class DecorationConfig : MonoBehaviour
         AddDecorationUtilSplit(m_decorationsStr, ref m_decorations);
         foreach (KeyValuePair<string, DecorationUtil> item in m_decorations )
         {
-            DecorationUtil u = item.Value;
-            Debug.Log("==="+"key=="+item.Key+"==="+u.totalCount);
+            DecorationUtil util = item.Value;
+            Debug.Log("==="+"key=="+item.Key+"==="+util.totalCount);
         }
         foreach (KeyValuePair<string, List<DecorationTypeUtil>> item in m_decorationTypes )
         {
-            List<DecorationTypeUtil> p = item.Value;
+            List<DecorationTypeUtil> types = item.Value;
             Debug.Log("==type===");
-            foreach( DecorationTypeUtil p1 in p){
-                Debug.Log("=="+p1.typeName);
+            foreach( DecorationTypeUtil type in types){
+                Debug.Log("=="+type.typeName);
             }
         }
     }
@@ -140,23 +140,23 @@ public class DecorationConfig : MonoBehaviour
     {
         foreach (string element in strArray)
         {
-            var str = element.Split(',');
+            var fields = element.Split(',');
             // A short entry is only logged; the parse below then throws on the missing index, and
             // int.Parse throws on non-numbers.
-            if (str.Length < 4)
+            if (fields.Length < 4)
             {
                 Debug.Log("=====DecorationConfig.GetDecorationUtilSplit  Error :size ");
             }
 
-            DecorationUtil util = new DecorationUtil(str[0], int.Parse(str[1]), int.Parse(str[2]), int.Parse(str[3]));
-            if (str.Length == 4) {
+            DecorationUtil util = new DecorationUtil(fields[0], int.Parse(fields[1]), int.Parse(fields[2]), int.Parse(fields[3]));
+            if (fields.Length == 4) {
                 util.typePath = util.typeName;
             }
             else {
-                util.typePath = str[4];
+                util.typePath = fields[4];
             } 
             // Add throws on a repeated name, so every name in m_decorationsStr must be unique.
-            dic.Add(str[0] , util);
+            dic.Add(fields[0] , util);
         }
     }
     void AddDecorationTypeUtilSplit(string key, string[] strArray, ref Dictionary<string, List<DecorationTypeUtil>> dic)
@@ -164,13 +164,13 @@ public class DecorationConfig : MonoBehaviour
         List<DecorationTypeUtil> datas = new List<DecorationTypeUtil>();
         foreach (string element in strArray)
         {
-            var str = element.Split(',');
-            // As above, a one-field entry still throws at str[1] after the log.
-            if (str.Length < 2)
+            var fields = element.Split(',');
+            // As above, a one-field entry still throws at fields[1] after the log.
+            if (fields.Length < 2)
             {
                 Debug.Log("=====DecorationConfig.AddDecorationTypeUtilSplit  Error :size ");
             }
-            datas.Add(new DecorationTypeUtil(str[0], str[1]));
+            datas.Add(new DecorationTypeUtil(fields[0], fields[1]));
         }
         // Throws if the same package key is added twice.
         dic.Add(key, datas);
