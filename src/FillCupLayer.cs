@@ -51,8 +51,8 @@ public class FillCupLayer : BaseLayer {
 			juiceMachine.OnJuiceHandleDown = OnJuiceHandleDown;
 			juiceMachine.OnJuiceHandleUp = OnJuiceHandleUp;
 			juiceMachine.OnJuiceNewClick = OnJuiceNewClick;
-			BaseObject tag = item.AddComponent<BaseObject>();
-			tag.tag = i;
+			BaseObject baseObj = item.AddComponent<BaseObject>();
+			baseObj.tag = i;
 			if (i >= 4) {
 				bool bEnable = false;
 				for( int j=len-1;j>=0;j--){
