@@ -49,7 +49,7 @@ public class Freezer : MonoBehaviour
         Debug.Log("======set door state ==="+open);
         // The door moves by 3 units in each direction. It is a relative move, so opening twice
         // shifts it twice.
-        float hetrical = 3;
+        float distance = 3;
         if (open == true)
         {
             if (animation)
@@ -59,7 +59,7 @@ public class Freezer : MonoBehaviour
                 m_doorIsAnimaion = true;
                 Sequence sequnce= DOTween.Sequence();
                // onDoorState fires only after an animated move; instant moves never notify.
-               sequnce.Append( m_door.transform.DOLocalMoveY(m_door.transform.localPosition.y + hetrical, 0.5f));
+               sequnce.Append( m_door.transform.DOLocalMoveY(m_door.transform.localPosition.y + distance, 0.5f));
                sequnce.AppendCallback(()=>{
  if(onDoorState!=null){
                     onDoorState(m_doorOpen);
@@ -69,7 +69,7 @@ public class Freezer : MonoBehaviour
             }
             else
             {
-                m_door.transform.localPosition += new Vector3(0, hetrical, 0);
+                m_door.transform.localPosition += new Vector3(0, distance, 0);
             }
         }
         else
@@ -80,7 +80,7 @@ public class Freezer : MonoBehaviour
                 AudioManager.Instance.PlaySoundEffect(SoundConifgs.Vo_good_job,0.5f,1);
                  m_doorIsAnimaion=true;
                 Sequence sequnce= DOTween.Sequence();
-               sequnce.Append( m_door.transform.DOLocalMoveY(m_door.transform.localPosition.y - hetrical, 0.5f));
+               sequnce.Append( m_door.transform.DOLocalMoveY(m_door.transform.localPosition.y - distance, 0.5f));
                sequnce.AppendCallback(()=>{
                 if(onDoorState!=null){
                     onDoorState(m_doorOpen);
@@ -90,7 +90,7 @@ public class Freezer : MonoBehaviour
             }
             else
             {
-                m_door.transform.localPosition -= new Vector3(0, hetrical, 0);
+                m_door.transform.localPosition -= new Vector3(0, distance, 0);
             }
         }
     }
