@@ -47,10 +47,10 @@ public class GameDatas : MonoBehaviour
         {
             if (m_instance == null)
             {
-                GameObject tmp = new GameObject("[GameDatas]");
+                GameObject obj = new GameObject("[GameDatas]");
                 // AddComponent runs Awake at once, which stores this as m_instance, so later reads
                 // return the same object.
-                return tmp.AddComponent<GameDatas>();
+                return obj.AddComponent<GameDatas>();
             }
             else
             {
