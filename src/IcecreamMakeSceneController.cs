@@ -20,12 +20,12 @@ public class IcecreamMakeSceneController : BasePageManager {
 
 	void OnGameUIClick(GameObject go)
 	{
-		string tag = go.name;
+		string btnName = go.name;
 
 		Debug.Log("=====IcecreamMakeSceneController====OnGameUIClick=");
 
 		// The next-step button only hides itself here.
-		if(tag == "Btn_Next")
+		if(btnName == "Btn_Next")
 		{
 			m_gameUI.GetComponent<GameUIManager>().ShowButton("Btn_Next", false);
 		}
