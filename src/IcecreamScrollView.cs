@@ -26,8 +26,8 @@ public class IcecreamScrollView : MonoBehaviour
         set {
             m_scrollEnable = value;
 
-            ScrollRect rt = gameObject.GetComponent<ScrollRect>();
-            rt.enabled = value;
+            ScrollRect scrollRect = gameObject.GetComponent<ScrollRect>();
+            scrollRect.enabled = value;
 
             foreach (Transform child in m_content.transform)
             {
@@ -67,9 +67,9 @@ public class IcecreamScrollView : MonoBehaviour
         m_list.Clear();
 
 
-        Dictionary<string, DecorationUtil> list = DecorationConfig.Instance.Decorations;
+        Dictionary<string, DecorationUtil> decorations = DecorationConfig.Instance.Decorations;
         Debug.Log("=======m_decType==== ==" + m_decType);
-        DecorationUtil util = list[m_decType];
+        DecorationUtil util = decorations[m_decType];
         Debug.Log("===========x,y,z ==" + util.beginIndex + "," + util.totalCount + "," + util.freeCount);
         // The configured total replaces any cell count set in the inspector.
         m_cellCount = util.totalCount;
@@ -82,8 +82,8 @@ public class IcecreamScrollView : MonoBehaviour
             Destroy(go);
         }
 
-	    ScrollRect rt = gameObject.GetComponent<ScrollRect>();
-	    if(rt.horizontal == true)
+	    ScrollRect scrollRect = gameObject.GetComponent<ScrollRect>();
+	    if(scrollRect.horizontal == true)
 	    {
 		    // Integer ceiling of columns: for example, 10 cells in 2 rows with 100 cells and 10
 		    // spacing gives (10+1)/2*110 = 550.
@@ -93,7 +93,7 @@ public class IcecreamScrollView : MonoBehaviour
 		    m_content.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, cx);
 		    m_content.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, cy);
 	    }
-	    else if(rt.vertical == true)
+	    else if(scrollRect.vertical == true)
 	    {
 		    float cy = (m_cellCount + m_col_row - 1) / m_col_row * (m_cellSize.y + m_spacing.y);
 		    float cx = (m_cellSize.x + m_spacing.x) * m_col_row;
@@ -126,7 +126,7 @@ public class IcecreamScrollView : MonoBehaviour
                 item.Empty = false;
             }
 
-            if (rt.horizontal == true)
+            if (scrollRect.horizontal == true)
             {
                 RectTransform rect = go.GetComponent<RectTransform>();
                 rect.anchorMin = new Vector2(0, 0.5f);
@@ -135,7 +135,7 @@ public class IcecreamScrollView : MonoBehaviour
                 // example, cell 100 and spacing 10 put box 0 at x=110 and box 1 at x=210.
                 rect.localPosition = new Vector2(m_spacing.x + m_cellSize.x * (i + 1), 0);
             }
-            else if (rt.vertical == true)
+            else if (scrollRect.vertical == true)
             {
                 RectTransform rect = go.GetComponent<RectTransform>();
                 rect.anchorMin = new Vector2(0, 1);
