@@ -53,9 +53,9 @@ public class RecipeLayer : MonoBehaviour
         gameObject.GetComponent<UIEffect>().OnShowEnd += () =>
         {
             m_btnEnable = true;
-            // With no callback, UploadPNG stores JPG bytes in m_bytes (and at m_tempPath for the
-            // share buttons) and reveals Next; Photo needs m_bytes set before SavePhoto runs.
-            StartCoroutine(UploadPNG());
+            // With no callback, CaptureScreen stores JPG bytes in m_bytes (and at m_tempPath for
+            // the share buttons) and reveals Next; Photo needs m_bytes set before SavePhoto runs.
+            StartCoroutine(CaptureScreen());
         };
         gameObject.GetComponent<UIEffect>().OnDisAppearEnd += () =>
         {
@@ -90,7 +90,7 @@ public class RecipeLayer : MonoBehaviour
     /// Hides GameUILayer for one frame, grabs the full screen, then restores it. With an action,
     /// the caller takes ownership of the texture; otherwise it is encoded and destroyed here.
     /// </summary>
-    IEnumerator UploadPNG(System.Action<Texture2D> action = null)
+    IEnumerator CaptureScreen(System.Action<Texture2D> action = null)
     {
         m_btnNext.SetActive(false);
         GameObject topCanvas = GameObject.FindGameObjectWithTag("Canvas");
@@ -205,7 +205,7 @@ public class RecipeLayer : MonoBehaviour
 
         Debug.Log("============================UpdateRecipe===");
 
-        StartCoroutine(UploadPNG(delegate (Texture2D txt)
+        StartCoroutine(CaptureScreen(delegate (Texture2D txt)
         {
 
             Debug.Log("============================UpdateRecipe===2");
