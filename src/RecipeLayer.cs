@@ -205,7 +205,7 @@ public class RecipeLayer : MonoBehaviour
 
         Debug.Log("============================UpdateRecipe===");
 
-        StartCoroutine(CaptureScreen(delegate (Texture2D txt)
+        StartCoroutine(CaptureScreen(delegate (Texture2D tex)
         {
 
             Debug.Log("============================UpdateRecipe===2");
@@ -218,17 +218,17 @@ public class RecipeLayer : MonoBehaviour
                 DestroyImmediate(img.sprite.texture, false);
                 DestroyImmediate(img.sprite, false);
             }
-            img.sprite = Sprite.Create(txt, new Rect(0, 0, txt.width, txt.height), Vector2.one * 0.5f);
-            m_texture = txt;
+            img.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f);
+            m_texture = tex;
             RectTransform trans = m_food.GetComponent<RectTransform>();
             trans.sizeDelta = img.sprite.rect.size;
 
             // Scales to cover the mask: the larger ratio fills both axes. Example: mask 600x400,
             // sprite 1200x1000 gives max(0.5, 0.4) = 0.5.
-            float value = Mathf.Max(m_mask.GetComponent<RectTransform>().rect.size.x / img.sprite.rect.size.x
+            float scale = Mathf.Max(m_mask.GetComponent<RectTransform>().rect.size.x / img.sprite.rect.size.x
                 , m_mask.GetComponent<RectTransform>().rect.size.y / img.sprite.rect.size.y);
 
-            m_food.transform.localScale = new Vector3(value, value, value);
+            m_food.transform.localScale = new Vector3(scale, scale, scale);
 
             Debug.Log("============================UpdateRecipe===3");
         }));
@@ -238,9 +238,9 @@ public class RecipeLayer : MonoBehaviour
     {
         AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_ClickBtn);
         // Replaces any earlier permission callback; only the latest one fires.
-        PluginManager.Instance.OnPermissionAction = (value) =>
+        PluginManager.Instance.OnPermissionAction = (granted) =>
         {
-            if (value)
+            if (granted)
             {
                 // m_bytes is null until the first capture completes; tapping earlier would throw
                 // here.
