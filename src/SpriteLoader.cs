@@ -19,10 +19,10 @@ public class SpriteLoader : UnityEngine.Object
     /// </summary>
     public static Sprite LoadSprite(string url)
 	{
-        Texture2D temp = Resources.Load<Texture2D>(url);
-        if (temp)
+        Texture2D tex = Resources.Load<Texture2D>(url);
+        if (tex)
 		{
-            return Sprite.Create(temp, new Rect(0, 0, temp.width, temp.height), Vector2.one * 0.5f);
+            return Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f);
         }
         return null;
 	}
@@ -38,10 +38,10 @@ public class SpriteLoader : UnityEngine.Object
         }
         if (type == ResourceType.Resources)
         {
-            Texture2D temp = Resources.Load<Texture2D>(url);
-            if(temp)
+            Texture2D tex = Resources.Load<Texture2D>(url);
+            if(tex)
             {
-                sr.sprite = Sprite.Create(temp, new Rect(0, 0, temp.width, temp.height), Vector2.one * 0.5f);
+                sr.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f);
             }
             // The callback runs even when no texture was found.
             callBack?.Invoke();
@@ -71,8 +71,8 @@ public class SpriteLoader : UnityEngine.Object
                     gameObject.GetComponent<TextureLoad>().Add();
                     Debug.Log("  Load Texture  " + url);
                     // This texture keeps no CPU-side copy, so its pixels cannot be read back.
-                    Texture2D temp = www.textureNonReadable;
-                    sr.sprite = Sprite.Create(temp, new Rect(0, 0, temp.width, temp.height), Vector2.one * 0.5f);
+                    Texture2D tex = www.textureNonReadable;
+                    sr.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f);
                 }
                 callBack?.Invoke();
             }
@@ -86,10 +86,10 @@ public class SpriteLoader : UnityEngine.Object
         Debug.Log("  Load Texture  " + url);
         if (type == ResourceType.Resources)
         {
-            Texture2D temp = Resources.Load<Texture2D>(url);
-            if (temp)
+            Texture2D tex = Resources.Load<Texture2D>(url);
+            if (tex)
             {
-                iamge.sprite = Sprite.Create(temp, new Rect(0, 0, temp.width, temp.height), Vector2.one * 0.5f);
+                iamge.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f);
             }
             callBack?.Invoke();
         }
@@ -112,8 +112,8 @@ public class SpriteLoader : UnityEngine.Object
                 {
                     RemoveImageTextureSafely(iamge);
                     iamge.GetComponent<TextureLoad>().Add();
-                    Texture2D temp = www.textureNonReadable;
-                    iamge.sprite = Sprite.Create(temp, new Rect(0, 0, temp.width, temp.height), Vector2.one * 0.5f);
+                    Texture2D tex = www.textureNonReadable;
+                    iamge.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f);
                 }
                 callBack?.Invoke();
             }
@@ -129,8 +129,8 @@ public class SpriteLoader : UnityEngine.Object
         Debug.Log("  Load Texture  " + url);
         if (type == ResourceType.Resources)
         {
-            Texture2D temp = Resources.Load<Texture2D>(url);
-            callBack?.Invoke(temp);
+            Texture2D tex = Resources.Load<Texture2D>(url);
+            callBack?.Invoke(tex);
         }
         else if (type == ResourceType.StreamingAssets || type == ResourceType.PersistentDataPath)
         {
@@ -149,8 +149,8 @@ public class SpriteLoader : UnityEngine.Object
                 yield return www;
                 if (www.isDone)
                 {
-                    Texture2D temp = www.textureNonReadable;
-                    callBack?.Invoke(temp);
+                    Texture2D tex = www.textureNonReadable;
+                    callBack?.Invoke(tex);
                 }
             }
         }
