@@ -28,35 +28,35 @@ public class Story2 : BaseLayer {
         // later items only scale up in place.
         for(int i = 0; i < m_items.Length; i++) {
             GameObject go = m_items[i];
-            Vector3 pos1 = go.transform.position;
+            Vector3 itemPos = go.transform.position;
             if(i < 6) {
                 if(i%2 == 0) {
-                    go.transform.position = pos1 + new Vector3(-8f,0f,0f);
+                    go.transform.position = itemPos + new Vector3(-8f,0f,0f);
                 } else {
-                    go.transform.position = pos1 + new Vector3(8f,0f,0f);
+                    go.transform.position = itemPos + new Vector3(8f,0f,0f);
                 }
             }
             // Gaps grow with index: 0.4s before item 0, 0.5s before item 1, 0.9s before item 5.
             seq.AppendInterval(0.4f+0.1f*i);
             if(i < 6) {
                 seq.Append(go.GetComponent<SpriteRenderer>().DOFade(1,0.01f));
-                seq.Append(go.transform.DOMove(pos1,0.1f));
+                seq.Append(go.transform.DOMove(itemPos,0.1f));
                 seq.AppendInterval(0.01f);
                 seq.AppendCallback(()=>{
                     // One particle object is reused for every item; it is created from the prefab
                     // only the first time, when none is found under this layer.
                     Transform trans =  this.transform.Find("DecParticle");
-                    GameObject parent = null;
+                    GameObject particle = null;
                     if(trans) {
-                        parent = trans.gameObject;
+                        particle = trans.gameObject;
                     } else {
-                        parent = GameObject.Instantiate(Resources.Load("Prefab/Dec")as GameObject);
-                        parent.name = "DecParticle";
-                        parent.transform.SetParent(this.transform);
+                        particle = GameObject.Instantiate(Resources.Load("Prefab/Dec")as GameObject);
+                        particle.name = "DecParticle";
+                        particle.transform.SetParent(this.transform);
                     }                    
-                    parent.GetComponent<Particle2DSystem>().sortingLayerName = "UI";
-                    parent.GetComponent<Particle2DSystem>().transform.position = go.transform.position;
-                    parent.GetComponent<Particle2DSystem>().Play();
+                    particle.GetComponent<Particle2DSystem>().sortingLayerName = "UI";
+                    particle.GetComponent<Particle2DSystem>().transform.position = go.transform.position;
+                    particle.GetComponent<Particle2DSystem>().Play();
                 });
             }
             seq.Append(go.transform.DOScale(Vector3.one, 0.1f));
