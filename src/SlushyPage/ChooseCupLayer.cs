@@ -70,8 +70,8 @@ public class ChooseCupLayer : BaseLayer{
         RewardManager rewardManager = gameObject.GetComponent<RewardManager>();
         if(rewardManager != null){
              // When the reward manager takes the request, no cup slides in, so taps are let in again.
-             bool tag = rewardManager.Requeset(go.gameObject,go.GetComponent<BaseObject>().tag);
-            if(tag){
+             bool locked = rewardManager.Requeset(go.gameObject,go.GetComponent<BaseObject>().tag);
+            if(locked){
                 canTouch = true;
                 return;
             }   
@@ -85,17 +85,17 @@ public class ChooseCupLayer : BaseLayer{
 
         m_ok.transform.SetParent(go.transform);
         m_ok.transform.localPosition = Vector3.zero;
-        int tag1 = go.GetComponent<BaseObject>().tag;
-        Debug.Log("===="+"choose===="+tag1);
-        GameDatas.Instance.m_cupIndex = tag1;
+        int cupTag = go.GetComponent<BaseObject>().tag;
+        Debug.Log("===="+"choose===="+cupTag);
+        GameDatas.Instance.m_cupIndex = cupTag;
         m_cupIndex = index;
 
         if(m_cup){
             // A local copy is captured because m_cup is reassigned below before the slide-out
             // finishes.
-            var goo = m_cup;
+            var oldCup = m_cup;
             m_cup.transform.DOMoveX(m_cup.transform.position.x+15.0f,0.5f).OnComplete(()=>{
-                Destroy(goo);
+                Destroy(oldCup);
             });
         }
         
