@@ -81,8 +81,8 @@ namespace YogurtPage
             {
                 // When the reward manager takes the request, no cup slides in, so taps are let in
                 // again.
-                bool b = reward.Requeset(go.gameObject,go.GetComponent<BaseObject>().tag);
-                if (b)
+                bool locked = reward.Requeset(go.gameObject,go.GetComponent<BaseObject>().tag);
+                if (locked)
                 {
                     canTouch = true;
                     return;
@@ -96,11 +96,11 @@ namespace YogurtPage
             m_ok.transform.SetParent(go.transform);
             m_ok.transform.localPosition = Vector3.zero;
 
-            int num = go.GetComponent<BaseObject>().tag;
-            Debug.Log("====choose===="+num);
+            int cupTag = go.GetComponent<BaseObject>().tag;
+            Debug.Log("====choose===="+cupTag);
             // The stored choice is the BaseObject tag, while the local m_cupIndex and the loaded
             // art use the list index.
-            GameDatas.Instance.m_cupIndex = num;
+            GameDatas.Instance.m_cupIndex = cupTag;
 
             m_cupIndex = index;
 
@@ -108,10 +108,10 @@ namespace YogurtPage
             {
                 // The old cup is kept in a local so the delayed Destroy removes that cup, not the
                 // one assigned below.
-                GameObject go1 = m_cup;
+                GameObject oldCup = m_cup;
                 m_cup.transform.DOMoveX(m_cup.transform.position.x + 15, 0.5f).OnComplete(()=>
                 {
-                    Destroy(go1);
+                    Destroy(oldCup);
                 });
             }
 
