@@ -45,46 +45,46 @@ namespace YogurtPage
 			for (int i = 0; i < 10; ++i)
 			{
 				Transform page = content.transform.Find ("Page" + (i + 1));
-				GameObject juiceMachinePre = Instantiate (Resources.Load ("Prefab/CreamMachine")) as GameObject;
-				juiceMachinePre.transform.SetParent (page, false);
-				juiceMachinePre.name = "Machine";
-				juiceMachinePre.transform.localPosition = new Vector3 (0, 0, 0);
-				juiceMachinePre.transform.localScale = new Vector3 (m_machineScale, m_machineScale, m_machineScale);
+				GameObject machine = Instantiate (Resources.Load ("Prefab/CreamMachine")) as GameObject;
+				machine.transform.SetParent (page, false);
+				machine.name = "Machine";
+				machine.transform.localPosition = new Vector3 (0, 0, 0);
+				machine.transform.localScale = new Vector3 (m_machineScale, m_machineScale, m_machineScale);
 
-				CreamMachine juiceMachine = juiceMachinePre.GetComponent<CreamMachine> ();
+				CreamMachine juiceMachine = machine.GetComponent<CreamMachine> ();
 				juiceMachine.m_pathPre = "cream_machine/machine/";
 				juiceMachine.UpdateFlavor (i);
 				juiceMachine.OnJuiceHandleDown = OnJuiceHandleDown;
 				juiceMachine.OnJuiceNewClick = OnJuiceNewClick;
 
-				BaseObject baseObj = juiceMachinePre.AddComponent<BaseObject> ();
+				BaseObject baseObj = machine.AddComponent<BaseObject> ();
 				baseObj.tag = i;
 
 				// Machines 0-2 are always enabled; from index 3 on, a machine is enabled only if
 				// its index is in m_juiceUnlock.
 				if (i >= 3)
 				{
-					bool flag = false;
+					bool unlocked = false;
 					for (int j = juiceUnlockCount - 1; j >= 0; j--)
 					{
 						if (GameDatas.Instance.m_juiceUnlock [j] == i)
 						{
-							flag = true;
+							unlocked = true;
 							break;
 						}
 					}
 
-					juiceMachine.SetMachineEnable (flag);
+					juiceMachine.SetMachineEnable (unlocked);
 				}
 				else
 				{
 					juiceMachine.SetMachineEnable (true);
 				}
 
-				m_machines.Add (juiceMachinePre);
+				m_machines.Add (machine);
 				// The page, not the machine, is handed to RewardManager, matching the parent
 				// object passed to Requeset.
-				utils.Add (juiceMachinePre.transform.parent.gameObject);
+				utils.Add (machine.transform.parent.gameObject);
 			}
 
 			RewardManager rewardManager = this.gameObject.GetComponent<RewardManager> ();
@@ -196,18 +196,18 @@ namespace YogurtPage
 				juiceMachine.DoStartAddCream();
 				m_scrollView.GetComponent<PageView>().horizontal = false;
 
-				GameObject fruit = Instantiate (m_creamPrefab);
-				StartCoroutine (SpriteLoader.LoadTexture (SpriteLoader.ResourceType.StreamingAssets, "cream_machine/cream/" + (pageIndex + 1) + ".png", fruit, null));
-				fruit.transform.SetParent (m_drink.m_juice.transform, false);
+				GameObject swirl = Instantiate (m_creamPrefab);
+				StartCoroutine (SpriteLoader.LoadTexture (SpriteLoader.ResourceType.StreamingAssets, "cream_machine/cream/" + (pageIndex + 1) + ".png", swirl, null));
+				swirl.transform.SetParent (m_drink.m_juice.transform, false);
 				// Each swirl stacks 0.5 above the last, starting at 1: the third swirl (two
 				// children already) sits at y = 2.
-				fruit.transform.localPosition = new Vector3(0, 1 + 0.5f * juiceChildCount, 0);
+				swirl.transform.localPosition = new Vector3(0, 1 + 0.5f * juiceChildCount, 0);
 				// The sorting order grows with the stack so a newer swirl draws over the older
 				// ones.
-				fruit.GetComponent<SpriteRenderer>().sortingOrder = juiceChildCount + 1;
-				fruit.transform.localScale = Vector3.zero;
+				swirl.GetComponent<SpriteRenderer>().sortingOrder = juiceChildCount + 1;
+				swirl.transform.localScale = Vector3.zero;
 
-				fruit.transform.DOScale (1, 1).OnComplete (() =>
+				swirl.transform.DOScale (1, 1).OnComplete (() =>
 				{
 					juiceMachine.StopAddCream();
 
