@@ -143,9 +143,9 @@ namespace YogurtPage
                 var mananger=this.gameObject.GetComponent<RewardManager>();
                 if (mananger != null)
                 {
-                    var flag = mananger.Requeset(go.gameObject, go.GetComponent<BaseObject>().tag);
-                    Debug.Log("======request==="+flag);
-                    if (flag)
+                    var locked = mananger.Requeset(go.gameObject, go.GetComponent<BaseObject>().tag);
+                    Debug.Log("======request==="+locked);
+                    if (locked)
                     {
                         go.GetComponent<SpriteDrag>().BackPosition();
                         return;
@@ -159,8 +159,8 @@ namespace YogurtPage
         {
             // Sorting layer goes back to "Default" only after backDuring, so the sprite stays on
             // "Tool" while it travels back.
-            var son = DOTween.Sequence();
-            son.AppendCallback(() =>
+            var seq = DOTween.Sequence();
+            seq.AppendCallback(() =>
             {
                 go.GetComponent<SpriteRenderer>().sortingLayerName = "Default";
                 Container con = go.GetComponent<Container>();
@@ -170,7 +170,7 @@ namespace YogurtPage
                 }
             });
             // PrependInterval puts the delay before the callback appended above.
-            son.PrependInterval(go.backDuring);
+            seq.PrependInterval(go.backDuring);
 
             AudioManager.Instance.StopMusicByPath(SoundConifgs.Sound_liquid_mix);
         }
@@ -183,13 +183,13 @@ namespace YogurtPage
 
             if (tag == (int)IngredientTag.eKnife)
             {
-                var son = DOTween.Sequence();
+                var seq = DOTween.Sequence();
                 // Always works on the first fruit; OnCutFinishCallback removes it when its cuts
                 // are done, so the list must not be empty while the knife can hit.
                 Vector3 pos = m_fruitsList[0].GetComponent<CreamCutFruit>().GetNextCutWorldPos();
-                son.Append(m_knife.transform.DOMove(pos + new Vector3(0.5f, 0, 0), 0.5f));
-                son.Append(m_knife.transform.DOMove(pos + new Vector3(0.3f, -0.3f, 0), 0.5f));
-                son.AppendCallback(() =>
+                seq.Append(m_knife.transform.DOMove(pos + new Vector3(0.5f, 0, 0), 0.5f));
+                seq.Append(m_knife.transform.DOMove(pos + new Vector3(0.3f, -0.3f, 0), 0.5f));
+                seq.AppendCallback(() =>
                {
                    m_fruitsList[0].GetComponent<CreamCutFruit>().DoCut();
                    // m_fruitsList is read after DoCut, which may already have removed the last
@@ -233,9 +233,9 @@ namespace YogurtPage
                 obj.transform.SetParent(go.transform.parent, false);
                 obj.GetComponent<Particle2DSystem>().sortingLayerName = "MakeFront";
 
-                var pInt = go.GetComponent<PourIngredient>();
+                var pour = go.GetComponent<PourIngredient>();
 
-                pInt.onPouring = () =>
+                pour.onPouring = () =>
                 {
                     AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_pouring_juice,0f);
                     // The cream sprite goes into the bowl as a layer.
@@ -246,7 +246,7 @@ namespace YogurtPage
 
                 };
 
-                pInt.onPourFinish = () =>
+                pour.onPourFinish = () =>
                 {
                     obj.GetComponent<Particle2DSystem>().Stop();
 
@@ -259,7 +259,7 @@ namespace YogurtPage
 
                     AudioManager.Instance.PlaySoundEffect(SoundConifgs.Vo_good, 0f);
                 };
-                pInt.DoPourIngredient();
+                pour.DoPourIngredient();
 
 
             }
@@ -267,25 +267,25 @@ namespace YogurtPage
             {
 
                 Debug.Log("==================++++++++++++++++");
-                var pInt = go.GetComponent<PourIngredient>();
-                pInt.onPouring = () =>
+                var pour = go.GetComponent<PourIngredient>();
+                pour.onPouring = () =>
                    {
 
                        AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_pouring_sauce,0f);
                        m_bowl.GetComponent<Container>().AddFood("Ingredient/inbowl/yogurt2.png", bowlMat, true, 1, new Vector2(-0.2f, 0));
 
-                       var sec = DOTween.Sequence();
-                       sec.AppendCallback(() =>
+                       var seq = DOTween.Sequence();
+                       seq.AppendCallback(() =>
                        {
                            this.StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "Ingredient/yogurt_spoon0.png", m_yogurtSpoon));
                        });
                        // Swaps the spoon texture 0.2s before the pour ends; pourTime is assumed to
                        // be at least 0.2.
-                       sec.PrependInterval(m_yogurtSpoon.GetComponent<PourIngredient>().pourTime - 0.2f);
+                       seq.PrependInterval(m_yogurtSpoon.GetComponent<PourIngredient>().pourTime - 0.2f);
 
                    };
 
-                pInt.onPourFinish = () =>
+                pour.onPourFinish = () =>
                 {
                     m_addCount++;
 
@@ -299,13 +299,13 @@ namespace YogurtPage
                     m_yogurtSpoon.GetComponent<UIEffect>().disAppear(true);
                     m_yogurt.GetComponent<UIEffect>().disAppear(true);
                 };
-                pInt.DoPourIngredient();
+                pour.DoPourIngredient();
 
             }
             else if (tag == (int)IngredientTag.eBoard)
             {
-                var pInt = go.GetComponent<PourIngredient>();
-                pInt.onPouring = () =>
+                var pour = go.GetComponent<PourIngredient>();
+                pour.onPouring = () =>
                 {
                     AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_fall_down, 0f);
                     m_fruits.transform.DOMove(m_bowl.transform.position, 1f).OnComplete(() =>
@@ -314,7 +314,7 @@ namespace YogurtPage
                     });
                 };
 
-                pInt.onPourFinish = () =>
+                pour.onPourFinish = () =>
                 {
                     m_addCount++;
 
@@ -332,7 +332,7 @@ namespace YogurtPage
                     m_yogurtSpoon.GetComponent<UIEffect>().disAppear(true);
                     m_yogurt.GetComponent<UIEffect>().disAppear(true);
                 };
-                pInt.DoPourIngredient();
+                pour.DoPourIngredient();
             }
             else if (tag == (int)IngredientTag.eMixTollElectric)
             {
@@ -496,11 +496,11 @@ namespace YogurtPage
             // Vallian fruit cut in 2. Flavours 0, 3, 7 and 8 are two Single fruits cut once each,
             // placed at x=0.6 and x=-0.9. Flavour 4 is one Normal fruit cut in 3, and any other
             // flavour one Normal fruit cut in 2.
-            int num = 1;
+            int fruitCount = 1;
             if (m_flavorIndex == 6)
             {
-                num = 1;
-                for (int i = 0; i < num; i++)
+                fruitCount = 1;
+                for (int i = 0; i < fruitCount; i++)
                 {
 
                     GameObject fruit = new GameObject("Fruit" + i);
@@ -508,23 +508,23 @@ namespace YogurtPage
                     fruit.transform.SetParent(m_fruits.transform, false);
                     fruit.transform.localPosition = new Vector3(0, 0, 0);
 
-                    var bb = fruit.GetComponent<CreamCutFruit>();
-                    bb.m_cutStep = 3;
-                    bb.m_flavorIndex = m_flavorIndex;
-                    bb.m_fruitType = CreamCutFruit.FruitType.Mint;
+                    var cutFruit = fruit.GetComponent<CreamCutFruit>();
+                    cutFruit.m_cutStep = 3;
+                    cutFruit.m_flavorIndex = m_flavorIndex;
+                    cutFruit.m_fruitType = CreamCutFruit.FruitType.Mint;
                     // The texture prefix is one-based. For example, flavour 3 gives
                     // "Texture/fruit/4_".
-                    bb.m_pathPre = "Texture/fruit/" + (m_flavorIndex+1) + "_";
+                    cutFruit.m_pathPre = "Texture/fruit/" + (m_flavorIndex+1) + "_";
 
-                    bb.m_colSize = m_fruits.GetComponent<BoxCollider2D>().size;
-                    bb.onCutFinishCallback = OnCutFinishCallback;
+                    cutFruit.m_colSize = m_fruits.GetComponent<BoxCollider2D>().size;
+                    cutFruit.onCutFinishCallback = OnCutFinishCallback;
                     m_fruitsList.Add(fruit);
                 }
             }
             else if (m_flavorIndex == 5)
             {
-                num = 1;
-                for (int i = 0; i < num; i++)
+                fruitCount = 1;
+                for (int i = 0; i < fruitCount; i++)
                 {
 
                     GameObject fruit = new GameObject("Fruit" + i);
@@ -532,21 +532,21 @@ namespace YogurtPage
                     fruit.transform.SetParent(m_fruits.transform, false);
                     fruit.transform.localPosition = new Vector3(0, 0, 0);
 
-                    var bb = fruit.GetComponent<CreamCutFruit>();
-                    bb.m_cutStep = 2;
-                    bb.m_flavorIndex = m_flavorIndex;
-                    bb.m_fruitType = CreamCutFruit.FruitType.Vallian;
-                    bb.m_pathPre = "Texture/fruit/" + (m_flavorIndex+1) + "_";
+                    var cutFruit = fruit.GetComponent<CreamCutFruit>();
+                    cutFruit.m_cutStep = 2;
+                    cutFruit.m_flavorIndex = m_flavorIndex;
+                    cutFruit.m_fruitType = CreamCutFruit.FruitType.Vallian;
+                    cutFruit.m_pathPre = "Texture/fruit/" + (m_flavorIndex+1) + "_";
 
-                    bb.m_colSize = m_fruits.GetComponent<BoxCollider2D>().size;
-                    bb.onCutFinishCallback = OnCutFinishCallback;
+                    cutFruit.m_colSize = m_fruits.GetComponent<BoxCollider2D>().size;
+                    cutFruit.onCutFinishCallback = OnCutFinishCallback;
                     m_fruitsList.Add(fruit);
                 }
             }
             else if (m_flavorIndex == 0 || m_flavorIndex == 3 || m_flavorIndex == 7 || m_flavorIndex == 8)
             {
-                num = 2;
-                for (int i = 0; i < num; i++)
+                fruitCount = 2;
+                for (int i = 0; i < fruitCount; i++)
                 {
 
                     GameObject fruit = new GameObject("Fruit" + i);
@@ -554,14 +554,14 @@ namespace YogurtPage
                     fruit.transform.SetParent(m_fruits.transform, false);
                     fruit.transform.localPosition = new Vector3(0.6f - 1.5f * i, 0, 0);
 
-                    var bb = fruit.GetComponent<CreamCutFruit>();
-                    bb.m_cutStep = 1;
-                    bb.m_flavorIndex = m_flavorIndex;
-                    bb.m_fruitType = CreamCutFruit.FruitType.Single;
-                    bb.m_pathPre = "Texture/fruit/" + (m_flavorIndex+1) + "_";
+                    var cutFruit = fruit.GetComponent<CreamCutFruit>();
+                    cutFruit.m_cutStep = 1;
+                    cutFruit.m_flavorIndex = m_flavorIndex;
+                    cutFruit.m_fruitType = CreamCutFruit.FruitType.Single;
+                    cutFruit.m_pathPre = "Texture/fruit/" + (m_flavorIndex+1) + "_";
 
-                    bb.m_colSize = m_fruits.GetComponent<BoxCollider2D>().size;
-                    bb.onCutFinishCallback = OnCutFinishCallback;
+                    cutFruit.m_colSize = m_fruits.GetComponent<BoxCollider2D>().size;
+                    cutFruit.onCutFinishCallback = OnCutFinishCallback;
                     m_fruitsList.Add(fruit);
                 }
             }
@@ -572,18 +572,18 @@ namespace YogurtPage
                 fruit.AddComponent<CreamCutFruit>();
                 fruit.transform.SetParent(m_fruits.transform, false);
                 fruit.transform.localPosition = new Vector3(0, 0, 0);
-                var bb = fruit.GetComponent<CreamCutFruit>();
-                bb.m_pathPre = "Texture/fruit/" + (m_flavorIndex+1) + "_";
-                bb.m_colSize = m_fruits.GetComponent<BoxCollider2D>().size;
-                bb.onCutFinishCallback = OnCutFinishCallback;
+                var cutFruit = fruit.GetComponent<CreamCutFruit>();
+                cutFruit.m_pathPre = "Texture/fruit/" + (m_flavorIndex+1) + "_";
+                cutFruit.m_colSize = m_fruits.GetComponent<BoxCollider2D>().size;
+                cutFruit.onCutFinishCallback = OnCutFinishCallback;
                 m_fruitsList.Add(fruit);
 
-                bb.m_fruitType = CreamCutFruit.FruitType.Normal;
-                bb.m_flavorIndex = m_flavorIndex;
+                cutFruit.m_fruitType = CreamCutFruit.FruitType.Normal;
+                cutFruit.m_flavorIndex = m_flavorIndex;
                 if (m_flavorIndex == 4)
-                    bb.m_cutStep = 3;
+                    cutFruit.m_cutStep = 3;
                 else
-                    bb.m_cutStep = 2;
+                    cutFruit.m_cutStep = 2;
             }
         }
 
@@ -617,8 +617,8 @@ namespace YogurtPage
             // fruit tilt 60 degrees toward the bowl. The fruit is then reparented into the bowl's
             // food root and its pieces snapped to zero before the board rights itself. Finally the
             // bowl moves and scales up, and the mixer choice is shown.
-            var son = DOTween.Sequence();
-            son.AppendCallback(() =>
+            var seq = DOTween.Sequence();
+            seq.AppendCallback(() =>
             {
                 for (int i = 0; i < m_fruits.transform.childCount; i++)
                 {
@@ -628,13 +628,13 @@ namespace YogurtPage
                     m_fruits.transform.GetChild(i).DOLocalMove(new Vector3(UnityEngine.Random.Range(1, 10) * 0.1f, UnityEngine.Random.Range(1, 5) * 0.1f), 1);
                 }
             });
-            son.Append(m_board.transform.DOLocalMove(new Vector3(1, 2.5f, 0), 0.5f));
-            son.Join(m_board.transform.DORotate(new Vector3(0, 0, 60), 0.5f));
-            son.Join(m_fruits.transform.DOLocalMove(new Vector3(0.5f, 2.5f, 0), 1f));
-            son.Join(m_fruits.transform.DORotate(new Vector3(0, 0, 60), 0.5f));
-            son.Append(m_fruits.transform.DOLocalMove(new Vector3(-0.3f, 0, 0), 1f));
-            son.Join(m_fruits.transform.DORotate(new Vector3(0, 0, 0), 0.5f));
-            son.AppendCallback(() =>
+            seq.Append(m_board.transform.DOLocalMove(new Vector3(1, 2.5f, 0), 0.5f));
+            seq.Join(m_board.transform.DORotate(new Vector3(0, 0, 60), 0.5f));
+            seq.Join(m_fruits.transform.DOLocalMove(new Vector3(0.5f, 2.5f, 0), 1f));
+            seq.Join(m_fruits.transform.DORotate(new Vector3(0, 0, 60), 0.5f));
+            seq.Append(m_fruits.transform.DOLocalMove(new Vector3(-0.3f, 0, 0), 1f));
+            seq.Join(m_fruits.transform.DORotate(new Vector3(0, 0, 0), 0.5f));
+            seq.AppendCallback(() =>
            {
                // worldPositionStays is false, so m_fruits keeps its local coordinates under the
                // food root; it can then move, scale and mix with the bowl contents.
@@ -647,16 +647,16 @@ namespace YogurtPage
                }
 
            });
-            son.Append(m_board.transform.DORotate(new Vector3(0, 0, 0), 0.5f));
-            son.AppendCallback(() =>
+            seq.Append(m_board.transform.DORotate(new Vector3(0, 0, 0), 0.5f));
+            seq.AppendCallback(() =>
            {
                m_board.GetComponent<UIEffect>().disAppear(true);
            });
 
-            son.Append(m_bowl.transform.DOLocalMove(new Vector3(0, -1, 0), 0.5f));
-            son.Join(m_bowl.transform.DOScale(1.3f, 0.5F));
+            seq.Append(m_bowl.transform.DOLocalMove(new Vector3(0, -1, 0), 0.5f));
+            seq.Join(m_bowl.transform.DOScale(1.3f, 0.5F));
 
-            son.AppendCallback(() =>
+            seq.AppendCallback(() =>
             {
 
                 FinishAddIngredient(1);
