@@ -41,8 +41,7 @@ public class CookSugarLayer : BaseLayer
             if(m_addCount == 0)
             {
                 m_boxGuide = GameObject.Instantiate(Resources.Load("Prefab/CandyBox")) as GameObject;
-                string expertPath = "icecream/syrup/candy3.png";
-                m_boxGuide.GetComponent<CandyBox>().UpdateFlavor(3, expertPath);
+                m_boxGuide.GetComponent<CandyBox>().UpdateFlavor(3, "icecream/syrup/candy3.png");
                 m_boxGuide.transform.SetParent(m_canvas.transform, false);
 
                 m_boxGuide.transform.localScale = Vector3.zero;

@@ -117,8 +117,7 @@ public class ChooseCupLayer : BaseLayer{
 
 
     void OnGameUIClick(GameObject go){
-        string nn = go.name;
-        if(nn == "Btn_Next"){
+        if(go.name == "Btn_Next"){
             m_scrollview.gameObject.SetActive(false);
             // Starts the flavour counter at 0; the fill step increments it on each OnStart.
             GameDatas.Instance.m_flavorIndex = 0;
