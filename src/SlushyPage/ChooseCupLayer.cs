@@ -70,8 +70,8 @@ public class ChooseCupLayer : BaseLayer{
         RewardManager rewardManager = gameObject.GetComponent<RewardManager>();
         if(rewardManager != null){
              // When the reward manager takes the request, no cup slides in, so taps are let in again.
-             bool locked = rewardManager.Requeset(go.gameObject,go.GetComponent<BaseObject>().tag);
-            if(locked){
+             bool tag = rewardManager.Requeset(go.gameObject,go.GetComponent<BaseObject>().tag);
+            if(tag){
                 canTouch = true;
                 return;
             }   

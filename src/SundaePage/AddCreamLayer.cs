@@ -24,6 +24,7 @@ namespace SundaePage{
 	 		m_machines = new List<GameObject>();
 	 		GameObject content = m_scrollView.GetComponent<PageView>().content.gameObject;
 
+	 		int count = GameDatas.Instance.m_juiceUnlock.Count;
 	 		m_creamPrefab = Resources.Load("Prefab/Cream") as GameObject;
 	 		List<GameObject> utils = new List<GameObject>();
 	 		// Always builds ten machines, one per page "Page1" to "Page10", each with its index as

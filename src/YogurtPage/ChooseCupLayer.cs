@@ -81,8 +81,8 @@ namespace YogurtPage
             {
                 // When the reward manager takes the request, no cup slides in, so taps are let in
                 // again.
-                bool locked = reward.Requeset(go.gameObject,go.GetComponent<BaseObject>().tag);
-                if (locked)
+                bool b = reward.Requeset(go.gameObject,go.GetComponent<BaseObject>().tag);
+                if (b)
                 {
                     canTouch = true;
                     return;

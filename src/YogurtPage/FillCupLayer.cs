@@ -64,17 +64,17 @@ namespace YogurtPage
 				// its index is in m_juiceUnlock.
 				if (i >= 3)
 				{
-					bool unlocked = false;
+					bool flag = false;
 					for (int j = juiceUnlockCount - 1; j >= 0; j--)
 					{
 						if (GameDatas.Instance.m_juiceUnlock [j] == i)
 						{
-							unlocked = true;
+							flag = true;
 							break;
 						}
 					}
 
-					juiceMachine.SetMachineEnable (unlocked);
+					juiceMachine.SetMachineEnable (flag);
 				}
 				else
 				{

@@ -143,9 +143,9 @@ namespace YogurtPage
                 var mananger=this.gameObject.GetComponent<RewardManager>();
                 if (mananger != null)
                 {
-                    var locked = mananger.Requeset(go.gameObject, go.GetComponent<BaseObject>().tag);
-                    Debug.Log("======request==="+locked);
-                    if (locked)
+                    var flag = mananger.Requeset(go.gameObject, go.GetComponent<BaseObject>().tag);
+                    Debug.Log("======request==="+flag);
+                    if (flag)
                     {
                         go.GetComponent<SpriteDrag>().BackPosition();
                         return;
