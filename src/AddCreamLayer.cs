@@ -80,7 +80,7 @@ public class AddCreamLayer : BaseLayer
 		List<int> unloctIndexs = GameDatas.Instance.m_icecreamUnlock;
 		foreach (int index in unloctIndexs)
 		{
-			m_creamScrollview.SetBoxEmpty(index);
+			m_creamScrollview.SetBoxFilled(index);
             m_creamScrollview.GetBox(index).GetComponent<IcecreamBox>().ShowDecoration(true);
 			if(index == GameDatas.Instance.m_flavorIndex)
 			{

@@ -162,7 +162,7 @@ public class IcecreamScrollView : MonoBehaviour
     /// <summary>
     /// This sets the box at the index to filled. An index outside the list throws, unlike GetBox.
     /// </summary>
-    public void SetBoxEmpty(int index)
+    public void SetBoxFilled(int index)
     {
         GameObject go = m_list[index];
         go.GetComponent<IcecreamBox>().Empty = false;
