@@ -50,9 +50,9 @@ public class AddCreamLayer : BaseLayer
             {
                 // For a flavour of 3 or more, scroll so the box two before it sits at the top,
                 // clamped to the content height minus a 960 viewport.
-                float posx = -m_creamScrollview.GetBox(flavorIndex - 2).transform.localPosition.y;
-                posx = Mathf.Min(posx, (m_creamScrollview.m_content.GetComponent<RectTransform>().rect.size.y - 960));
-                m_creamScrollview.m_content.transform.DOLocalMoveY(posx, 1f);
+                float posY = -m_creamScrollview.GetBox(flavorIndex - 2).transform.localPosition.y;
+                posY = Mathf.Min(posY, (m_creamScrollview.m_content.GetComponent<RectTransform>().rect.size.y - 960));
+                m_creamScrollview.m_content.transform.DOLocalMoveY(posY, 1f);
             }
             else
             {
@@ -175,16 +175,16 @@ public class AddCreamLayer : BaseLayer
 			Transform tf = icecreamBox.m_cream.transform.Find("sprinkle");
 			if(tf == null)
 			{
-				GameObject ssprite = GameObject.Instantiate(Resources.Load("Prefab/Sprite") as GameObject);
-				ssprite.name = "sprinkle";
-				StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "icecream/dec/cream/sprinkle.png",ssprite,null));
-				ssprite.transform.SetParent(icecreamBox.m_cream.transform,false);
-				ssprite.GetComponent<SpriteRenderer>().sortingLayerName = "UI";
-				ssprite.GetComponent<SpriteRenderer>().sortingOrder = 2;
+				GameObject sprinkle = GameObject.Instantiate(Resources.Load("Prefab/Sprite") as GameObject);
+				sprinkle.name = "sprinkle";
+				StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "icecream/dec/cream/sprinkle.png",sprinkle,null));
+				sprinkle.transform.SetParent(icecreamBox.m_cream.transform,false);
+				sprinkle.GetComponent<SpriteRenderer>().sortingLayerName = "UI";
+				sprinkle.GetComponent<SpriteRenderer>().sortingOrder = 2;
 				// Scale 100 and the 50-unit offset place a world-space sprite correctly under a UI
 				// parent.
-				ssprite.transform.localScale = Vector3.one * 100;
-				ssprite.transform.localPosition = new Vector3(0, 50, 0);
+				sprinkle.transform.localScale = Vector3.one * 100;
+				sprinkle.transform.localPosition = new Vector3(0, 50, 0);
 			}
 			else
 			{
