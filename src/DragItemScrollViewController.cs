@@ -88,12 +88,12 @@ public class DragItemScrollViewController : MonoBehaviour
 
     public virtual void LoadItem() 
     {
-        Dictionary<string, DecorationUtil> util = DecorationConfig.Instance.Decorations;
+        Dictionary<string, DecorationUtil> dict = DecorationConfig.Instance.Decorations;
         Debug.Log("=======m_decType====" +" =="+ m_decType);
         // Throws if m_decType is not a key, or if DecorationConfig.Init has not run yet.
-        DecorationUtil item = util[m_decType];
-        Debug.Log("==========="+ "x,y,z ==" + item.beginIndex+","+item.totalCount+","+item.freeCount);
-        m_cellCount = item.totalCount;
+        DecorationUtil util = dict[m_decType];
+        Debug.Log("==========="+ "x,y,z ==" + util.beginIndex+","+util.totalCount+","+util.freeCount);
+        m_cellCount = util.totalCount;
         
         //先清空之前留下的拖拽元素
         for (int i = 0; i < this.m_content.transform.childCount; i++)
@@ -130,7 +130,7 @@ public class DragItemScrollViewController : MonoBehaviour
             // The index stored here is what RewardManager.Requeset gets on touch.
             go.GetComponent<BaseObject>().tag = i;
             // File number is beginIndex + i, so for "candy,2,11,6" item 0 loads number 2.
-            string path = m_pathPre+ (item.beginIndex + i) +m_pathSuf+ ".png";
+            string path = m_pathPre+ (util.beginIndex + i) +m_pathSuf+ ".png";
             RectTransform rectTrans = go.GetComponent<RectTransform>();
             rectTrans.anchorMin = new Vector2(0, 1);
             rectTrans.anchorMax = new Vector2(0, 1);
