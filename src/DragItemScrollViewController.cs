@@ -256,7 +256,7 @@ public class DragItemScrollViewController : MonoBehaviour
         }
         m_shopShow = false;
     }
-    protected virtual void OnDragAction(UGUIDrag go,DragTool tool, Collider2D col)
+    protected virtual void OnDragAction(UGUIDrag drag,DragTool tool, Collider2D col)
     {
         Debug.Log("======OnDragAction 1===");
         // Items that move themselves report through hover callbacks, not this action event.
@@ -272,7 +272,7 @@ public class DragItemScrollViewController : MonoBehaviour
         Debug.Log("======OnDragAction 2===");
         if (this.onDragActionTriggerEvent != null)
         {
-            this.onDragActionTriggerEvent(go.gameObject, col);
+            this.onDragActionTriggerEvent(drag.gameObject, col);
         }
     }
     protected virtual void OnHoverCollisions(GameObject go) {
