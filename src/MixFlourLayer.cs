@@ -74,14 +74,14 @@ public class MixFlourLayer : BaseLayer {
         // flavour bottle. It is set to 1 only once a flavour is dropped on the bottle and is never
         // set back.
         if (!m_accEnable) return;
-        Vector3 a = Input.acceleration;
+        Vector3 acc = Input.acceleration;
         if (m_accStep == 0)
         {
-            if (Mathf.Abs(a.x - m_startAcc.x) > 0.3f)
+            if (Mathf.Abs(acc.x - m_startAcc.x) > 0.3f)
             {
                 // The baseline moves to each counted reading, so holding the device still after
                 // one swing adds nothing; only back-and-forth motion keeps counting.
-                m_startAcc = a;
+                m_startAcc = acc;
                 m_accCount++;
                 // Shaking counts swings of more than 0.3 on the x axis relative to the last swing;
                 // every 40th swing triggers one sieve pass and resets the counter.
@@ -96,10 +96,10 @@ public class MixFlourLayer : BaseLayer {
         {
             // Only a leftward tilt (negative x) rotates the bottle, mapping x to an angle of -x*90
             // degrees; at x = -0.3 the bottle is at 27 degrees and pouring starts.
-            if (a.x < 0)
+            if (acc.x < 0)
             {
-                 m_flavorBottle.transform.localRotation = Quaternion.Euler(new Vector3(0,0,-a.x * 90));
-                 if (a.x < -0.3f)
+                 m_flavorBottle.transform.localRotation = Quaternion.Euler(new Vector3(0,0,-acc.x * 90));
+                 if (acc.x < -0.3f)
                  {
                      // Disabled before pouring so later frames with the device still tilted cannot
                      // start a second pour.
