@@ -245,7 +245,7 @@ public class MixFlourLayer : BaseLayer {
                 particle.GetComponent<Particle2DSystem>().Play();
                 m_flourSpoon.GetComponent<Container>().PourFood(true,2.5f);
 
-                int[] n = new int[3] { 4, 2, 1 };
+                int[] fileNumbers = new int[3] { 4, 2, 1 };
                 // On the first spoon pour (count still 3, since milk, salt and sugar each added
                 // one) the sieve also gets sieve_flour5 before the numbered layer, so the first
                 // pour stacks two layers.
@@ -257,7 +257,7 @@ public class MixFlourLayer : BaseLayer {
                 // Each spoon pour adds the next sieve layer, indexed by m_addCount minus 3; counts
                 // 3, 4, 5 give sieve_flour4, 2, 1. A pour fired once m_addCount has reached 6
                 // would index past the three-entry array, so only three spoon pours are expected.
-                m_sieve.GetComponent<Container>().AddFood("Ingredient/inbowl/sieve_flour" + n[m_addCount - 3] + ".png", null, true, 1f);
+                m_sieve.GetComponent<Container>().AddFood("Ingredient/inbowl/sieve_flour" + fileNumbers[m_addCount - 3] + ".png", null, true, 1f);
             };
 
             target.GetComponent<PourIngredient>().onPourFinish = delegate()
@@ -454,11 +454,11 @@ public class MixFlourLayer : BaseLayer {
 
         m_sieve.GetComponent<Container>().PourFoodLastLayer(1.6f);
 
-        int[] n = new int[3] { 4, 2, 1 };
+        int[] fileNumbers = new int[3] { 4, 2, 1 };
         // The bowl layer runs through the same three files in reverse: sieve counts 0, 1, 2 pick
-        // n[2], n[1], n[0], i.e. sieve_flour1, 2, 4. m_sieveCount must stay below 3 here or the
+        // fileNumbers[2], [1], [0], i.e. sieve_flour1, 2, 4. m_sieveCount must stay below 3 here or the
         // index goes negative; the callback disables further sieving once it reaches 3.
-        m_bowl.GetComponent<Container>().AddFood("Ingredient/inbowl/sieve_flour" + n[2-m_sieveCount] + ".png", null, true, 1f);
+        m_bowl.GetComponent<Container>().AddFood("Ingredient/inbowl/sieve_flour" + fileNumbers[2-m_sieveCount] + ".png", null, true, 1f);
         m_sieve.GetComponent<FlourFall>().ShowAnimation();
         Sequence sequence = DOTween.Sequence();
         sequence.Append(m_sieve.transform.DOShakePosition(2, 0.5f, 5, 0, false, true));
