@@ -172,8 +172,7 @@ public class MixFlourLayer : BaseLayer {
            // Pouring starts only after the pouring sprite has loaded, so the tilt animation never
            // shows the old image.
            StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "Ingredient/milk1.png", target, delegate(){
-               PourIngredient p = target.GetComponent<PourIngredient>();
-               p.DoPourIngredient();
+               target.GetComponent<PourIngredient>().DoPourIngredient();
            }));
         }
         else if (tag == (int)IngredientTag.eSalt)
@@ -202,8 +201,7 @@ public class MixFlourLayer : BaseLayer {
             };
             StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "Ingredient/salt.png", target, delegate(){
 
-                PourIngredient p = target.GetComponent<PourIngredient>();
-                p.DoPourIngredient();
+                target.GetComponent<PourIngredient>().DoPourIngredient();
             }));
         }else if(tag == (int)IngredientTag.ePowder)
         {
@@ -229,8 +227,7 @@ public class MixFlourLayer : BaseLayer {
             };
 
             StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "Ingredient/powder0.png", target, delegate(){
-                PourIngredient p = target.GetComponent<PourIngredient>();
-                p.DoPourIngredient();
+                target.GetComponent<PourIngredient>().DoPourIngredient();
             }));
         }
         else if (tag == (int)IngredientTag.eFloorSpoon)
@@ -287,8 +284,7 @@ public class MixFlourLayer : BaseLayer {
                 }
             };
 
-            PourIngredient p = target.GetComponent<PourIngredient>();
-            p.DoPourIngredient();
+            target.GetComponent<PourIngredient>().DoPourIngredient();
 
         }else if(tag == (int)IngredientTag.eMixTollElectric)
         {
@@ -524,8 +520,7 @@ public class MixFlourLayer : BaseLayer {
             FinishAddIngredient(3);
         };
 
-        PourIngredient p = m_flavorBottle.GetComponent<PourIngredient>();
-        p.DoPourIngredient();
+        m_flavorBottle.GetComponent<PourIngredient>().DoPourIngredient();
     }
 
  
