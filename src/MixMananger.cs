@@ -38,8 +38,8 @@ public class MixMananger : MonoBehaviour {
 	public static MixMananger Instance{
 		get{
 			if (m_instance == null) {
-				GameObject mixture = new GameObject ("[MixMananger]");
-				return mixture.AddComponent <MixMananger >();
+				GameObject go = new GameObject ("[MixMananger]");
+				return go.AddComponent <MixMananger >();
 			} else {
 				return m_instance;
 			}
