@@ -181,13 +181,13 @@ public class OvenFrame : MonoBehaviour {
             gameObject.GetComponent<SpriteRenderer>().sortingLayerName = "Make";
             m_temp.GetComponent<SpriteRenderer>().sortingLayerName = "MakeFront";
             m_time.GetComponent<SpriteRenderer>().sortingLayerName = "MakeFront";
-            foreach (Transform dis in m_temp.transform)
+            foreach (Transform child in m_temp.transform)
             {
-                dis.GetComponent<SpriteRenderer>().sortingLayerName = "MakeFront";
+                child.GetComponent<SpriteRenderer>().sortingLayerName = "MakeFront";
             }
-            foreach (Transform dis in m_time.transform)
+            foreach (Transform child in m_time.transform)
             {
-                dis.GetComponent<SpriteRenderer>().sortingLayerName = "MakeFront";
+                child.GetComponent<SpriteRenderer>().sortingLayerName = "MakeFront";
             }
             var seq = DOTween.Sequence();          
             gameObject.GetComponent<SpriteRenderer>().enabled = true;
@@ -216,13 +216,13 @@ public class OvenFrame : MonoBehaviour {
                 gameObject.GetComponent<SpriteRenderer>().sortingLayerName = "MakeBack";
                 m_temp.GetComponent<SpriteRenderer>().sortingLayerName = "MakeBack";
                 m_time.GetComponent<SpriteRenderer>().sortingLayerName = "MakeBack";
-                foreach (Transform dis in m_temp.transform)
+                foreach (Transform child in m_temp.transform)
                 {
-                    dis.GetComponent<SpriteRenderer>().sortingLayerName = "MakeBack";
+                    child.GetComponent<SpriteRenderer>().sortingLayerName = "MakeBack";
                 }
-                foreach (Transform dis in m_time.transform)
+                foreach (Transform child in m_time.transform)
                 {
-                    dis.GetComponent<SpriteRenderer>().sortingLayerName = "MakeBack";
+                    child.GetComponent<SpriteRenderer>().sortingLayerName = "MakeBack";
                 }
                 gameObject.GetComponent<SpriteRenderer>().enabled = false;
                 m_frameIsAnimate = false;
