@@ -38,8 +38,8 @@ public class OvenFrame : MonoBehaviour {
 	void Start () {
         m_tempPoint.transform.localRotation = Quaternion.Euler(0, 0, m_tempRotate);
         m_timePoint.transform.localRotation = Quaternion.Euler(0, 0, m_timeRotate);
-        m_framePos = (Vector2)gameObject.transform.localPosition;
-        m_frameScale = (Vector2)gameObject.transform.localScale;
+        m_framePos = gameObject.transform.localPosition;
+        m_frameScale = gameObject.transform.localScale;
         m_tempColliders = m_temp.GetComponentsInChildren<Collider2D>();
         m_timeColliders = m_time.GetComponentsInChildren<Collider2D>();
         // The gray layers start offset from the temperature start angle: 22 degrees for the first
@@ -66,7 +66,7 @@ public class OvenFrame : MonoBehaviour {
         {
             foreach (var collider in m_tempColliders)
             {             
-                if (collider.bounds.Contains((Vector3)args.touchedPos))
+                if (collider.bounds.Contains(args.touchedPos))
                 {
                     m_tempCount += step;                                        
                     if ((m_tempRotate - m_tempCount) <= m_tempTargetRotate)
@@ -114,7 +114,7 @@ public class OvenFrame : MonoBehaviour {
         {
             foreach (var collider in m_timeColliders)
             {
-                if (collider.bounds.Contains((Vector3)args.touchedPos))
+                if (collider.bounds.Contains(args.touchedPos))
                 {
                     m_timeCount += step;
                     
