@@ -113,8 +113,8 @@ public class PourCreamLayer : BaseLayer
 			bowl.GetComponent<Container> ().PourFood (true, 2f);
 			// Each flavour lands at x = tag - 1.5, so tags 0 to 3 sit at -1.5, -0.5, 0.5 and 1.5
 			// across the box.
-			GameObject powder = m_box.GetComponent<Container> ().AddFood ("icecream/cream/small/" + (GameDatas.Instance.m_flavorsIndex [tag] + 1) + ".png", null, true, 2f,new Vector2(-1.5f+tag,0));
-			powder.transform.localScale = new Vector3 (1f, 1.5f, 2f);
+			GameObject cream = m_box.GetComponent<Container> ().AddFood ("icecream/cream/small/" + (GameDatas.Instance.m_flavorsIndex [tag] + 1) + ".png", null, true, 2f,new Vector2(-1.5f+tag,0));
+			cream.transform.localScale = new Vector3 (1f, 1.5f, 2f);
 		};
 		pourCream.onPourFinish = () => {
 			AudioManager.Instance.StopMusicByPath(SoundConifgs.Sound_pouring_sauce);
