@@ -69,22 +69,22 @@ public class PourCreamLayer : BaseLayer
 	/// <summary>
 	/// 碗开始拖动时
 	/// </summary>
-	/// <param name="go"></param>
-	void OnBeginDragAction(SpriteDrag go)
+	/// <param name="drag"></param>
+	void OnBeginDragAction(SpriteDrag drag)
 	{
-		go.transform.localScale = new Vector3 (1.5f, 1.5f, 1.5f);
-		go.gameObject.GetComponent<SortLayerManager> ().SetSortLayer("Tool");
+		drag.transform.localScale = new Vector3 (1.5f, 1.5f, 1.5f);
+		drag.gameObject.GetComponent<SortLayerManager> ().SetSortLayer("Tool");
 	}
 
 	/// <summary>
 	/// 碗结束拖动时
 	/// </summary>
-	/// <param name="go"></param>
-	void OnEndDragAction(SpriteDrag go)
+	/// <param name="drag"></param>
+	void OnEndDragAction(SpriteDrag drag)
 	{
-		go.transform.DOScale (new Vector3 (0.9f,0.9f,0.9f), 0.5f)
+		drag.transform.DOScale (new Vector3 (0.9f,0.9f,0.9f), 0.5f)
 			.OnComplete (()=> {
-				go.gameObject.GetComponent<SortLayerManager> ().SetSortLayer("Default");
+				drag.gameObject.GetComponent<SortLayerManager> ().SetSortLayer("Default");
 		});
 	}
 
@@ -93,21 +93,21 @@ public class PourCreamLayer : BaseLayer
 	/// A drop while another bowl is still pouring is rejected: the bowl returns and shrinks back
 	/// instead of pouring.
 	/// </summary>
-	void DragActionTriggerEvent (SpriteDrag go,CollisionSpriteTool tool)
+	void DragActionTriggerEvent (SpriteDrag drag,CollisionSpriteTool tool)
 	{
 		if (PourIngredient.isPouring) {
-			go.BackPosition ();
-			go.transform.DOScale (new Vector3 (0.9f,0.9f,0.9f), 0.5f)
+			drag.BackPosition ();
+			drag.transform.DOScale (new Vector3 (0.9f,0.9f,0.9f), 0.5f)
 				.OnComplete (()=> {
-					go.gameObject.GetComponent<SortLayerManager> ().SetSortLayer("Default");
+					drag.gameObject.GetComponent<SortLayerManager> ().SetSortLayer("Default");
 				});
 			return;
 		}
-		GameObject bowl = go.gameObject;
+		GameObject bowl = drag.gameObject;
 		int tag = bowl.GetComponent<BaseObject> ().tag;
 		PourIngredient pourCream = bowl.GetComponent<PourIngredient> ();
 		// Raised to the "Make" layer so the pouring bowl draws above the box.
-		go.gameObject.GetComponent<SortLayerManager>().SetSortLayer("Make");
+		drag.gameObject.GetComponent<SortLayerManager>().SetSortLayer("Make");
 		pourCream.onPouring = () => {
 			AudioManager.Instance.PlayMusic(SoundConifgs.Sound_pouring_sauce, 1f, true, false);
 			bowl.GetComponent<Container> ().PourFood (true, 2f);
