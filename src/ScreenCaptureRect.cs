@@ -117,7 +117,7 @@ public class ScreenCaptureRect : MonoBehaviour
 		// there are no targets, and GetPixels then throws.
 		Texture2D texture = Capture(false);
 		var       pxs     = texture.GetPixels();
-		int       temp    = 0;
+		int       visible = 0;
 		for (int i = 0; i < pxs.Length; i++)
 		{
 			Color c = pxs[i];
@@ -125,22 +125,22 @@ public class ScreenCaptureRect : MonoBehaviour
 			// cleared to fully transparent.
 			if (c.a > 0.001f)
 			{
-				temp++;
+				visible++;
 			}
 		}
 		// The texture is only for counting, so it is freed at once.
 		Destroy(texture);
 		if ( ! _alphaDic.ContainsKey(key))
 		{
-			_alphaDic[key] = temp;
-			Debug.Log("alphaCount: " + temp);
+			_alphaDic[key] = visible;
+			Debug.Log("alphaCount: " + visible);
 			return 1;
 		}
 		else
 		{
-			Debug.Log("alphaCount: " + temp);
+			Debug.Log("alphaCount: " + visible);
 			Debug.Log("_alphaDic [key]: " + _alphaDic [ key ]);
-			return temp * 1f / _alphaDic[key];
+			return visible * 1f / _alphaDic[key];
 		}
 	}
 
