@@ -94,7 +94,7 @@ public class ScreenCaptureRect : MonoBehaviour
 			// layer name is fixed here, not read from screenShotLayer.
 			setLayer(targetTrans, LayerMask.NameToLayer("ScreenShot"));
 		}
-		Texture2D texture = Test(capture);
+		Texture2D texture = CaptureScreenRect(capture);
 		// Gives every object back the layer it had, in the order they were saved.
 		int n = 0;
 		for (int i = 0; i < _captureList.Count; i++)
@@ -171,7 +171,7 @@ public class ScreenCaptureRect : MonoBehaviour
 	/// Works out the screen rect to read from, renders the camera and, when capture is true, sends
 	/// the result to every output.
 	/// </summary>
-	Texture2D Test(bool capture = true)
+	Texture2D CaptureScreenRect(bool capture = true)
 	{
 		// captureSize is in world units and is scaled by 100 to screen pixels, assuming 100 pixels
 		// per unit; e.g. 0.5 gives 50 pixels.
