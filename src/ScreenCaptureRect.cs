@@ -277,8 +277,7 @@ public class ScreenCaptureRect : MonoBehaviour
 
 	private Texture2D CaptureCamera(Camera camera, Rect rect)
 	{
-		Rect nRect;
-		nRect = new Rect();
+		Rect nRect = new Rect();
 		nRect.size = new Vector2(Screen.width, Screen.height);
 
 		// Renders the full screen size so that the rect, which is in screen pixels, can be read
