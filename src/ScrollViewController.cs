@@ -50,7 +50,7 @@ public class ScrollViewController : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {		
 	}
-	private bool showAnimation;
+	private bool animationShown;
 	public virtual void LoadItem() {
 		Debug.Log ("========loadItem==="+m_decType);
 		Dictionary<string, DecorationUtil> dics = DecorationConfig.Instance.Decorations;
@@ -122,14 +122,14 @@ public class ScrollViewController : MonoBehaviour {
 			m_content.transform.localPosition = new Vector2(0, m_content.transform.localPosition.y);
 		}
 		// The slide-in and slide-back runs only on the first load of this instance.
-		if (!showAnimation) {
+		if (!animationShown) {
 			Vector2 mainCameraSize = UnityHelp.GetMainCameraSize();
 			Sequence seq = DOTween.Sequence();
 			seq.Append (m_content.transform.DOMove (new Vector3 (mainCameraSize.x / 2 - m_content.GetComponent<RectTransform> ().sizeDelta.x * 0.8f * 0.01f, m_content.transform.position.y, m_content.transform.position.z), 3));	
 			seq.Append (m_content.transform.DOMove (new Vector3 (-mainCameraSize.x / 2, m_content.transform.position.y, m_content.transform.position.z), 3));
 			seq.Play ().OnComplete (delegate {
 			});
-			showAnimation = true;
+			animationShown = true;
 		}
 
 		RewardManager iManager = gameObject.GetComponent<RewardManager>();
