@@ -158,8 +158,7 @@ public class ScrollViewController : MonoBehaviour {
 			}
 		}
 		
-		string name = go.name;
-		int index = int.Parse(name);
+		int index = int.Parse(go.name);
 		
 		ItemCell cell = go.GetComponent<ItemCell>(); 
         if (m_showHighlight)

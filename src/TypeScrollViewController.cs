@@ -166,8 +166,7 @@ public class TypeScrollViewController : MonoBehaviour {
 			}
 		}
 		
-		string name = go.name;
-		int index = int.Parse (name);
+		int index = int.Parse (go.name);
 		
 		ItemCell cell = go.GetComponent<ItemCell> (); 
 		if (m_allowFade) {
