@@ -28,7 +28,7 @@ public class SliceCupLayer : BaseLayer
 	protected override void Start ()
 	{
 		base.Start ();
-		int tag = GameDatas.Instance.m_flavorIndex;
+		int flavorIndex = GameDatas.Instance.m_flavorIndex;
 		m_cupcake.GetComponent<SpriteTouch> ().onDownCallback = OnCupcakeClick;
 		StartCoroutine (SpriteLoader.LoadTexture (SpriteLoader.ResourceType.StreamingAssets, "cupcake/cup/back.png", m_cupBack));
 		StartCoroutine (SpriteLoader.LoadTexture (SpriteLoader.ResourceType.StreamingAssets, "cupcake/icecream/cream.png", m_icecream));
@@ -36,7 +36,7 @@ public class SliceCupLayer : BaseLayer
 			GameObject obj = m_slices[i];
 			Transform cup = obj.transform.Find ("Cup");
 			StartCoroutine (SpriteLoader.LoadTexture (SpriteLoader.ResourceType.StreamingAssets, "cupcake/cup/front.png", cup.gameObject));
-			StartCoroutine (SpriteLoader.LoadTexture (SpriteLoader.ResourceType.StreamingAssets, "cupcake/cake/" + (tag + 1) + ".png", m_cake));
+			StartCoroutine (SpriteLoader.LoadTexture (SpriteLoader.ResourceType.StreamingAssets, "cupcake/cake/" + (flavorIndex + 1) + ".png", m_cake));
 		}
 		m_candyScrollview.m_onDragBegin += onSugarFlavorBegin;
 		m_candyScrollview.onDragActionTriggerEvent += onSugarFlavorSelected;
