@@ -169,7 +169,7 @@ public class SliceCupLayer : BaseLayer
 
 		drag.m_onHoverOutCollisions += OnHoverOutCollisions;
 		m_bag.GetComponent<UGUIDrag> ().OnBeginDragAction += OnDragBegin;
-		m_bag.GetComponent<UGUIDrag> ().OnEndDragAction += m_onDragEnd;
+		m_bag.GetComponent<UGUIDrag> ().OnEndDragAction += OnDragEnd;
 
 		AudioManager.Instance.PlaySoundEffect (SoundConifgs.Sound_tool_slide);
 	}
@@ -182,7 +182,7 @@ public class SliceCupLayer : BaseLayer
 		} 
 	}
 
-	void m_onDragEnd (UGUIDrag drag, PointerEventData data)
+	void OnDragEnd (UGUIDrag drag, PointerEventData data)
 	{
 		AudioManager.Instance.StopMusicByPath(SoundConifgs.Sound_pouring_sauce);
 	}
