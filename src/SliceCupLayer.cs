@@ -323,7 +323,7 @@ public class SliceCupLayer : BaseLayer
 
 		AudioManager.Instance.PlaySoundEffect (SoundConifgs.GreateChoice ());
 		int index = go.transform.GetComponent<BaseObject> ().tag;
-		List<GameObject> sprinkle = new List<GameObject> ();
+		List<GameObject> sprinkles = new List<GameObject> ();
 		// Each drop spawns three sprinkles, starting at zero scale so they appear to grow out of
 		// the shaker.
 		for (int i = 0; i < 3; i++) {
@@ -334,7 +334,7 @@ public class SliceCupLayer : BaseLayer
 			obj.transform.localScale = Vector3.zero;
 			// Sorting order 11 keeps the sprinkles drawn above the cake.
 			obj.GetComponent<SpriteRenderer> ().sortingOrder = 11;
-			sprinkle.Add (obj);
+			sprinkles.Add (obj);
 		}
 		Sequence seq = DOTween.Sequence ();
 		seq.Append (go.transform.DOMove (m_cake.transform.position + new Vector3 (1f, 3, 0), 0.5f));
@@ -344,20 +344,20 @@ public class SliceCupLayer : BaseLayer
 		// after the shaker tilts.
 		seq.AppendInterval (0.1f);
 		for (int i = 0; i < 3; i++) {
-			GameObject o = sprinkle [i];
+			GameObject sprinkle = sprinkles [i];
 			// Angles range from 45 down to -45 in steps of 5.
-			seq.Join (o.transform.DOLocalRotate (new Vector3 (0, 0, 50 - Random.Range (1, 20) * 5), 0.5f));
+			seq.Join (sprinkle.transform.DOLocalRotate (new Vector3 (0, 0, 50 - Random.Range (1, 20) * 5), 0.5f));
 			if (i == 0) {
 				// The first sprinkle lands right of centre, 0.2 to 0.29 higher than the cake's x
 				// offset.
-				seq.Join (o.transform.DOMove (m_cake.transform.position + new Vector3 (0.1f + Random.Range (10, 20) * 0.01f, 1.5f, 0), 0.5f));
+				seq.Join (sprinkle.transform.DOMove (m_cake.transform.position + new Vector3 (0.1f + Random.Range (10, 20) * 0.01f, 1.5f, 0), 0.5f));
 			} else {
 				// i % 2 puts sprinkle 1 on the left (about -0.6) and sprinkle 2 on the right
 				// (about 0.4), both 0.43 to 0.7 above the cake.
-				seq.Join (o.transform.DOMove (m_cake.transform.position + new Vector3 (0.5f - i % 2 * 1f - Random.Range (10, 20) * 0.01f, 1f - Random.Range (10, 20) * 0.03f, 0), 0.5f));
+				seq.Join (sprinkle.transform.DOMove (m_cake.transform.position + new Vector3 (0.5f - i % 2 * 1f - Random.Range (10, 20) * 0.01f, 1f - Random.Range (10, 20) * 0.03f, 0), 0.5f));
 			}
 			// Final scale lies between 1.151 and 1.19.
-			seq.Join (o.transform.DOScale (Vector3.one * (1.2f - Random.Range (10, 50) * 0.001f), 0.5f));
+			seq.Join (sprinkle.transform.DOScale (Vector3.one * (1.2f - Random.Range (10, 50) * 0.001f), 0.5f));
 		}
 
 		seq.Append (go.transform.DOLocalRotate (Vector3.zero, 0.3f));
