@@ -187,8 +187,7 @@ public class FillCupLayer : BaseLayer{
     }
 
     void OnGameUIClick(GameObject go){
-        string nn = go.name;
-        if(nn == "Btn_Next"){
+        if(go.name == "Btn_Next"){
             OnNextStep(1.0f,-1);
             DestroyImmediate(gameObject);
             return;
