@@ -42,36 +42,36 @@ public class UnicornCandyBoxScrollViewController : DragItemScrollViewController
 
         for (int i = 0; i < m_cellCount; i++)
         {
-            GameObject data = GameObject.Instantiate(prefab);
-            data.AddComponent<BaseObject>();
-            data.transform.SetParent(m_content.transform, false);
-            data.transform.localScale = new Vector3(scale, scale, scale);
-            data.GetComponent<BaseObject>().tag = i;
+            GameObject cell = GameObject.Instantiate(prefab);
+            cell.AddComponent<BaseObject>();
+            cell.transform.SetParent(m_content.transform, false);
+            cell.transform.localScale = new Vector3(scale, scale, scale);
+            cell.GetComponent<BaseObject>().tag = i;
             // Cell i loads image beginIndex + i, so the list shows a run of totalCount numbered
             // images.
             string path = m_pathPre + (util.beginIndex + i) + m_pathSuf + ".png";
             Debug.Log("==================path===" + path);
-            CandyBox cc = data.GetComponent<CandyBox>();
-            cc.UpdateFlavor(i, path);
-            cc.m_candy.AddComponent<BaseObject>().tag = i;
-            RectTransform cellSize = data.GetComponent<RectTransform>();
-            cellSize.anchorMax = new Vector2(0, 1);
-            cellSize.anchorMin = new Vector2(0, 1);
+            CandyBox candyBox = cell.GetComponent<CandyBox>();
+            candyBox.UpdateFlavor(i, path);
+            candyBox.m_candy.AddComponent<BaseObject>().tag = i;
+            RectTransform rectTrans = cell.GetComponent<RectTransform>();
+            rectTrans.anchorMax = new Vector2(0, 1);
+            rectTrans.anchorMin = new Vector2(0, 1);
             // Cells are laid out left to right from a top-left anchor, cell i centred at spacing.x
             // + cellSize.x * (i + 0.5).
-            cellSize.localPosition = (new Vector2(m_spacing.x + m_cellSize.x * (i + 0.5f), m_spacing.y - (m_cellSize.y / 2)));
-            DragTool target = cc.m_candy.GetComponent<DragTool>();
-            target.collidersContainer = m_actionTarget.transform;
-            target.isMove = m_isMove;
-            target.DragActionTriggerEvent += OnDragAction;
-            target.m_onHoverCollisions += OnHoverCollisions;
-            target.m_onHoverOutCollisions += OnHoverOutCollisions;
-            cc.m_candy.GetComponent<UGUIDrag>().OnBeginDragAction += OnDragBegin;
-            cc.m_candy.GetComponent<UGUIDrag>().OnEndDragAction += OnDragEnd;
-            cc.m_candy.GetComponent<UGUIDrag>().OnBeginTouchAction += OnTouchBegin;
-            cc.m_candy.GetComponent<UGUIDrag>().OnEndTouchAction += OnTouchEnd;
+            rectTrans.localPosition = (new Vector2(m_spacing.x + m_cellSize.x * (i + 0.5f), m_spacing.y - (m_cellSize.y / 2)));
+            DragTool tool = candyBox.m_candy.GetComponent<DragTool>();
+            tool.collidersContainer = m_actionTarget.transform;
+            tool.isMove = m_isMove;
+            tool.DragActionTriggerEvent += OnDragAction;
+            tool.m_onHoverCollisions += OnHoverCollisions;
+            tool.m_onHoverOutCollisions += OnHoverOutCollisions;
+            candyBox.m_candy.GetComponent<UGUIDrag>().OnBeginDragAction += OnDragBegin;
+            candyBox.m_candy.GetComponent<UGUIDrag>().OnEndDragAction += OnDragEnd;
+            candyBox.m_candy.GetComponent<UGUIDrag>().OnBeginTouchAction += OnTouchBegin;
+            candyBox.m_candy.GetComponent<UGUIDrag>().OnEndTouchAction += OnTouchEnd;
 
-            m_itemsList.Add(data);
+            m_itemsList.Add(cell);
         }
         float totalWidth = m_cellCount * (m_cellSize.x + m_spacing.x);
         float totalHeight = Mathf.Abs(m_spacing.y) * 2 + m_cellSize.y;
@@ -79,14 +79,14 @@ public class UnicornCandyBoxScrollViewController : DragItemScrollViewController
         m_content.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, totalHeight);
 
 
-        Vector2 bg = UnityHelp.GetMainCameraSize();
+        Vector2 mainSize = UnityHelp.GetMainCameraSize();
 
         scrollEnable = false;
         Sequence seq = DOTween.Sequence();
         // The content first scrolls far left to show the run of candies, then returns; scrolling
         // is blocked until it ends.
         seq.Append(m_content.transform.DOMove(new Vector3((-totalWidth * 0.8f) * 0.01f, m_content.transform.position.y, m_content.transform.position.z), 3));
-        seq.Append(m_content.transform.DOMove(new Vector3((-bg.x / 2), m_content.transform.position.y, m_content.transform.position.z), 3));
+        seq.Append(m_content.transform.DOMove(new Vector3((-mainSize.x / 2), m_content.transform.position.y, m_content.transform.position.z), 3));
         seq.Play().OnComplete(delegate {
             scrollEnable = true;
         });
