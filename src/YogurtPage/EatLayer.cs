@@ -214,10 +214,10 @@ namespace YogurtPage
             {
                 AudioManager.Instance.PlaySoundEffect(SoundConifgs.Sound_spoon_icecream);
                 Camera camera = Camera.main;
-                Vector3 temp = camera.WorldToScreenPoint(m_drink.transform.position + offset + new Vector3(0,1.3f,0));
+                Vector3 screenPos = camera.WorldToScreenPoint(m_drink.transform.position + offset + new Vector3(0,1.3f,0));
                 // The scale argument makes the erase brush the same size whatever the dessert's
                 // scale.
-                m_foodRender.GetComponent<RenderTexturePainter>().ClickDraw(temp, null, null, 1f / m_foodRender.transform.localScale.x);
+                m_foodRender.GetComponent<RenderTexturePainter>().ClickDraw(screenPos, null, null, 1f / m_foodRender.transform.localScale.x);
                 m_spoonIn.GetComponent<SpriteRenderer>().enabled = true;
                 // The filled-spoon sprite is shifted by -offset to cancel the scoop offset, so the
                 // spoon always shows the same amount.
