@@ -59,13 +59,13 @@ public class CreamScrollViewController : DragItemScrollViewController
 			// + cellSize.x * (i + 1), centred vertically in one row.
 			rtf.localPosition = new Vector2(m_spacing.x + m_cellSize.x * (i + 1), -m_spacing.y - m_cellSize.y / 2);
 
-			DragTool item = obj.GetComponent<DragTool>();
-			item.collidersContainer = m_actionTarget.transform;
-			item.isMove = m_isMove;
-			item.DragActionTriggerEvent += OnDragAction;
+			DragTool tool = obj.GetComponent<DragTool>();
+			tool.collidersContainer = m_actionTarget.transform;
+			tool.isMove = m_isMove;
+			tool.DragActionTriggerEvent += OnDragAction;
 
-			item.m_onHoverCollisions += OnHoverCollisions;
-			item.m_onHoverOutCollisions += OnHoverOutCollisions;
+			tool.m_onHoverCollisions += OnHoverCollisions;
+			tool.m_onHoverOutCollisions += OnHoverOutCollisions;
 			obj.GetComponent<UGUIDrag>().OnBeginDragAction += OnDragBegin;
 			obj.GetComponent<UGUIDrag>().OnEndDragAction += OnDragEnd;
 			obj.GetComponent<UGUIDrag>().OnBeginTouchAction += OnTouchBegin;
