@@ -74,14 +74,14 @@ public class MixFlourLayer : BaseLayer {
         // flavour bottle. It is set to 1 only once a flavour is dropped on the bottle and is never
         // set back.
         if (!m_accEnable) return;
-        Vector3 a = Input.acceleration;
+        Vector3 acc = Input.acceleration;
         if (m_accStep == 0)
         {
-            if (Mathf.Abs(a.x - m_startAcc.x) > 0.3f)
+            if (Mathf.Abs(acc.x - m_startAcc.x) > 0.3f)
             {
                 // The baseline moves to each counted reading, so holding the device still after
                 // one swing adds nothing; only back-and-forth motion keeps counting.
-                m_startAcc = a;
+                m_startAcc = acc;
                 m_accCount++;
                 // Shaking counts swings of more than 0.3 on the x axis relative to the last swing;
                 // every 40th swing triggers one sieve pass and resets the counter.
@@ -96,10 +96,10 @@ public class MixFlourLayer : BaseLayer {
         {
             // Only a leftward tilt (negative x) rotates the bottle, mapping x to an angle of -x*90
             // degrees; at x = -0.3 the bottle is at 27 degrees and pouring starts.
-            if (a.x < 0)
+            if (acc.x < 0)
             {
-                 m_flavorBottle.transform.localRotation = Quaternion.Euler(new Vector3(0,0,-a.x * 90));
-                 if (a.x < -0.3f)
+                 m_flavorBottle.transform.localRotation = Quaternion.Euler(new Vector3(0,0,-acc.x * 90));
+                 if (acc.x < -0.3f)
                  {
                      // Disabled before pouring so later frames with the device still tilted cannot
                      // start a second pour.
@@ -172,8 +172,7 @@ public class MixFlourLayer : BaseLayer {
            // Pouring starts only after the pouring sprite has loaded, so the tilt animation never
            // shows the old image.
            StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "Ingredient/milk1.png", target, delegate(){
-               PourIngredient p = target.GetComponent<PourIngredient>();
-               p.DoPourIngredient();
+               target.GetComponent<PourIngredient>().DoPourIngredient();
            }));
         }
         else if (tag == (int)IngredientTag.eSalt)
@@ -202,8 +201,7 @@ public class MixFlourLayer : BaseLayer {
             };
             StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "Ingredient/salt.png", target, delegate(){
 
-                PourIngredient p = target.GetComponent<PourIngredient>();
-                p.DoPourIngredient();
+                target.GetComponent<PourIngredient>().DoPourIngredient();
             }));
         }else if(tag == (int)IngredientTag.ePowder)
         {
@@ -229,8 +227,7 @@ public class MixFlourLayer : BaseLayer {
             };
 
             StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, "Ingredient/powder0.png", target, delegate(){
-                PourIngredient p = target.GetComponent<PourIngredient>();
-                p.DoPourIngredient();
+                target.GetComponent<PourIngredient>().DoPourIngredient();
             }));
         }
         else if (tag == (int)IngredientTag.eFloorSpoon)
@@ -245,7 +242,7 @@ public class MixFlourLayer : BaseLayer {
                 particle.GetComponent<Particle2DSystem>().Play();
                 m_flourSpoon.GetComponent<Container>().PourFood(true,2.5f);
 
-                int[] n = new int[3] { 4, 2, 1 };
+                int[] fileNumbers = new int[3] { 4, 2, 1 };
                 // On the first spoon pour (count still 3, since milk, salt and sugar each added
                 // one) the sieve also gets sieve_flour5 before the numbered layer, so the first
                 // pour stacks two layers.
@@ -257,7 +254,7 @@ public class MixFlourLayer : BaseLayer {
                 // Each spoon pour adds the next sieve layer, indexed by m_addCount minus 3; counts
                 // 3, 4, 5 give sieve_flour4, 2, 1. A pour fired once m_addCount has reached 6
                 // would index past the three-entry array, so only three spoon pours are expected.
-                m_sieve.GetComponent<Container>().AddFood("Ingredient/inbowl/sieve_flour" + n[m_addCount - 3] + ".png", null, true, 1f);
+                m_sieve.GetComponent<Container>().AddFood("Ingredient/inbowl/sieve_flour" + fileNumbers[m_addCount - 3] + ".png", null, true, 1f);
             };
 
             target.GetComponent<PourIngredient>().onPourFinish = delegate()
@@ -287,8 +284,7 @@ public class MixFlourLayer : BaseLayer {
                 }
             };
 
-            PourIngredient p = target.GetComponent<PourIngredient>();
-            p.DoPourIngredient();
+            target.GetComponent<PourIngredient>().DoPourIngredient();
 
         }else if(tag == (int)IngredientTag.eMixTollElectric)
         {
@@ -454,11 +450,11 @@ public class MixFlourLayer : BaseLayer {
 
         m_sieve.GetComponent<Container>().PourFoodLastLayer(1.6f);
 
-        int[] n = new int[3] { 4, 2, 1 };
+        int[] fileNumbers = new int[3] { 4, 2, 1 };
         // The bowl layer runs through the same three files in reverse: sieve counts 0, 1, 2 pick
-        // n[2], n[1], n[0], i.e. sieve_flour1, 2, 4. m_sieveCount must stay below 3 here or the
+        // fileNumbers[2], [1], [0], i.e. sieve_flour1, 2, 4. m_sieveCount must stay below 3 here or the
         // index goes negative; the callback disables further sieving once it reaches 3.
-        m_bowl.GetComponent<Container>().AddFood("Ingredient/inbowl/sieve_flour" + n[2-m_sieveCount] + ".png", null, true, 1f);
+        m_bowl.GetComponent<Container>().AddFood("Ingredient/inbowl/sieve_flour" + fileNumbers[2-m_sieveCount] + ".png", null, true, 1f);
         m_sieve.GetComponent<FlourFall>().ShowAnimation();
         Sequence sequence = DOTween.Sequence();
         sequence.Append(m_sieve.transform.DOShakePosition(2, 0.5f, 5, 0, false, true));
@@ -524,8 +520,7 @@ public class MixFlourLayer : BaseLayer {
             FinishAddIngredient(3);
         };
 
-        PourIngredient p = m_flavorBottle.GetComponent<PourIngredient>();
-        p.DoPourIngredient();
+        m_flavorBottle.GetComponent<PourIngredient>().DoPourIngredient();
     }
 
  

@@ -38,8 +38,8 @@ public class OvenFrame : MonoBehaviour {
 	void Start () {
         m_tempPoint.transform.localRotation = Quaternion.Euler(0, 0, m_tempRotate);
         m_timePoint.transform.localRotation = Quaternion.Euler(0, 0, m_timeRotate);
-        m_framePos = (Vector2)gameObject.transform.localPosition;
-        m_frameScale = (Vector2)gameObject.transform.localScale;
+        m_framePos = gameObject.transform.localPosition;
+        m_frameScale = gameObject.transform.localScale;
         m_tempColliders = m_temp.GetComponentsInChildren<Collider2D>();
         m_timeColliders = m_time.GetComponentsInChildren<Collider2D>();
         // The gray layers start offset from the temperature start angle: 22 degrees for the first
@@ -66,7 +66,7 @@ public class OvenFrame : MonoBehaviour {
         {
             foreach (var collider in m_tempColliders)
             {             
-                if (collider.bounds.Contains((Vector3)args.touchedPos))
+                if (collider.bounds.Contains(args.touchedPos))
                 {
                     m_tempCount += step;                                        
                     if ((m_tempRotate - m_tempCount) <= m_tempTargetRotate)
@@ -114,7 +114,7 @@ public class OvenFrame : MonoBehaviour {
         {
             foreach (var collider in m_timeColliders)
             {
-                if (collider.bounds.Contains((Vector3)args.touchedPos))
+                if (collider.bounds.Contains(args.touchedPos))
                 {
                     m_timeCount += step;
                     
@@ -181,13 +181,13 @@ public class OvenFrame : MonoBehaviour {
             gameObject.GetComponent<SpriteRenderer>().sortingLayerName = "Make";
             m_temp.GetComponent<SpriteRenderer>().sortingLayerName = "MakeFront";
             m_time.GetComponent<SpriteRenderer>().sortingLayerName = "MakeFront";
-            foreach (Transform dis in m_temp.transform)
+            foreach (Transform child in m_temp.transform)
             {
-                dis.GetComponent<SpriteRenderer>().sortingLayerName = "MakeFront";
+                child.GetComponent<SpriteRenderer>().sortingLayerName = "MakeFront";
             }
-            foreach (Transform dis in m_time.transform)
+            foreach (Transform child in m_time.transform)
             {
-                dis.GetComponent<SpriteRenderer>().sortingLayerName = "MakeFront";
+                child.GetComponent<SpriteRenderer>().sortingLayerName = "MakeFront";
             }
             var seq = DOTween.Sequence();          
             gameObject.GetComponent<SpriteRenderer>().enabled = true;
@@ -216,13 +216,13 @@ public class OvenFrame : MonoBehaviour {
                 gameObject.GetComponent<SpriteRenderer>().sortingLayerName = "MakeBack";
                 m_temp.GetComponent<SpriteRenderer>().sortingLayerName = "MakeBack";
                 m_time.GetComponent<SpriteRenderer>().sortingLayerName = "MakeBack";
-                foreach (Transform dis in m_temp.transform)
+                foreach (Transform child in m_temp.transform)
                 {
-                    dis.GetComponent<SpriteRenderer>().sortingLayerName = "MakeBack";
+                    child.GetComponent<SpriteRenderer>().sortingLayerName = "MakeBack";
                 }
-                foreach (Transform dis in m_time.transform)
+                foreach (Transform child in m_time.transform)
                 {
-                    dis.GetComponent<SpriteRenderer>().sortingLayerName = "MakeBack";
+                    child.GetComponent<SpriteRenderer>().sortingLayerName = "MakeBack";
                 }
                 gameObject.GetComponent<SpriteRenderer>().enabled = false;
                 m_frameIsAnimate = false;

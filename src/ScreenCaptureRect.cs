@@ -94,7 +94,7 @@ public class ScreenCaptureRect : MonoBehaviour
 			// layer name is fixed here, not read from screenShotLayer.
 			setLayer(targetTrans, LayerMask.NameToLayer("ScreenShot"));
 		}
-		Texture2D texture = Test(capture);
+		Texture2D texture = CaptureScreenRect(capture);
 		// Gives every object back the layer it had, in the order they were saved.
 		int n = 0;
 		for (int i = 0; i < _captureList.Count; i++)
@@ -117,7 +117,7 @@ public class ScreenCaptureRect : MonoBehaviour
 		// there are no targets, and GetPixels then throws.
 		Texture2D texture = Capture(false);
 		var       pxs     = texture.GetPixels();
-		int       temp    = 0;
+		int       visible = 0;
 		for (int i = 0; i < pxs.Length; i++)
 		{
 			Color c = pxs[i];
@@ -125,22 +125,22 @@ public class ScreenCaptureRect : MonoBehaviour
 			// cleared to fully transparent.
 			if (c.a > 0.001f)
 			{
-				temp++;
+				visible++;
 			}
 		}
 		// The texture is only for counting, so it is freed at once.
 		Destroy(texture);
 		if ( ! _alphaDic.ContainsKey(key))
 		{
-			_alphaDic[key] = temp;
-			Debug.Log("alphaCount: " + temp);
+			_alphaDic[key] = visible;
+			Debug.Log("alphaCount: " + visible);
 			return 1;
 		}
 		else
 		{
-			Debug.Log("alphaCount: " + temp);
+			Debug.Log("alphaCount: " + visible);
 			Debug.Log("_alphaDic [key]: " + _alphaDic [ key ]);
-			return temp * 1f / _alphaDic[key];
+			return visible * 1f / _alphaDic[key];
 		}
 	}
 
@@ -171,7 +171,7 @@ public class ScreenCaptureRect : MonoBehaviour
 	/// Works out the screen rect to read from, renders the camera and, when capture is true, sends
 	/// the result to every output.
 	/// </summary>
-	Texture2D Test(bool capture = true)
+	Texture2D CaptureScreenRect(bool capture = true)
 	{
 		// captureSize is in world units and is scaled by 100 to screen pixels, assuming 100 pixels
 		// per unit; e.g. 0.5 gives 50 pixels.
@@ -277,8 +277,7 @@ public class ScreenCaptureRect : MonoBehaviour
 
 	private Texture2D CaptureCamera(Camera camera, Rect rect)
 	{
-		Rect nRect;
-		nRect = new Rect();
+		Rect nRect = new Rect();
 		nRect.size = new Vector2(Screen.width, Screen.height);
 
 		// Renders the full screen size so that the rect, which is in screen pixels, can be read
